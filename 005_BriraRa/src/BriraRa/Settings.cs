@@ -1,0 +1,14 @@
+namespace BriraRa 
+{
+    public class SettingKeys
+    {
+        public const string ProfilePath = "ProfilePath";
+    }
+
+    public class SettingDefaults
+    {
+        public static string [,] Values = { 
+            { SettingKeys.ProfilePath, "" }
+        };
+    }
+}

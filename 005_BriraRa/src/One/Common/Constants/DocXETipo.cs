@@ -1,0 +1,11 @@
+namespace One.Common.Constants
+{
+    /// <summary>
+    /// Direction of a document movement: load or unload.
+    /// </summary>
+    public enum DocXETipo
+    {
+        Carico,
+        Scarico
+    }
+}

@@ -1,0 +1,9 @@
+namespace LorleTec.Reports.Engine {
+    /// <summary>
+    /// Selects where output goes; PrintOptions defaults to Printer.
+    /// </summary>
+    public enum Destinations {
+        Preview,
+        Printer
+    }
+}
