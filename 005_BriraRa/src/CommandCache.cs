@@ -290,7 +290,7 @@ public class CommandCache
 
                 // SQL Server gets CONVERT/COALESCE, while every other engine gets round/ifnull. In
                 // both branches a missing stock value comes back as 0 with decQta decimals.
-                if (Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SQLSERVER) {
+                if (Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SqlCE) {
                     selectClause = "CONVERT(numeric(18," + decQta.ToString() + "), COALESCE(p.Esis, 0)) AS Esis, " +
                                    "CONVERT(numeric(18," + decQta.ToString() + "), COALESCE(p.ArtEsisDisp, 0)) AS ArtEsisDisp, " +
                                    "CONVERT(numeric(18," + decQta.ToString() + "), COALESCE(p.TotOrdVen, 0)) AS TotOrdVen, " +
@@ -333,7 +333,7 @@ public class CommandCache
                 commandProgrMagTmp = OneData.Data.CreateCommand();
                 selectClause = "";
 
-                if (Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SQLSERVER) {
+                if (Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SqlCE) {
                     selectClause = "CONVERT(numeric(18," + decQta.ToString() + "), COALESCE(p.Esis, 0)) AS Esis, " +
                                    "CONVERT(numeric(18," + decQta.ToString() + "), COALESCE(p.TotOrdVen, 0)) AS TotOrdVen";
                 } else {

@@ -139,5 +139,14 @@ namespace BriraRa
         {
             return dbex.Message.IndexOf("no such table", StringComparison.InvariantCultureIgnoreCase) != -1;
         }
+
+        /// <summary>
+        /// Detection relies on the engine's message text ("UNIQUE constraint failed"), compared
+        /// ignoring case.
+        /// </summary>
+        public override bool IsDuplicateKeyException(Exception dbex)
+        {
+            return dbex.Message.IndexOf("UNIQUE constraint failed", StringComparison.InvariantCultureIgnoreCase) != -1;
+        }
     }
 }

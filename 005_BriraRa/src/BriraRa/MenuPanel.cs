@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using LorleTec.Core.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using One.PDA.ImageEditors;
 
 namespace BriraRa {
   /// <summary>

@@ -4,7 +4,6 @@ using System.IO;
 using LorleTec.Core;
 using System.Data;
 using System.Data.Common;
-using VOne.Sync.CE.Common;
 
 namespace BriraRa
 {

@@ -549,7 +549,7 @@ namespace BriraRa
             }
 
             // The file extension follows the engine: ".sdf" for SQL CE, ".db" otherwise.
-            string sDbFileName = "One" + ((Shared.DataProvider.EngineType == DataProvider.OdbcEngineTypes.SqlCe) ? ".sdf" : ".db");
+            string sDbFileName = "One" + ((Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE) ? ".sdf" : ".db");
             string sProfilesSubDir = Path.Combine(Shared.ProfilesDir, "Business Mobile");
             // Falls back to the profiles root when the "Business Mobile" subfolder does not exist.
             if (!Directory.Exists(sProfilesSubDir)) sProfilesSubDir = Shared.ProfilesDir;
@@ -564,7 +564,7 @@ namespace BriraRa
             DesCon = string.Empty;
             // Placeholder addresses in angle brackets are meant to be replaced by the user; the
             // SQL CE form points at the replication agent DLL.
-            IISServer = (Shared.DataProvider.EngineType == DataProvider.OdbcEngineTypes.SqlCe) ? 
+            IISServer = (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE) ? 
                 "http://<IIS Server>/sqlce35/sqlcesa35.dll" : "<Server>:1177";
             ProxyServer = string.Empty;
             ProxyUid = string.Empty;

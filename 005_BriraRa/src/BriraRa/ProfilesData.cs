@@ -452,7 +452,7 @@ namespace BriraRa
                 sql = "CREATE TABLE Version (";
                 // Only the Version table needs a different identity syntax per engine. The other
                 // DDL is shared.
-                if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlServer)
+                if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
                 {
                     sql += "Id int IDENTITY (1, 1) NOT NULL, ";
                     sql += "Ver nvarchar (10) NULL, ";
@@ -514,10 +514,10 @@ namespace BriraRa
 
                 // Option tables exist only under SQL Server, which is why GetTempPath returns
                 // early under SQLite. The SQLite branch inside this block is never reached.
-                if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlServer)
+                if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
                 {
                     sql = "CREATE TABLE OptionKeys (";
-                    if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlServer)
+                    if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
                     {
                         sql += "Id int IDENTITY (1, 1) NOT NULL, ";
                         sql += "Name nvarchar (20) NOT NULL, ";

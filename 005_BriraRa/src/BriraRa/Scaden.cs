@@ -118,7 +118,7 @@ namespace BriraRa
         /// </summary>
         private String SQL_P1 =
             "SELECT '' AS Sel, Scaden.AnaTipo, Scaden.AnaCod, Anag.RagSoc, Scaden.Rata, Scaden.Serie, Scaden.Num, Scaden.Tipo, Scaden.Imp, " +
-            "    ScadenPag.ImpPagSum, " + (Shared.DataProvider.EngineType == OneData.engine.sqlserverCE ? "convert(numeric(18,2),0)" : "round(0,2)") + " AS ImpPag, Scaden.Ins, Scaden.Aut, " +
+            "    ScadenPag.ImpPagSum, " + (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE ? "convert(numeric(18,2),0)" : "round(0,2)") + " AS ImpPag, Scaden.Ins, Scaden.Aut, " +
             "    Scaden.StaRec, Scaden.DataScad, Scaden.DataFat, Scaden.TotFat, Scaden.UidMod, Scaden.Anno,  " +
             "    CASE WHEN coalesce(Scaden.Saldo,'') = 'S' OR coalesce(ScadenPag.Saldo,'') = 'S' THEN 'S' ELSE 'C' END AS Saldo, " +
             "    Scaden.Az, Scaden.DataMod, Scaden.UidMod " +

@@ -1,5 +1,5 @@
 using System;
-using OneData;
+using static BriraRa.OneData;
 using BriraRa;
 using BriraRa.Extensions;
 using LorleTec.Core;

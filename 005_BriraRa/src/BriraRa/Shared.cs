@@ -16,7 +16,7 @@ using One.Common;
 
 namespace BriraRa
 {
-    public class Shared
+    public partial class Shared
     {
         #region NativeMethods
         public static class NativeMethods
@@ -715,7 +715,7 @@ namespace BriraRa
                 return (LocalStorage)localstorages[filename];
             else
             {
-                LocalStorage ls = new LocalStorage(filename, BriraRa.ProfilesData.TempPath);
+                LocalStorage ls = new LocalStorage(filename, ProfilesData.TempPath);
                 localstorages.Add(filename, ls);
                 return ls;
             }
@@ -1040,9 +1040,9 @@ namespace BriraRa
         {
             get
             {
-                // CodeBase is the assembly's location as the runtime reports it. ApplicationPath
-                // and the updater callback take its folder and path from here.
-                return Assembly.GetExecutingAssembly().GetName().CodeBase;
+                // CodeBase is the program's location as a URI (file:///… under Mono), made a local
+                // path. ApplicationPath and the updater callback take its folder and path from here.
+                return new Uri((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().CodeBase).LocalPath;
             }
         }
 
@@ -1236,60 +1236,6 @@ namespace BriraRa
             }
             catch
             { }
-        }
-
-        /// <summary>
-        /// These are download-only sync options with file sync off. A missing or unreadable
-        /// LocalSchemaVer counts as 0. A missing agent or warehouse leaves those fields at whatever
-        /// the constructor set, instead of failing.
-        /// </summary>
-        static public BriraRa.Sync.SyncOptions CreateSyncOptions(string serverAddress)
-        {
-            int localSchemaVersion;
-            string path = System.IO.Path.GetDirectoryName(Shared.GetCurrentParamAz.PathDb);
-            try
-            {
-                localSchemaVersion = Shared.Options.ReadValue("LocalSchemaVer", 0, "BriraRa", new string[] { "Preference" }).AsInt;
-            }
-            catch { localSchemaVersion = 0; }
-            BriraRa.Sync.SyncOptions syncOptions = new BriraRa.Sync.SyncOptions(Shared.GetLocalStorage(Shared.GetCurrentParamAz.PathDb),
-                "Mobile",
-                Shared.GetCurrentParamAz.CodAge,
-                "OneMob01",
-                Device.GetDeviceGuid().ToString("N").ToUpper(),
-                (short)Shared.GetCurrentParamAz.Cod,
-                localSchemaVersion,
-                new LorleTec.Sync.One.PublicationMetadata());
-
-            syncOptions.ServerAddress = serverAddress;
-            syncOptions.SyncDirection = One.Common.Constants.SyncMode.Download;
-            syncOptions.SyncFiles = One.Common.Constants.SyncFilesMode.SyncDisabled;
-            syncOptions.RequestInit = false;
-
-            //Params
-            syncOptions.DownloadResourceFiles = false;
-            syncOptions.SyncTmpPath = System.IO.Path.Combine(path, "tmp");
-            syncOptions.ResourceFilesPath = System.IO.Path.Combine(path, "ResourceFiles");
-            syncOptions.SyncFilesDestinationPath = System.IO.Path.Combine(Shared.GetCurrentParamAz.PathCat, "Catalogo");
-
-            One.Core.Try.Execute(delegate()
-                    {
-                        syncOptions.CodAge = Shared.GetCurrentParamAz.CodAge;
-                    }
-                    );
-
-            try
-            {
-                // Only WarningException is swallowed here. A missing warehouse throws from Magaz,
-                // not from Agenti.CodMag, so it does not reach this point.
-                syncOptions.CodMag = Shared.Agenti.CodMag;
-            }
-            catch (One.Core.WarningException)
-            {
-                //Magazzino inesistente: non aggiornarlo e continuare
-            }
-
-            return syncOptions;
         }
 
         /// <summary>

@@ -47,12 +47,12 @@ namespace LorleTec.Reports
 			if (variabiles.Values.Count == 0)
 				return; // Nessuna Variabile
 
-			// EachDetail variables return to their default on every Reset. AtBeginningOfReport
+			// Always variables return to their default on every Reset. OnStartPrinting
 			// variables return to it only on the first initialization.
 			foreach (ReportVariabile rv in variabiles.Values)
 			{
-				if (rv.InitializationType == ReportVariabile.InitializationTypes.EachDetail ||
-					(firstInitialization && rv.InitializationType == ReportVariabile.InitializationTypes.AtBeginningOfReport))
+				if (rv.InitializationType == ReportVariabile.InitializationTypes.Always ||
+					(firstInitialization && rv.InitializationType == ReportVariabile.InitializationTypes.OnStartPrinting))
 				{
 					rv.Value = rv.DefaultValue;
 				}

@@ -25,7 +25,7 @@ namespace LorleTec.Reports
 			set { context = value; }
 		}
 
-		public void DrawString(string s, System.Drawing.Font font, System.Drawing.Color color, System.Drawing.Rectangle rect, System.Drawing.StringAlignment alignment)
+		public void DrawString(string s, Font font, Color color, Rectangle rect, StringAlignment alignment)
 		{
 			// Rebuilds the colour from its ARGB parts packed into one int, so opaque red becomes
 			// 0xFFFF0000.
@@ -38,7 +38,7 @@ namespace LorleTec.Reports
 
 			switch (alignment)
 			{
-				case System.Drawing.StringAlignment.Center:
+				case StringAlignment.Center:
 					context.JustifyHoriz = PrinterCE.JUSTIFY_HORIZ.JUSTIFY_HORIZ_CENTER;
 					break;
 				default:
@@ -50,7 +50,7 @@ namespace LorleTec.Reports
 			context.DrawText(s, rect.X, rect.Y);
 		}
 
-		public void DrawLine(float width, System.Drawing.Color color, System.Drawing.Point pt1, System.Drawing.Point pt2)
+		public void DrawLine(float width, Color color, Point pt1, Point pt2)
 		{
 			// A zero width keeps the DrawWidth set by an earlier call, so the width carries over
 			// between calls.
@@ -60,7 +60,7 @@ namespace LorleTec.Reports
 			context.DrawLine(pt1.X, pt1.Y, pt2.X, pt2.Y, pixelColor);
 		}
 
-		public void DrawRectangle(float width, System.Drawing.Color color, System.Drawing.Rectangle rect)
+		public void DrawRectangle(float width, Color color, Rectangle rect)
 		{
 			if (width != 0)
 				context.DrawWidth = width;
@@ -70,7 +70,7 @@ namespace LorleTec.Reports
 			context.DrawRect(rect.X, rect.Y, rect.X + rect.Width, rect.Y + rect.Height, pixelColor);
 		}
 
-		public void DrawImage(string filename, System.Drawing.Rectangle destrect)
+		public void DrawImage(string filename, Rectangle destrect)
 		{
 			context.DrawPicture(filename, destrect.X, destrect.Y, destrect.Width, destrect.Height, false);
 		}
@@ -78,7 +78,7 @@ namespace LorleTec.Reports
 		/// <summary>
 		/// DrawPicture reads from a file, so the bytes are first written to a temporary file.
 		/// </summary>
-		public void DrawImage(byte[] data, System.Drawing.Rectangle destrect)
+		public void DrawImage(byte[] data, Rectangle destrect)
 		{
 			bool success = false;
 			string tempFilename = Path.GetTempFileName();

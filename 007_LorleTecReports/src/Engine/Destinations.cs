@@ -4,6 +4,10 @@ namespace LorleTec.Reports.Engine {
     /// </summary>
     public enum Destinations {
         Preview,
-        Printer
+        Printer,
+        /// <summary>
+        /// MobilePrint's name for Preview.
+        /// </summary>
+        Screen = Preview
     }
 }

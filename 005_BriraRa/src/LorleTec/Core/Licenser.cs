@@ -176,7 +176,7 @@ namespace LorleTec.Core
 				if (string.Compare(BriraRa.Shared.Device.GetDeviceID(), param.ChildNodes[0].ChildNodes[0].ChildNodes[0].Value, true) != 0)
 					errors++;
 
-				if (license.Codice.Tipo != License.TipoEnum.Demo && errors > 0)
+				if (license.Codice.Tipo != License.TypeEnum.Demo && errors > 0)
 					return false;
 				return true;
 				}

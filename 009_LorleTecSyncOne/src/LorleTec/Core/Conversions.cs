@@ -7,7 +7,7 @@ namespace LorleTec.Core
     using System.IO;
     using LorleTec.Core.Data;
 
-    internal class Conversions
+    internal static class Conversions
     {
         internal static object GetDefaultEmptyValueForSql(Type type)
         {
@@ -269,7 +269,7 @@ namespace LorleTec.Core
         /// Every failure becomes 0, including null, overflow and text, so 0 cannot be told apart
         /// from invalid input.
         /// </summary>
-        public static int ToInt(string data)
+        public static int ToInt(this string data)
         {
             try
             {
@@ -323,7 +323,7 @@ namespace LorleTec.Core
             }
         }
 
-        public static short ToShort(string data)
+        public static short ToShort(this string data)
         {
             try
             {
@@ -373,7 +373,7 @@ namespace LorleTec.Core
             }
         }
 
-        public static decimal ToDecimal(string data)
+        public static decimal ToDecimal(this string data)
         {
             try
             {
@@ -916,6 +916,66 @@ namespace LorleTec.Core
 
             return (T)dbvalue;
         }
+
+        #region Conversioni da DataReader
+
+        // As with the DataRow overloads below, a database null gives the type's empty value;
+        // a missing column throws.
+        static object Value(IDataReader dr, string colname)
+        {
+            object value = dr[colname];
+            return value == DBNull.Value ? null : value;
+        }
+
+        public static int ToInt(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? 0 : System.Convert.ToInt32(value);
+        }
+
+        public static short ToShort(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? (short)0 : System.Convert.ToInt16(value);
+        }
+
+        public static byte ToByte(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? (byte)0 : System.Convert.ToByte(value);
+        }
+
+        public static decimal ToDecimal(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? 0 : System.Convert.ToDecimal(value);
+        }
+
+        public static double ToDouble(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? 0.0 : System.Convert.ToDouble(value);
+        }
+
+        public static bool ToBool(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? false : System.Convert.ToBoolean(value);
+        }
+
+        public static DateTime ToDate(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? DateTime.MinValue : System.Convert.ToDateTime(value);
+        }
+
+        public static string ToString(this IDataReader dr, string colname)
+        {
+            object value = Value(dr, colname);
+            return value == null ? String.Empty : System.Convert.ToString(value);
+        }
+
+        #endregion
 
         public static int ToInt(DataRow dr, string colname)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using LorleTec.One.Common;
 
 namespace LorleTec.Core.Utils
 {
@@ -468,7 +467,7 @@ namespace LorleTec.Core.Utils
                         // The code advances by prefix plus segment length, capped at what is left.
                         // The string therefore always gets shorter, and the outer while loop is
                         // sure to end.
-                        int len = Math.Min(2 + iSegCodeLength, code.Length);
+                        int len = System.Math.Min(2 + iSegCodeLength, code.Length);
                         code = code.Substring(len);
                         break;
                     }
@@ -478,7 +477,7 @@ namespace LorleTec.Core.Utils
                         // code, in the same way as other 2-digit AIs.
                         if (code.Length == 3 + iSegCodeLength)
                             gs128CodeFound = true;
-                        int len = Math.Min(3 + iSegCodeLength, code.Length);
+                        int len = System.Math.Min(3 + iSegCodeLength, code.Length);
                         code = code.Substring(len);
 
                         break;
@@ -509,7 +508,7 @@ namespace LorleTec.Core.Utils
                                     qta.Substring(qta.Length - TotLen)).ToDecimal();
                             }
 
-                            int len = Math.Min(4 + iSegCodeLength, code.Length);
+                            int len = System.Math.Min(4 + iSegCodeLength, code.Length);
                             code = code.Substring(len);
                             gs128CodeFound = true;
                             break;
@@ -518,7 +517,7 @@ namespace LorleTec.Core.Utils
                         {
                             if (code.Length == 4 + iSegCodeLength)
                                 gs128CodeFound = true;
-                            int len = Math.Min(4 + iSegCodeLength, code.Length);
+                            int len = System.Math.Min(4 + iSegCodeLength, code.Length);
                             code = code.Substring(len);
 
                             break;
@@ -549,7 +548,7 @@ namespace LorleTec.Core.Utils
             // string. The FNC1 itself is not consumed. When called through ParseBarcode,
             // EscapeBarcode has already removed char 29, so a variable field then runs to its
             // maximum or to the end.
-            for (iSegCodeLength = 0; iSegCodeLength < Math.Min(segment.Length - startChar, maxLength); iSegCodeLength++)
+            for (iSegCodeLength = 0; iSegCodeLength < System.Math.Min(segment.Length - startChar, maxLength); iSegCodeLength++)
             {
                 if (segment[iSegCodeLength + startChar] == GS1_128_FNC1)
                     break;
@@ -711,7 +710,7 @@ namespace LorleTec.Core.Utils
 
             if (this.UsedDefinition != null)
             {
-                if (UsedDefinition.Type == BarcodeDefinitionType.FixedLength)
+                if (UsedDefinition.Type == BarcodeDefinitionTypes.FixedLength)
                 {
                     // Fixed-length layouts map each character by position through the Structure
                     // string.

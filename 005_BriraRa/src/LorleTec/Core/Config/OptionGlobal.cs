@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using BriraRa.Shared;
 
 
 namespace LorleTec.Core.Config
@@ -33,6 +32,11 @@ namespace LorleTec.Core.Config
         /// delle classi che le gestiscono
         /// </summary>
         public const string CATEGORY = "BriraRa";
+
+        /// <summary>
+        /// The program's options, which the reads below go through.
+        /// </summary>
+        static Options Options { get { return BriraRa.Shared.Options; } }
 
         #region Nomi valori
         public class KeyName
@@ -227,7 +231,7 @@ namespace LorleTec.Core.Config
             // Exactly one of the two server keys is offered, depending on the engine type. The
             // editor therefore never lists both ONE_SERVER_ADDRESS and ONE_COMMAND_TIMEOUT at the
             // same time.
-            if (DataProvider.EngineType == EngineTypes.One)
+            if (BriraRa.Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SQLite)
             {
                 keys.Add(KeyName.ONE_SERVER_ADDRESS, new OptionKeyObject("Server One", new OptionKeyObjectValues[] {
                     new OptionKeyObjectValues("(blank)", "Usa indirizzo della connessione predef. (port 1177)", true),

@@ -43,7 +43,7 @@ namespace LorleTec.Core.Config
             {
                 // The engine type decides which data layer runs the command, so the SQL text must
                 // suit both engines.
-                if (BriraRa.Shared.DataProvider.EngineType == BriraRa.Shared.EngineTypes.SqlMobile)
+                if (BriraRa.Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SqlCE)
                 {
                     return BriraRa.Shared.ProfilesData.ExecuteReader(command);
                 }
@@ -66,7 +66,7 @@ namespace LorleTec.Core.Config
             {
                 IDbCommand cmd = null;
 
-                if (BriraRa.Shared.DataProvider.EngineType == BriraRa.Shared.EngineTypes.SqlMobile)
+                if (BriraRa.Shared.DataProvider.EngineType == BriraRa.Shared.DbEngine.SqlCE)
                 {
                     cmd = BriraRa.Shared.ProfilesData.GetCommand();
                 }

@@ -1,4 +1,3 @@
-using LorleTec.Core.Collections;
 using System;
 
 namespace LorleTec.Core.Config

@@ -405,14 +405,14 @@ namespace LorleTec.Core.Net.SocketServer
                     long buffLen;
                     if (lenght > -1)
                     {
-                        buffLen = Math.Min(lenght - readedBytes, responseState.ResponseBuffer.Length);
+                        buffLen = System.Math.Min(lenght - readedBytes, responseState.ResponseBuffer.Length);
                     }
                     else
                     {
                         buffLen = responseState.ResponseBuffer.Length;
                     }
 
-                    long responseBatch = Math.Min(socket.Available, buffLen);
+                    long responseBatch = System.Math.Min(socket.Available, buffLen);
                     responseBatch = socket.Receive(responseState.ResponseBuffer, (int)responseBatch, SocketFlags.Partial);
                     if (responseBufferExpansion < responseBatch)
                     {
@@ -481,7 +481,7 @@ namespace LorleTec.Core.Net.SocketServer
             {
                 const int sendBufSize = 4096;
                 byte[] sendBuf = new byte[sendBufSize];
-                int length = Math.Min(count, sendBufSize);
+                int length = System.Math.Min(count, sendBufSize);
                 length = data.Read(sendBuf, 0, length);
                 destination.Write(sendBuf, 0, length);
                 count -= length;
