@@ -5,7 +5,6 @@ using System.Data;
 using LorleTec.Core;
 
 using LorleTec.Core.Config;
-using LorleTec.Core.DataProviders;
 
 namespace BriraRa
 {

@@ -4,7 +4,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using OneData;
 using BriraRa.Extensions;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data.Common;
 using System.Windows.Forms;
 
-using BriraRa.Forms;
 
 using LorleTec;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Data.Common;
 
 using LorleTec.Core;
-using LorleTec.Core.DataAccess;
 using LorleTec.Core.Config;
 
 namespace BriraRa

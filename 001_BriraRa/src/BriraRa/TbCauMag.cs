@@ -4,10 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
 using LorleTec.Core;
-using BusMobile;
-using BusMobile.Controllers;
-using BriraRa.UI;
-using BriraRa.Zoom;
 
 namespace BriraRa {
     /// <summary>

@@ -22,9 +22,9 @@ namespace BriraRa
         private InputBox txtImpPag;
         private BriraRa.controls.GroupBox groupBoxFilter;
         private BriraRa.controls.GroupBox groupBoxInc;
-        private DateTimePicker dateTimePickerDaData;
+        private System.Windows.Forms.DateTimePicker dateTimePickerDaData;
         private Label labelDaData;
-        private DateTimePicker dateTimePickerAData;
+        private System.Windows.Forms.DateTimePicker dateTimePickerAData;
         private Label labelAData;
         private ToolBar toolBar1;
         private ToolBarButton btnClose;

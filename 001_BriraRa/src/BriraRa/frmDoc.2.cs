@@ -5,13 +5,6 @@ using System.Data;
 using	LorleTec;
 using	LorleTec.Core;
 using	LorleTec.Core.Config;
-using	LorleTec.Core.Messages;
-using	LorleTec.Core.Sync;
-using	LorleTec.Core.ExData;
-using	LorleTec.Core.SWR;
-using	LorleTec.Core.SWR.PrintDriver;
-using	LorleTec.Forms;
-using	LorleTec.Sync.CE.One;
 namespace BriraRa
 {
 	public partial class frmDoc : FormStack

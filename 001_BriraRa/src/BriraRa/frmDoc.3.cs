@@ -5,7 +5,6 @@ using System.ComponentModel;
 using BriraRa.controls;
 using LorleTec.Core.Data;
 using LorleTec.Core.Config;
-using LorleTec.Core.Utils.Barcode;
 using VO1Converter = LorleTec.Core.Conversions;
 
 namespace BriraRa

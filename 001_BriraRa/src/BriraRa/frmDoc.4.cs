@@ -1,14 +1,9 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using LorleTec.Core.Utilities;
 using LorleTec.Core.Data;
-using Utility = LorleTec.Core.Utilities.Utility;
 using Conversions = LorleTec.Core.Conversions;
-using LorleTec.Core.Windows.Forms;
 using LorleTec.Core.Config;
-using LorleTec.Core.Data.OleDb;
-using Shared = BriraRa.Utility.Shared;
 using BriraRa.controls;
 
 namespace BriraRa

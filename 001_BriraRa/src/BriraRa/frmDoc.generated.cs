@@ -7,9 +7,7 @@ namespace BriraRa
     using BriraRa;
     using BriraRa.controls;
     using System.Windows.Forms;
-    using BriraRa.Common.Function;
     using System.Data.SQLite;
-    using VOne.Sync.CE.Common;
     
     
     public partial class frmDoc : BriraRa.FormStack
@@ -20,421 +18,51 @@ namespace BriraRa
         /// from SelectedIndex in tabControl1_SelectedIndexChanged depends on that order, so
         /// inserting or moving a page changes the index each page gets.
         /// </summary>
-        private System.Windows.Forms.TabControl tabControl1;
-        
-        private System.Windows.Forms.TabPage tabTes;
-        
-        private System.Windows.Forms.LinkLabel lnkCodDocPro;
-        
-        private BriraRa.controls.InputBox txtDesCodDocPro;
-        
-        private BriraRa.controls.InputBox txtCodDocPro;
-        
-        private System.Windows.Forms.Label labelTesDataCons;
-        
-        private BriraRa.controls.DateTimePicker dtpDataConsTes;
-        
-        private System.Windows.Forms.LinkLabel lnkGiroVisita;
-        
-        private System.Windows.Forms.Label label22;
-        
         /// <summary>
         /// txtTarga starts disabled. It keeps its ShowKeyboardClosed and Validated handlers, so
         /// those only fire once the field is enabled.
         /// </summary>
-        private BriraRa.controls.InputBox txtTarga;
-        
-        private System.Windows.Forms.Label lblDesDoc;
-        
-        private BriraRa.controls.InputBox txtTesSco2;
-        
-        private System.Windows.Forms.LinkLabel lnkCodBudget;
-        
-        private BriraRa.controls.InputBox txtCodBudget;
-        
-        private System.Windows.Forms.LinkLabel lnkCodList;
-        
-        private System.Windows.Forms.LinkLabel lnkCodDest;
-        
-        private System.Windows.Forms.LinkLabel lnkAnaCod;
-        
-        private System.Windows.Forms.LinkLabel lnkCodAge;
-        
-        private BriraRa.controls.InputBox txtCodAge_des;
-        
-        private BriraRa.controls.InputBox txtCodDest_des;
-        
-        private BriraRa.controls.InputBox txtAnaCod_des;
-        
-        private BriraRa.controls.InputBox txtCodList;
-        
-        private BriraRa.controls.InputBox txtCodAge;
-        
-        private BriraRa.controls.InputBox txtTesSco1;
-        
-        private BriraRa.controls.InputBox txtTesScoComm;
-        
-        private System.Windows.Forms.Label label4;
-        
-        private BriraRa.controls.InputBox txtCodDest;
-        
-        private BriraRa.controls.InputBox txtAnaCod;
-        
         /// <summary>
         /// The four blue fields txtTipo, txtAnno, txtSerie and txtNr are read-only here. The
         /// document number is shown on this form but cannot be typed in.
         /// </summary>
-        private BriraRa.controls.InputBox txtNr;
-        
-        private BriraRa.controls.InputBox txtSerie;
-        
-        private BriraRa.controls.InputBox txtAnno;
-        
-        private System.Windows.Forms.Label label5;
-        
-        private BriraRa.controls.InputBox txtTipo;
-        
-        private BriraRa.controls.DateTimePicker dtpData;
-        
-        private System.Windows.Forms.TabPage tabRig;
-        
-        private BriraRa.controls.DataGrid dataGridEx;
-        
-        private System.Windows.Forms.Panel pnlDetail;
-        
-        private System.Windows.Forms.Label label6;
-        
-        private System.Windows.Forms.Label labelCodGCons;
-        
-        private BriraRa.controls.DateTimePicker dtpDataCons;
-        
-        private System.Windows.Forms.LinkLabel lnkIva;
-        
-        private System.Windows.Forms.PictureBox btnZoomArtRiass;
-        
-        private System.Windows.Forms.LinkLabel lnkAnaCodCes;
-        
-        private BriraRa.controls.InputBox txtAnaCodCes;
-        
-        private System.Windows.Forms.LinkLabel lnkQta;
-        
         /// <summary>
         /// chkTastiera uses Click rather than CheckedChanged. Its handler therefore runs only on
         /// user clicks, not when Checked is set in code.
         /// </summary>
-        private System.Windows.Forms.CheckBox chkTastiera;
-        
-        private System.Windows.Forms.Label label19;
-        
-        private System.Windows.Forms.Button cmdLotti;
-        
-        private BriraRa.controls.InputBox txtCodIva;
-        
-        private BriraRa.controls.InputBox txtRigSco5;
-        
-        private BriraRa.controls.InputBox txtRigSco4;
-        
-        private BriraRa.controls.GroupBox groupBox4;
-        
-        private System.Windows.Forms.LinkLabel lnkCodMagContr;
-        
-        private System.Windows.Forms.LinkLabel lnkCodCausContr;
-        
-        private System.Windows.Forms.LinkLabel lnkCodMag;
-        
-        private System.Windows.Forms.LinkLabel lnkCodCaus;
-        
-        private BriraRa.controls.InputBox txtCodCauContr;
-        
-        private BriraRa.controls.InputBox txtCodMagContr;
-        
-        private BriraRa.controls.InputBox txtCodMag;
-        
-        private BriraRa.controls.InputBox txtCodCau;
-        
-        private System.Windows.Forms.Label label2;
-        
-        private System.Windows.Forms.Label label13;
-        
-        private System.Windows.Forms.Label label10;
-        
-        private System.Windows.Forms.Label lblUmMag;
-        
-        private System.Windows.Forms.ComboBox cmbCodUm;
-        
-        private System.Windows.Forms.ComboBox cmbCaus;
-        
         /// <summary>
         /// txtQtaMag has its own Click handler as well as the shared row handlers. It sits beside
         /// cmbCaus and cmbTipoOmag in the same row.
         /// </summary>
-        private BriraRa.controls.InputBox txtQtaMag;
-        
-        private System.Windows.Forms.ComboBox cmbTipoOmag;
-        
-        private BriraRa.controls.InputBox txtImp;
-        
-        private System.Windows.Forms.LinkLabel lnkSconti;
-        
-        private System.Windows.Forms.LinkLabel lnkPrezzo;
-        
-        private System.Windows.Forms.PictureBox btnZoomArtCat;
-        
-        private System.Windows.Forms.PictureBox btnZoomArtFreq;
-        
-        private System.Windows.Forms.PictureBox btnZoomArt;
-        
-        private BriraRa.controls.InputBox txtRigSco3;
-        
-        private BriraRa.controls.InputBox txtRigSco2;
-        
-        private BriraRa.controls.InputBox txtRigSco1;
-        
-        private BriraRa.controls.InputBox txtPrz;
-        
         /// <summary>
         /// txtQta has Click, GotFocus and KeyDown handlers as well as the shared txtRig_Validated.
         /// It is the only row field with a GotFocus handler.
         /// </summary>
-        private BriraRa.controls.InputBox txtQta;
-        
-        private System.Windows.Forms.Label label16;
-        
-        private BriraRa.controls.InputBox txtDesArt;
-        
         /// <summary>
         /// txtCodArt handles LostFocus, KeyDown and Validated. LostFocus and Validated can both run
         /// when the field is left, so whatever runs in each must be able to run twice for one exit.
         /// </summary>
-        private BriraRa.controls.InputBox txtCodArt;
-        
         /// <summary>
         /// btnNewRow, btnSaveRow and btnDelRow all raise btnRow_Click. The handler decides what to
         /// do from the sender, not from the position of the button.
         /// </summary>
-        private System.Windows.Forms.Panel pnlCmdRow;
-        
-        private System.Windows.Forms.Button buttonStorico;
-        
-        private System.Windows.Forms.Button btnZoomRiord;
-        
-        private System.Windows.Forms.Button buttonNota;
-        
-        private System.Windows.Forms.PictureBox btnDelRow;
-        
-        private System.Windows.Forms.PictureBox btnSaveRow;
-        
-        private System.Windows.Forms.PictureBox btnNewRow;
-        
-        private System.Windows.Forms.Label lblRiga;
-        
-        private System.Windows.Forms.TabPage tabFoot;
-        
-        private BriraRa.controls.InputBox txtScoPag;
-        
         /// <summary>
         /// txtTotColli is on the footer tab but uses the header handlers, like the other footer
         /// inputs.
         /// </summary>
-        private BriraRa.controls.InputBox txtTotColli;
-        
-        private System.Windows.Forms.Label label71;
-        
-        private System.Windows.Forms.CheckBox chkNoFat;
-        
-        private BriraRa.controls.GroupBox groupBoxStampe;
-        
-        private System.Windows.Forms.CheckBox chkInvEmAge;
-        
-        private System.Windows.Forms.CheckBox chkFlgInvioStampa;
-        
-        private System.Windows.Forms.CheckBox chkFlgInvioEmail;
-        
-        private System.Windows.Forms.CheckBox chkFlgInvioFax;
-        
-        private System.Windows.Forms.LinkLabel lnkCodPorto;
-        
-        private BriraRa.controls.InputBox txtCodPorto_des;
-        
-        private BriraRa.controls.InputBox txtCodPorto;
-        
-        private System.Windows.Forms.LinkLabel lnkCodVett;
-        
-        private BriraRa.controls.InputBox txtCodVett_des;
-        
-        private BriraRa.controls.InputBox txtCodVett;
-        
-        private System.Windows.Forms.Label label3;
-        
-        private System.Windows.Forms.ComboBox cmbCodSped;
-        
-        private System.Windows.Forms.LinkLabel lnkCodCauTra;
-        
-        private BriraRa.controls.InputBox txtCodCauTra_des;
-        
-        private BriraRa.controls.InputBox txtCodCauTra;
-        
-        private System.Windows.Forms.LinkLabel lnkCodPag;
-        
-        private BriraRa.controls.InputBox txtCodPag_des;
-        
-        private BriraRa.controls.InputBox txtCodPag;
-        
-        private System.Windows.Forms.TabPage tabTot;
-        
-        private BriraRa.controls.GroupBox groupBoxBudget;
-        
-        private BriraRa.controls.InputBox txtBudget;
-        
-        private BriraRa.controls.InputBox txtResiduo;
-        
-        private System.Windows.Forms.Label label14;
-        
-        private System.Windows.Forms.Label label15;
-        
-        private BriraRa.controls.GroupBox groupBoxResoMese;
-        
-        private BriraRa.controls.InputBox txtResoUsato;
-        
-        private BriraRa.controls.InputBox txtResoDoc;
-        
-        private BriraRa.controls.InputBox txtResoMaxAmm;
-        
-        private System.Windows.Forms.Label label20;
-        
-        private System.Windows.Forms.Label label18;
-        
-        private System.Windows.Forms.Label label17;
-        
-        private BriraRa.controls.GroupBox groupBoxOmaggi;
-        
         /// <summary>
         /// txtTotOmag is read-only, but txtImpOmag beside it is editable. txtImpOmag reports
         /// through the header handlers, even though it sits on the totals tab.
         /// </summary>
-        private BriraRa.controls.InputBox txtTotOmag;
-        
-        private BriraRa.controls.InputBox txtImpOmag;
-        
-        private System.Windows.Forms.Label label12;
-        
-        private System.Windows.Forms.Label label11;
-        
-        private BriraRa.controls.GroupBox groupBoxTotali;
-        
-        private BriraRa.controls.InputBox txtTotDoc;
-        
-        private System.Windows.Forms.Label label9;
-        
-        private BriraRa.controls.InputBox txtTotIva;
-        
-        private System.Windows.Forms.Label label8;
-        
-        private BriraRa.controls.InputBox txtTotImp;
-        
-        private System.Windows.Forms.Label label7;
-        
-        private System.Windows.Forms.TabPage tabPag;
-        
-        private System.Windows.Forms.Label label1;
-        
-        private BriraRa.controls.InputBox txtAbiCab_des;
-        
-        private BriraRa.controls.GroupBox groupBox5;
-        
-        private System.Windows.Forms.Label label31;
-        
-        private BriraRa.controls.InputBox txtTotSosp;
-        
-        private System.Windows.Forms.Button cmdSaldaSospesi;
-        
-        private System.Windows.Forms.Label label29;
-        
-        private BriraRa.controls.InputBox txtTotDdtSosp;
-        
         /// <summary>
         /// txtImpPagSosp and txtImpPag are the only editable amounts on the payments tab. Both
         /// report through txtTes_Validated. The other totals on that tab are read-only.
         /// </summary>
-        private BriraRa.controls.InputBox txtImpPagSosp;
-        
-        private System.Windows.Forms.Label label30;
-        
-        private System.Windows.Forms.Button cmdSaldaDoc;
-        
-        private System.Windows.Forms.Label label24;
-        
-        private System.Windows.Forms.LinkLabel lnkImpPagIns;
-        
-        private System.Windows.Forms.LinkLabel lnkImpPagFat;
-        
-        private System.Windows.Forms.Label label27;
-        
-        private BriraRa.controls.InputBox txtTotPag;
-        
-        private BriraRa.controls.InputBox txtImpPagIns;
-        
-        private BriraRa.controls.InputBox txtImpPagFat;
-        
-        private BriraRa.controls.InputBox txtTotIns;
-        
-        private System.Windows.Forms.Label label26;
-        
-        private BriraRa.controls.InputBox txtTotFat;
-        
-        private BriraRa.controls.InputBox txtTotDocDaPag;
-        
-        private System.Windows.Forms.Label label25;
-        
-        private BriraRa.controls.InputBox txtImpPag;
-        
-        private System.Windows.Forms.Label label23;
-        
-        private System.Windows.Forms.TabPage tabNote;
-        
-        private System.Windows.Forms.LinkLabel lnkNote;
-        
-        private System.Windows.Forms.LinkLabel lnkFirma;
-        
-        private BriraRa.controls.InputBox txtTesNote;
-        
         /// <summary>
         /// toolBar1_ButtonClick handles every button. The Buttons collection also holds four
         /// separators (toolBarButton1 to 4), so a button's index in the collection does not equal
         /// its visible position among the real buttons.
         /// </summary>
-        private System.Windows.Forms.ToolBar toolBar1;
-        
-        private System.Windows.Forms.ToolBarButton btnSave;
-        
-        private System.Windows.Forms.ToolBarButton toolBarButton1;
-        
-        private System.Windows.Forms.ToolBarButton toolBarButton2;
-        
-        private System.Windows.Forms.ToolBarButton btnCanc;
-        
-        private System.Windows.Forms.ToolBarButton toolBarButton4;
-        
-        private System.Windows.Forms.ToolBarButton btnDel;
-        
-        private System.Windows.Forms.ToolBarButton toolBarButton3;
-        
-        private System.Windows.Forms.ToolBarButton btnGrid;
-        
-        private System.Windows.Forms.ToolBarButton btnDetail;
-        
-        private System.Windows.Forms.ToolBarButton btnShrink;
-        
-        private System.Windows.Forms.ToolBarButton btnZoomPlus;
-        
-        private System.Windows.Forms.ToolBarButton btnZoomMin;
-        
-        private System.Windows.Forms.ToolBarButton btnSetting;
-        
-        private BriraRa.controls.InputBox inputBox2;
-        
-        private BriraRa.controls.InputBox inputBox1;
-        
         /// <summary>
         /// Builds the whole form. Each layout container is suspended before its children are added
         /// and resumed at the end, so positions are computed once. dataGridEx is wrapped in

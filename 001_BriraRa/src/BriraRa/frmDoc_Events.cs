@@ -9,9 +9,6 @@ using Control   = System.Windows.Forms.Control;
 
 using LorleTec.Core;
 using LorleTec.Core.Config;
-using LorleTec.Core.Mobile;
-using LorleTec.Core.Mobile.CE;
-using LorleTec.Core.Mobile.CE.UI;
 
 namespace BriraRa
 {

@@ -4,8 +4,6 @@ using System.Data.Common;
 using System.Windows.Forms;
 using System.IO;
 using LorleTec.Core;
-using LorleTec.WinMobile;
-using LorleTec.Core.Config.Database;
 
 namespace BriraRa
 {

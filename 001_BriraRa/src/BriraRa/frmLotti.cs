@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using LorleTec.Core.Exceptions;
 using LorleTec.Core.Config;
 using LorleTec.Core;
 

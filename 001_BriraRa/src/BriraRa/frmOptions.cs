@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using BriraRa.Shared;
-using LorleTec.Core.Data.ADO;
 using LorleTec.Core.Config;
 
 namespace BriraRa

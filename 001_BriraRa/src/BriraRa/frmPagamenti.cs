@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using LorleTec.Core;
 using BriraRa.controls;
 using LorleTec.Core.Config;
-using VOne.Sync.Core;
 
 namespace BriraRa
 {

@@ -1,14 +1,9 @@
 using System;
-using VOne.Sync.CE.Subscriber;
 using System.Windows.Forms;
 using LorleTec.Core;
-using LorleTec.Syncronization;
 using LorleTec.Core.Config;
 using System.Collections;
 using System.Data;
-using VOne.Sync.CE.Common;
-using VOne.Sync.CE.One;
-using VOne.Sync.CE.SQLite.Subscriber;
 
 namespace BriraRa
 {

@@ -8,7 +8,6 @@ using System.IO;
 
 using One.Core;
 using LorleTec.Core.Config;
-using BriraRa.DH.Ws;
 using BriraRa.Sync;
 
 

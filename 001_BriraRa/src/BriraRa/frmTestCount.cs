@@ -4,11 +4,7 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Data.Common;
 
-using LorleTec.SyncCE.Common;
-using LorleTec.SyncCE.One;
 
-using LorleTec.Core.Action;
-using LorleTec.Core.Action.Network;
 
 using LorleTec.Core;
 

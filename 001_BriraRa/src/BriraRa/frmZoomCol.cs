@@ -3,8 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using BriraRa.Shared;
-using LorleTec.Core.Data.ADO;
 
 namespace BriraRa
 {

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using BriraRa;
 using BriraRa.controls;
-using VOne.DBTypes;
-using VOne.Sync.CE.One;
 
 namespace BriraRa
 {

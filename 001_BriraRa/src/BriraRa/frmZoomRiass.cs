@@ -5,9 +5,6 @@ using System.Drawing;
 using System.Data.Common;
 using System.Windows.Forms;
 
-using BriraRa.Reports;
-using BriraRa.Shared;
-using LorleTec.SQLite;
 
 using LorleTec.Core;
 using LorleTec.Core.Config;

@@ -187,7 +187,7 @@ namespace LorleTec.Core.Math
 					string op = i + 1 < expression.Length ? expression.Substring(i, 2) : "";
 					if (op != "<=" && op != ">=" && op != "<>" && op != "!=" && op != "==" && op != "&&" && op != "||")
 						op = c.ToString();
-					if ("+-*/%^=<>!".IndexOf(op[0]) < 0)
+					if (op.Length == 1 && "+-*/%^=<>!".IndexOf(c) < 0)
 					{
 						parseError = String.Format("Unexpected character '{0}' at {1}", c, i);
 						break;
@@ -196,7 +196,7 @@ namespace LorleTec.Core.Math
 					if (expectOperand && (op == "-" || op == "+" || op == "!"))
 						s.m_type = Type.UnaryOperator;
 					else if (expectOperand || op == "!")
-						parseError = String.Format("Missing operand before '{0}' at {1}", op, i);
+						parseError = String.Format("Unexpected '{0}' at {1}", op, i);
 					else
 						s.m_type = Type.Operator;
 					expectOperand = true;
