@@ -4,6 +4,7 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using static BriraRa.OneData;
 using BriraRa.Extensions;
 
 /// <summary>

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
 using LorleTec.Core;
+using static BriraRa.Zoom;
 
 namespace BriraRa {
     /// <summary>

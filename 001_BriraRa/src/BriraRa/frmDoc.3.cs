@@ -5,6 +5,7 @@ using System.ComponentModel;
 using BriraRa.controls;
 using LorleTec.Core.Data;
 using LorleTec.Core.Config;
+using static LorleTec.Core.Utils.Barcode;
 using VO1Converter = LorleTec.Core.Conversions;
 
 namespace BriraRa

@@ -3,6 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using static BriraRa.Shared;
 
 namespace BriraRa
 {

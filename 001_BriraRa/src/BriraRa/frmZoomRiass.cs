@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Windows.Forms;
 
 
+using static BriraRa.Shared;
 using LorleTec.Core;
 using LorleTec.Core.Config;
 

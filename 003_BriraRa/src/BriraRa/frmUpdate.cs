@@ -5,7 +5,7 @@ using System.Collections;
 using LorleTec.Nano;
 using LorleTec.Nano.Network;
 
-using Shared = LorleTec.WMBusiness.Shared;
+using Shared = BriraRa.Shared;
 
 using BriraRa.util;
 

@@ -573,7 +573,7 @@ namespace LorleTec.Core
 
         #region Conversioni in stringhe SQL
 
-        public static string ToSql(object data)
+        public static string ToSql(this object data)
         {
             return ToSql(data, "''", true);
         }
@@ -661,7 +661,7 @@ namespace LorleTec.Core
             }
         }
 
-        public static string ToSql(string data)
+        public static string ToSql(this string data)
         {
             if (data == null)
                 return SqlLiterals.SQL_NULL;
@@ -691,7 +691,7 @@ namespace LorleTec.Core
             return SqlLiterals.SQL_DATETIME_DELIMITER + data.ToString(SqlLiterals.SQL_DATETIME_FORMAT, DateTimeFormatInfo.InvariantInfo) + SqlLiterals.SQL_DATETIME_DELIMITER;
         }
 
-        public static string ToSql(Int32 data)
+        public static string ToSql(this Int32 data)
         {
             return data.ToString();
         }
@@ -1122,7 +1122,7 @@ namespace LorleTec.Core
             return ToDate(dr, colname, SqlLiterals.SqlDateMin);
         }
 
-        public static string ToString(DataRow dr, string colname)
+        public static string ToString(this DataRow dr, string colname)
         {
             try
             {
