@@ -4,8 +4,6 @@ namespace BriraRa
 	using System.Data;
 	using System.Data.Common;
 	using LorleTec.Core;
-	using LorleTec.Design.Reporting.SQLite;
-	using VOne.ReportEngine.Backend.CE.SQLite;
 	using SqlCommand = System.Data.SQLite.SQLiteCommand;
 	using SqlConnection = System.Data.SQLite.SQLiteConnection;
   using System.Windows.Forms;
@@ -140,9 +138,9 @@ namespace BriraRa
                 WHERE " + where + " ORDER BY Scaden.Num, Scaden.Ins, Scaden.Rata";
 
       // The placeholder puts a numeric RataTotPag column of value 0 into the filled table, so the
-      // loop below can assign decimals to it. SQL Server needs an explicit money type; SQLite gets
+      // loop below can assign decimals to it. SQL CE needs an explicit money type; SQLite gets
       // 0 through round.
-      if (Shared.DataProvider.EngineType == DataEngineType.SqlServer)
+      if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
       {
         sql = sql.Replace("<RataTotPag>", "convert(money,0) as RataTotPag");
       }

@@ -435,6 +435,10 @@ namespace BriraRa
                         printerEngine.CrLf();
                         AvanzaPag();
                     }
+                    else
+                    {
+                        Console.Error.WriteLine(data);
+                    }
                 }
                 catch (Exception ex)
                 {

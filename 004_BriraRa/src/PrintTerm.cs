@@ -241,7 +241,7 @@ namespace BriraRa
                             // StartDoc, so only the outer finally runs.
                             throw new NotSupportedException("Stampa su file non supportata");
                         default:
-                            printerEngine.SetupPrinter("ZEBRA", "FILE", "19200");
+                            printerEngine.SetupPrinter("ZEBRA", "COM" + PrintPort.ToString(), "19200");
                             printerEngine.SetupPaperCustom(Mobile.Report.Drivers.PaperOrientation.Portrait, 100, 500);
                             break;
                     }
@@ -539,7 +539,7 @@ namespace BriraRa
                         case 999:
                             throw new NotSupportedException("Stampa su file non supportata");
                         default:
-                            printerEngine.SetupPrinter("ZEBRA", "FILE", "19200");
+                            printerEngine.SetupPrinter("ZEBRA", "COM" + PrintPort.ToString(), "19200");
                             printerEngine.SetupPaperCustom(Mobile.Report.Drivers.PaperOrientation.Portrait, 100, 500);
                             break;
                     }
@@ -934,10 +934,10 @@ namespace BriraRa
             string pIva = Conversions.ToString(DataUtils.MasterTableRow(ds, "Anag"), "ParIva").Trim();
             string cFis = Conversions.ToString(DataUtils.MasterTableRow(ds, "Anag"), "CodFis").Trim();
             string pIvaCFis = "";
-            // Conversions.ToInt turns an all-zero VAT number (such as "00000000000") into 0, and
+            // Conversions.ToLong turns an all-zero VAT number (such as "00000000000") into 0, and
             // such a number is treated as missing. The tax code is printed in its place. The VAT
             // number is printed whenever it is non-zero.
-            if( pIva == "" || Conversions.ToInt(pIva) == 0 )
+            if( pIva == "" || Conversions.ToLong(pIva) == 0 )
             {
                 pIvaCFis = "C.FIS.  " + cFis;
             }

@@ -874,13 +874,8 @@ namespace BriraRa
 		{
 			get
 			{
-				string executablePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-				// CodeBase on the device can start with file:\, which is stripped to leave a plain
-				// directory.
-				if (executablePath.StartsWith("file:\\"))
-				{
-					executablePath = executablePath.Substring("file:\\".Length);
-				}
+				// CodeBase is a file: URI; its local path is a plain file name on the device and here.
+				string executablePath = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 				return executablePath;
 			}
 		}

@@ -102,13 +102,13 @@ namespace BriraRa
         private static void GetProfileParams(string seltipo, bool selCes, out ProfileGrid profgrid, out string sql)
         {
             profgrid = new ProfileGrid(Anag.PROCID);
-            profgrid.AddField("Cod", "Codice", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Ind", "Indirizzo", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Cap", "Cap", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Citta", "Città", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Prov", "Prov.", ProfileGrid.FieldOptions.AlwaysVisible)                    
-                    .AddField("SiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.AlwaysVisible)
+            profgrid.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible)
+                    .AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Ind", "Indirizzo", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Cap", "Cap", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Citta", "Città", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Prov", "Prov.", ProfileGrid.FieldOptions.Visible)                    
+                    .AddField("SiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.Visible)
                     .AddField("Tipo", "Tipo")
                     .AddField("CodFis", "Cod. Fiscale")
                     .AddField("ParIva", "Part. IVA")
@@ -216,7 +216,7 @@ namespace BriraRa
             startfields        += " coalesce(b.SiglaRic, a.SiglaRic) as dSiglaRic,";
             // The two engines format times differently; both branches must produce the same
             // aliases, Lun to Dom, as "HH:mm".
-            if (Shared.DataProvider.EngineType == LorleTec.Sync.SharedSyncCE.DbEngineType.SqlCE)
+            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
             {
                 // Style 108 gives "hh:mi:ss"; nchar(5) keeps the hours and minutes only.
                 startfields += " convert(nchar(5),RecurLun,108) as Lun,";
@@ -253,21 +253,21 @@ namespace BriraRa
             ProfileGrid  profgrid = new ProfileGrid(Anag.PROCID_GIRO);
             profgrid.AddField("Az")
                     .AddField("dAnaTipo", "Tipo C/F")
-                    .AddField("dAnaCod", "Cod. C/F", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("dCod", "Cod. dest.", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("dRagSoc", "Rag. sociale", ProfileGrid.FieldOptions.AlwaysVisible)
+                    .AddField("dAnaCod", "Cod. C/F", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dCod", "Cod. dest.", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dRagSoc", "Rag. sociale", ProfileGrid.FieldOptions.Visible)
                     .AddField("RagSocCli", "Rag. sociale C/F")
                     .AddField("RagSocDest", "Rag. sociale dest.")
-                    .AddField("dInd", "Indirizzo", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("dCap", "CAP", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("dCitta", "Città", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("dProv", "Prov.", ProfileGrid.FieldOptions.AlwaysVisible)
+                    .AddField("dInd", "Indirizzo", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dCap", "CAP", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dCitta", "Città", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dProv", "Prov.", ProfileGrid.FieldOptions.Visible)
                     .AddField("CodFis", "Cod. fiscale")
                     .AddField("ParIva", "P.IVA")
                     .AddField("CodAgeCli", "Agente C/F")
                     .AddField("CodAgeDest", "Agente dest.")
-                    .AddField("SiglaRicCli", "Nome commerciale C/F", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("dSiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.AlwaysVisible)
+                    .AddField("SiglaRicCli", "Nome commerciale C/F", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dSiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.Visible)
                     .AddField("Lun")
                     .AddField("Mar")
                     .AddField("Mer")
@@ -324,14 +324,14 @@ namespace BriraRa
 
             ProfileGrid  profgrid = new ProfileGrid(Anag.PROCID_CES);
             profgrid.AddField("Tipo", "Tipo C/F")
-                    .AddField("Cod", "Cod. C/F", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Ind", "Indirizzo", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Cap", "CAP", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Citta", "Città", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("Prov", "Prov.", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("CodFis", "Cod. fiscale", ProfileGrid.FieldOptions.AlwaysVisible)
-                    .AddField("ParIva", "P.IVA", ProfileGrid.FieldOptions.AlwaysVisible)
+                    .AddField("Cod", "Cod. C/F", ProfileGrid.FieldOptions.Visible)
+                    .AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Ind", "Indirizzo", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Cap", "CAP", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Citta", "Città", ProfileGrid.FieldOptions.Visible)
+                    .AddField("Prov", "Prov.", ProfileGrid.FieldOptions.Visible)
+                    .AddField("CodFis", "Cod. fiscale", ProfileGrid.FieldOptions.Visible)
+                    .AddField("ParIva", "P.IVA", ProfileGrid.FieldOptions.Visible)
                     .AddField("Abi", "ABI")
                     .AddField("Cab", "CAB")
                     .AddField("MobAbiDes", "Des. ABI")
@@ -360,7 +360,7 @@ namespace BriraRa
                     .AddField("CodDocTipo", "Tipo doc. pred.")
                     .AddField("PercValReso", "% Val. reso")
                     .AddField("Starec", "Stato rec.")
-                    .AddField("SiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.AlwaysVisible);
+                    .AddField("SiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.Visible);
             profgrid.DefaultSearchField = "RagSoc";
             profgrid.SortField = "RagSoc";
             // This list holds only one article's assignees, so it is filled as soon as it opens,

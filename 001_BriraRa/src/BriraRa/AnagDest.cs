@@ -57,12 +57,12 @@ namespace BriraRa
         public static string Zoom(string anatipo, int anacod)
         {
             ProfileGrid grid = new ProfileGrid("AnagDest");
-            grid.AddField(nameof(Cod), "Cod. dest.", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.FilterField)
-                .AddField(nameof(RagSoc), "Ragione sociale", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.FilterField)
-                .AddField(nameof(Ind), "Indirizzo", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.FilterField)
-                .AddField(nameof(Cap), "CAP", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.FilterField)
-                .AddField(nameof(Citta), "Città", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.FilterField)
-                .AddField(nameof(Prov), "Prov.", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.FilterField)
+            grid.AddField(nameof(Cod), "Cod. dest.", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.SearchField)
+                .AddField(nameof(RagSoc), "Ragione sociale", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.SearchField)
+                .AddField(nameof(Ind), "Indirizzo", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.SearchField)
+                .AddField(nameof(Cap), "CAP", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.SearchField)
+                .AddField(nameof(Citta), "Città", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.SearchField)
+                .AddField(nameof(Prov), "Prov.", ProfileGrid.FieldOptions.SearchField | ProfileGrid.FieldOptions.SearchField)
                 .AddField("SiglaRic", "Nome commerciale", ProfileGrid.FieldOptions.SearchField)
                 .AddField(nameof(AnaTipo), "Tipo C/F")
                 .AddField(nameof(AnaCod), "Cod. C/F")

@@ -46,11 +46,11 @@ namespace BriraRa
         public static string Zoom(int codMag, string codArt)
         {
             ProfileGrid gridDesign = new ProfileGrid("ArticoliLotti");
-            gridDesign.AddField("Cod", "Lotto", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.RightAligned)
-                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.RightAligned)
+            gridDesign.AddField("Cod", "Lotto", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Visible)
+                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Visible)
                 .AddField("DataPrep", "Data Prep.", ProfileGrid.FieldOptions.Visible)
                 .AddField("DataScad", "Data Scad.", ProfileGrid.FieldOptions.Visible)
-                .AddField("CodAlt", "Cod. Alternativo", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.RightAligned)
+                .AddField("CodAlt", "Cod. Alternativo", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Visible)
                 .AddField("Esis", "Esis");
             gridDesign.DefaultSearchField = "Cod";
             gridDesign.SortField = "Cod";

@@ -39,7 +39,7 @@ namespace BriraRa
 
             string sql2 = "";
 
-            if (Shared.DataProvider.EngineType == LorleTec.Core.DataProviders.ProviderEngine.SqlCE)
+            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
             {
                 sql2 = "'' AS Sel, a.Cod, a.Des, a.DesAna, a.CodUm, CONVERT(numeric(18," + dec.ToString() + "), 0) AS Qta, CONVERT(numeric(18," + dec.ToString() + "), QtaConf) AS QtaConf,";
                 sql2 += " a.CodIva, a.CodGMerc, a.CodSGMerc, a.CodRagr1, a.CodClsSco, a.Esaur, a.GesLotti, a.GesKit, a.GesMatr, CONVERT(numeric(18," + dec.ToString() + "), COALESCE(p.Esis, 0) + COALESCE(t.Esis, 0)) AS EsisTot, a.CodGMerc, a.CodSGMerc, a.Starec,";
@@ -76,7 +76,7 @@ namespace BriraRa
 
 
             string sql2_2 = "";
-            if (Shared.DataProvider.EngineType == LorleTec.Core.DataProviders.ProviderEngine.SqlCE)
+            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
             {
                 // These columns must match the first query by name so both result sets fit the
                 // same grid; Escl is cast to bit here to match the bit column on SqlCE.
@@ -100,15 +100,15 @@ namespace BriraRa
             ProfileGrid zf = new ProfileGrid("ArticoliRiass");
 
             //Elenco campi
-            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("a.Cod", "Codice", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.SearchOnly)
+            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.SearchField)
+                .AddField("a.Cod", "Codice", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.SearchField)
+                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.SearchField)
                 .AddField("Qta", "Q.tà", ProfileGrid.FieldOptions.All)
-                .AddField("QtaConf", "Q.tà conf.", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("FlagCes", "Cess.", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("RagsocCes", "Cessionario", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("TipoRiass", "Tipo riass.", ProfileGrid.FieldOptions.SearchOnly)
+                .AddField("QtaConf", "Q.tà conf.", ProfileGrid.FieldOptions.SearchField)
+                .AddField("FlagCes", "Cess.", ProfileGrid.FieldOptions.SearchField)
+                .AddField("RagsocCes", "Cessionario", ProfileGrid.FieldOptions.SearchField)
+                .AddField("TipoRiass", "Tipo riass.", ProfileGrid.FieldOptions.SearchField)
                 .AddField("DesAna", "Des. analitica")
                 .AddField("AnaCodGrp", "Gruppo")
                 .AddField("TipoRiass", "Tipo riass.")

@@ -22,7 +22,7 @@ namespace BriraRa
 
             // Sel and Qta come from the table that matches the reorder mode: v for sold quantity,
             // s for minimum stock. With no mode set, nothing is preselected and Qta is 0.
-            if (Shared.DataProvider.EngineType == LorleTec.Core.DataProviders.ProviderEngine.SqlCE)
+            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
             {
                 //impostazioni in linea
                 if (tipoRiord == OptionGlobal.OpzRiordTipo.Venduto)
@@ -62,15 +62,15 @@ namespace BriraRa
             ProfileGrid zf = new ProfileGrid("ProgVen");
 
             //Elenco campi
-            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Cod", "Codice", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.SearchOnly)
+            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Cod", "Codice", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.SearchField)
+                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.SearchField)
                 .AddField("Qta", "Q.tà", ProfileGrid.FieldOptions.All)
-                .AddField("QtaScoMin", "Q.tà scorta min.", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("QtaVen", "Q.tà venduta", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("EsisMag", "Esistenza", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Esaur", "In esaur.", ProfileGrid.FieldOptions.SearchOnly)
+                .AddField("QtaScoMin", "Q.tà scorta min.", ProfileGrid.FieldOptions.SearchField)
+                .AddField("QtaVen", "Q.tà venduta", ProfileGrid.FieldOptions.SearchField)
+                .AddField("EsisMag", "Esistenza", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Esaur", "In esaur.", ProfileGrid.FieldOptions.SearchField)
                 .AddField("DesAna", "Des. analitica")
                 .AddField("ArtEsisDisp", "Disponibiltà")
                 .AddField("QtaConf", "Q.tà conf.")

@@ -24,10 +24,10 @@ namespace BriraRa
 		public static string Zoom()
 		{
 			ProfileGrid p = new ProfileGrid("CatalTes");
-			p.AddField("Cod", "Codice", ProfileGrid.FieldOptions.AllMandatory)
-				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.AllMandatory)
-				.AddField("DaData", "Da data", ProfileGrid.FieldOptions.AllMandatory)
-				.AddField("AData", "A data", ProfileGrid.FieldOptions.AllMandatory)
+			p.AddField("Cod", "Codice", ProfileGrid.FieldOptions.All)
+				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.All)
+				.AddField("DaData", "Da data", ProfileGrid.FieldOptions.All)
+				.AddField("AData", "A data", ProfileGrid.FieldOptions.All)
 				.AddField("Starec", "Stato rec.");
 
 			// Free-text search and sort both act on the description, so users look catalogues up
@@ -72,21 +72,21 @@ namespace BriraRa
             string typeConvert = "numeric(18," + decQta.ToString() + ")";
 
             ProfileGrid p = new ProfileGrid("CatalRig");
-			p.AddField("Sel", "Sel", ProfileGrid.FieldOptions.AllMandatory)
+			p.AddField("Sel", "Sel", ProfileGrid.FieldOptions.All)
 				.AddField("Cod", "Codice")
 				.AddField("Pag", "Pagina")
-				.AddField("CodArt", "Articolo", ProfileGrid.FieldOptions.AllMandatory)
-				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.AllMandatory)
+				.AddField("CodArt", "Articolo", ProfileGrid.FieldOptions.All)
+				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.All)
 				.AddField("DesAna", "Des. analitica")
-				.AddField("CodUm", "UM", ProfileGrid.FieldOptions.AllMandatory)
+				.AddField("CodUm", "UM", ProfileGrid.FieldOptions.All)
                 .AddField("Qta", "Q.tà", ProfileGrid.FieldOptions.All)
-				.AddField("QtaConf", "Q.tà conf.", ProfileGrid.FieldOptions.AllMandatory)
+				.AddField("QtaConf", "Q.tà conf.", ProfileGrid.FieldOptions.All)
 				.AddField("CodIva", "Iva")
 				.AddField("CodGMerc", "Gruppo merc.")
 				.AddField("CodSGMerc", "Sottog. merc.")
 				.AddField("CodRagr1", "Raggr. 1")
 				.AddField("CodClsSco", "Classe sco")
-				.AddField("Esaur", "Esaur.", ProfileGrid.FieldOptions.AllMandatory)
+				.AddField("Esaur", "Esaur.", ProfileGrid.FieldOptions.All)
 				.AddField("Starec", "Stato rec.");
 			// Checkbox mode relies on the empty Sel column in the select list.
 			p.CheckBox = true;
@@ -94,7 +94,7 @@ namespace BriraRa
             string sql = string.Empty;
             // SQL Server CE and SQLite need different syntax for the same rounding: CONVERT to a
             // numeric type on one, round() on the other.
-            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlServerCE)
+            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
             {
                 sql = "'' AS Sel, c.Cod, c.Pag, c.CodArt, a.Des, a.DesAna, a.CodUm, CONVERT(" + typeConvert + ", c.Qta) AS Qta, " + 
                     "CONVERT(" + typeConvert + ", a.QtaConf) AS QtaConf, a.CodIva, a.CodGMerc, a.CodSGMerc, a.CodRagr1, a.CodClsSco, a.Esaur, c.Starec";

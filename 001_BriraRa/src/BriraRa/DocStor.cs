@@ -27,7 +27,7 @@ namespace BriraRa
 
             // SqlCE has no round with this use, so it casts to numeric(18,dec); the other engine
             // uses round(Qta, dec). Both branches must give the same column aliases.
-            if (Shared.DataProvider.EngineType == LorleTec.Core.DataProviders.ProviderEngine.SqlCE)
+            if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
                 sql2 += " CodArt, DesArt, CodUm, CONVERT(numeric(18," + dec.ToString() + "), Qta) AS Qta, TipoOmag, Prz, DocStor.Sco1, DocStor.Sco2, ";
             else
                 sql2 += " CodArt, DesArt, CodUm, round(Qta, " + dec.ToString() + ") AS Qta, TipoOmag, Prz, DocStor.Sco1, DocStor.Sco2, ";
@@ -43,26 +43,26 @@ namespace BriraRa
             sql += " WHERE DocStor.Az = " + Conversions.ToSql(Shared.AZIENDA);
 
             ProfileGrid zf = new ProfileGrid("DocStor");          
-            zf.AddField("Tipo", "Tipo", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Anno", "Anno", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Serie", "Serie", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Nr", "Nr", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Riga", "Riga", ProfileGrid.FieldOptions.SearchOnly)
+            zf.AddField("Tipo", "Tipo", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Anno", "Anno", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Serie", "Serie", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Nr", "Nr", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Riga", "Riga", ProfileGrid.FieldOptions.SearchField)
                 .AddField("Starec", "Stato rec.")
                 .AddField("AnaTipo", "Tipo C/F")
-                .AddField("AnaCod", "Cod C/F", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("Data", "Data", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("CodAge", "Agente", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("CodDest", "Destinaz.", ProfileGrid.FieldOptions.SearchOnly)
+                .AddField("AnaCod", "Cod C/F", ProfileGrid.FieldOptions.SearchField)
+                .AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.SearchField)
+                .AddField("Data", "Data", ProfileGrid.FieldOptions.SearchField)
+                .AddField("CodAge", "Agente", ProfileGrid.FieldOptions.SearchField)
+                .AddField("CodDest", "Destinaz.", ProfileGrid.FieldOptions.SearchField)
                 .AddField("TesSco1", "T. Sco% 1", ProfileGrid.FieldOptions.Visible)
                 .AddField("TesSco2", "T. Sco% 2", ProfileGrid.FieldOptions.Visible)
                 .AddField("TesScoC", "Sco% Comm.", ProfileGrid.FieldOptions.Visible)
                 .AddField("TotImp", "Tot. Impon.", ProfileGrid.FieldOptions.Visible)
                 .AddField("TotIva", "Tot. Iva")
                 .AddField("Totale", "Totale")
-                .AddField("CodArt", "Articolo", ProfileGrid.FieldOptions.SearchOnly)
-                .AddField("DesArt", "Descrizione", ProfileGrid.FieldOptions.SearchOnly)
+                .AddField("CodArt", "Articolo", ProfileGrid.FieldOptions.SearchField)
+                .AddField("DesArt", "Descrizione", ProfileGrid.FieldOptions.SearchField)
                 .AddField("CodUm", "UM", ProfileGrid.FieldOptions.Visible)
                 .AddField("Qta", "Q.tà", ProfileGrid.FieldOptions.Visible)
                 .AddField("TipoOmag", "Tipo omag.")

@@ -189,7 +189,7 @@ namespace BriraRa
             }
 
             ProfileGrid pg = new ProfileGrid("DocTes");
-            pg.AddField("TipoDoc", "Tipo", ProfileGrid.FieldOptions.Default).AddField("Anno", "Anno", ProfileGrid.FieldOptions.Default).AddField("Serie", "Serie", ProfileGrid.FieldOptions.Default).AddField("Nr", "Nr", ProfileGrid.FieldOptions.Default).AddField("DocTipo", "Doc. tipo").AddField("AnaTipo", "Tipo C/F").AddField("AnaCod", "Cod. C/F", ProfileGrid.FieldOptions.Default).AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.Default).AddField("Data", "Data", ProfileGrid.FieldOptions.Default).AddField("Sco1", "Sco% 1").AddField("Sco2", "Sco% 2").AddField("ScoComm", "Sco% Comm.").AddField("ScoPag", "Sco% Pag.").AddField("CodBudget", "Budget").AddField("ImpOmag", "Tot. imp. omag").AddField("ImpPag", "Tot. pag.").AddField("DataPag", "Data pag.").AddField("TotReso", "Tot. reso", ProfileGrid.FieldOptions.Default).AddField("TotOmag", "Tot. omag.", ProfileGrid.FieldOptions.Default).AddField("TotImp", "Tot. impon.", ProfileGrid.FieldOptions.Default).AddField("TotIva", "Tot. Iva", ProfileGrid.FieldOptions.Default).AddField("Totale", "Totale", ProfileGrid.FieldOptions.Default).AddField("TotMarOp", "Tot. mar. op.", ProfileGrid.FieldOptions.Default).AddField("Abi", "ABI").AddField("Cab", "CAB").AddField("AbiDes", "Des. ABI").AddField("CabDes", "Des. CAB").AddField("CodPag", "Pagam.").AddField("CodPorto", "Porto").AddField("CodVett", "Vettore").AddField("CodDest", "Destin.").AddField("CodAge", "Agente").AddField("CodList", "Listino").AddField("CodSped", "Spediz.").AddField("CodCauTra", "Caus. trasp.").AddField("Targa", "Targa").AddField("DataCons", "Data cons.").AddField("Note", "Note").AddField("FlgInvio", "Tipo invio").AddField("InvEmAge", "Email ag.").AddField("NoFat", "Non fatt.").AddField("Evas", "Evas").AddField("StaDoc", "Stato doc.").AddField("Starec", "Stato rec.");
+            pg.AddField("TipoDoc", "Tipo", ProfileGrid.FieldOptions.Visible).AddField("Anno", "Anno", ProfileGrid.FieldOptions.Visible).AddField("Serie", "Serie", ProfileGrid.FieldOptions.Visible).AddField("Nr", "Nr", ProfileGrid.FieldOptions.Visible).AddField("DocTipo", "Doc. tipo").AddField("AnaTipo", "Tipo C/F").AddField("AnaCod", "Cod. C/F", ProfileGrid.FieldOptions.Visible).AddField("RagSoc", "Ragione sociale", ProfileGrid.FieldOptions.Visible).AddField("Data", "Data", ProfileGrid.FieldOptions.Visible).AddField("Sco1", "Sco% 1").AddField("Sco2", "Sco% 2").AddField("ScoComm", "Sco% Comm.").AddField("ScoPag", "Sco% Pag.").AddField("CodBudget", "Budget").AddField("ImpOmag", "Tot. imp. omag").AddField("ImpPag", "Tot. pag.").AddField("DataPag", "Data pag.").AddField("TotReso", "Tot. reso", ProfileGrid.FieldOptions.Visible).AddField("TotOmag", "Tot. omag.", ProfileGrid.FieldOptions.Visible).AddField("TotImp", "Tot. impon.", ProfileGrid.FieldOptions.Visible).AddField("TotIva", "Tot. Iva", ProfileGrid.FieldOptions.Visible).AddField("Totale", "Totale", ProfileGrid.FieldOptions.Visible).AddField("TotMarOp", "Tot. mar. op.", ProfileGrid.FieldOptions.Visible).AddField("Abi", "ABI").AddField("Cab", "CAB").AddField("AbiDes", "Des. ABI").AddField("CabDes", "Des. CAB").AddField("CodPag", "Pagam.").AddField("CodPorto", "Porto").AddField("CodVett", "Vettore").AddField("CodDest", "Destin.").AddField("CodAge", "Agente").AddField("CodList", "Listino").AddField("CodSped", "Spediz.").AddField("CodCauTra", "Caus. trasp.").AddField("Targa", "Targa").AddField("DataCons", "Data cons.").AddField("Note", "Note").AddField("FlgInvio", "Tipo invio").AddField("InvEmAge", "Email ag.").AddField("NoFat", "Non fatt.").AddField("Evas", "Evas").AddField("StaDoc", "Stato doc.").AddField("Starec", "Stato rec.");
             pg.DefaultSearchField = "t.Nr";
             pg.SortField = "t.Nr";
 
@@ -226,6 +226,16 @@ namespace BriraRa
         public string OPT_BloccoCLiente { get { return bloccoCliente; } }
         public int OPT_GestioneLotti { get { return gesLotti; } }
         public int OPT_TipoRiordine { get { return tipoRiord; } }
+
+        /// <summary>
+        /// Valori di OPT_GestioneLotti (opzione "Gestione lotti"): 1 come in Business, cioè per
+        /// gli articoli a lotti; 3 sempre, con richiesta automatica.
+        /// </summary>
+        public static class OPZ_LOTTI
+        {
+            public const int Manuale = 1;
+            public const int Automatica = 3;
+        }
         #endregion PROPERTY OPTION
         
         #region DATA MEMBERS
@@ -765,7 +775,7 @@ namespace BriraRa
 
             // A partially fulfilled order is reported whenever the option is not No. "Blocca" and
             // warn differ only in the message, since both throw.
-            if (!newdoc && this.tbDocTipo.DocTipo == "OV" && OptionGlobal.ReadCheckOrdEva() != OptionGlobal.OpzGenericCheck.No && IsPartialDelivered(Tipo, Anno, Serie, Nr))
+            if (!newdoc && this.tbDocTipo.DocTipo == "OV" && OptionGlobal.ReadCheckOrdEva() != OptionGlobal.OpzGenericCheck.Nessuno && IsPartialDelivered(Tipo, Anno, Serie, Nr))
             {
                 if (OptionGlobal.ReadCheckOrdEva() == OptionGlobal.OpzGenericCheck.Blocca)
                     throw new LockDocException("Documento bloccato poiche' parzialmente evaso.");
@@ -2045,7 +2055,7 @@ namespace BriraRa
 
                             // Apertura popup note cliente
                             OptionGlobal.OpzVisNoteCli tipo = OptionGlobal.VisNoteCliente();
-                            if (tipo != OptionGlobal.OpzVisNoteCli.No && this.VisNoteCliente != null)
+                            if (tipo != OptionGlobal.OpzVisNoteCli.Disabilitata && this.VisNoteCliente != null)
                             {
                                 if (tipo == OptionGlobal.OpzVisNoteCli.AnagNota && this.ClsAnag.Note.Trim() != "")
                                     this.VisNoteCliente(tipo, this.ClsAnag.Note, this.anaTipo, this.anaCod);
@@ -3089,7 +3099,7 @@ namespace BriraRa
                     this.UserMessage("Immettere articolo o descrizione");
                 ris = false;
             }
-            else if (OptionGlobal.DocArticoliDuplicati == OptionGlobal.OpzNoDup.No && this.ExistArticolo(this.riga.CodArt, this.riga.Riga))
+            else if (OptionGlobal.DocArticoliDuplicati == OptionGlobal.OpzDocArtDuplicati.Blocca && this.ExistArticolo(this.riga.CodArt, this.riga.Riga))
             {
                 if (this.UserMessage != null)
                     this.UserMessage("Codice articolo già presente nel documento");
@@ -3119,7 +3129,7 @@ namespace BriraRa
                 if (riga.TipoRiass == ArticoliRiass.FlagTipo.Inesistente || riga.TipoRiass == ArticoliRiass.FlagTipo.Escluso)
                 {
                     OptionGlobal.OpzGenericCheck optRiass = OptionGlobal.ReadCheckRiass();
-                    if (optRiass != OptionGlobal.OpzGenericCheck.No)
+                    if (optRiass != OptionGlobal.OpzGenericCheck.Nessuno)
                     {
                         if (UserMessage != null)
                             UserMessage(string.Format("L'articolo '{0}' non può essere venduto al cliente selezionato", riga.CodArt));
@@ -3146,7 +3156,7 @@ namespace BriraRa
                     }
                 }
             }
-            if (ris && OptionGlobal.ReadCheckMatrSempl() != OptionGlobal.OpzGenericCheck.No)
+            if (ris && OptionGlobal.ReadCheckMatrSempl() != OptionGlobal.OpzGenericCheck.Nessuno)
             {
                 // For simple serial numbers, loading back (causale "+") requires the item to be at
                 // the customer.
@@ -3162,7 +3172,7 @@ namespace BriraRa
 
             // Stock on hand is checked only for unloading causali and only for types the options
             // select.
-            if (ris && OptionGlobal.DocToCheckEsis(this.tbDocTipo.DocTipo) && OptionGlobal.ReadCheckEsis() != OptionGlobal.OpzGenericCheck.No && riga.ClsTbCauMag.Esis == "-")
+            if (ris && OptionGlobal.DocToCheckEsis(this.tbDocTipo.DocTipo) && OptionGlobal.ReadCheckEsis() != OptionGlobal.OpzGenericCheck.Nessuno && riga.ClsTbCauMag.Esis == "-")
             {
                 decimal esis = ProgrMag.GetEsisTot(data, riga.CodMag, riga.CodArt);
                 if (riga.QtaMag > esis)
@@ -3174,7 +3184,7 @@ namespace BriraRa
                 }
             }
 
-            if (ris && OptionGlobal.DocToCheckDisp(this.tbDocTipo.DocTipo) && OptionGlobal.ReadCheckDisp() != OptionGlobal.OpzGenericCheck.No && riga.QtaMag > riga.ClsArticoli.Disponibilita)
+            if (ris && OptionGlobal.DocToCheckDisp(this.tbDocTipo.DocTipo) && OptionGlobal.ReadCheckDisp() != OptionGlobal.OpzGenericCheck.Nessuno && riga.QtaMag > riga.ClsArticoli.Disponibilita)
             {
                 if (UserMessage != null)
                     UserMessage(string.Format("Disponibilità a magazzino di '{0}' non sufficiente ({1})", riga.CodArt, riga.ClsArticoli.Disponibilita));
@@ -3201,7 +3211,7 @@ namespace BriraRa
         /// </summary>
         private bool ValidateMargineOperativo()
         {
-            if (this.percMar == 0 || OptionGlobal.ReadCheckMarOp() == OptionGlobal.OpzGenericCheck.No)
+            if (this.percMar == 0 || OptionGlobal.ReadCheckMarOp() == OptionGlobal.OpzGenericCheck.Nessuno)
                 return true;
             return this.TotMarOp < this.TotImp - this.TotProv1;
         }

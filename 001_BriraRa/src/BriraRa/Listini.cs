@@ -28,11 +28,11 @@ namespace BriraRa
 		{
 			netto = false;
 			ProfileGrid pg = new ProfileGrid("Listini");
-			pg.AddField("Cod", "Listino", ProfileGrid.FieldOptions.Readonly)
-				.AddField("DaData", "Da data", ProfileGrid.FieldOptions.Readonly)
-				.AddField("AData", "A data", ProfileGrid.FieldOptions.Readonly)
-				.AddField("AQta", "A Q.tà", ProfileGrid.FieldOptions.Readonly)
-				.AddField("Prz", "Prezzo", ProfileGrid.FieldOptions.Readonly)
+			pg.AddField("Cod", "Listino", ProfileGrid.FieldOptions.Visible)
+				.AddField("DaData", "Da data", ProfileGrid.FieldOptions.Visible)
+				.AddField("AData", "A data", ProfileGrid.FieldOptions.Visible)
+				.AddField("AQta", "A Q.tà", ProfileGrid.FieldOptions.Visible)
+				.AddField("Prz", "Prezzo", ProfileGrid.FieldOptions.Visible)
 				.AddField("CodPromo", "Promozione")
 				.AddField("Starec", "Stato rec.");
 			pg.DefaultSearchField = "Cod";

@@ -232,12 +232,12 @@ namespace BriraRa
 		public static string Zoom(string codage)
 		{
 			ProfileGrid prog = new ProfileGrid("Budget");
-			prog.AddField("Cod", "Codice", ProfileGrid.FieldOptions.InsertMask);
-			prog.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.InsertMask);
-			prog.AddField("DaData", "Da data", ProfileGrid.FieldOptions.InsertMask);
-			prog.AddField("AData", "A data", ProfileGrid.FieldOptions.InsertMask);
-			prog.AddField("Budget", "Budget", ProfileGrid.FieldOptions.InsertMask);
-			prog.AddField("Residuo", "Residuo", ProfileGrid.FieldOptions.InsertMask);
+			prog.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Input);
+			prog.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Input);
+			prog.AddField("DaData", "Da data", ProfileGrid.FieldOptions.Input);
+			prog.AddField("AData", "A data", ProfileGrid.FieldOptions.Input);
+			prog.AddField("Budget", "Budget", ProfileGrid.FieldOptions.Input);
+			prog.AddField("Residuo", "Residuo", ProfileGrid.FieldOptions.Input);
 			prog.AddField("Starec", "Stato rec.");
 
 			prog.DefaultSearchField = "Des";

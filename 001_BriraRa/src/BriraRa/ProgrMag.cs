@@ -57,10 +57,10 @@ namespace BriraRa
             optFilter += " (SELECT CodMag FROM ProgrSta WHERE CodArt = " + codart + ")";
 
             ProfileGrid grd = new ProfileGrid("ProgrSta");
-            grd.AddField("CodMag", "Magazzino", ProfileGrid.FieldOptions.KeyField);
-            grd.AddField("EsisTot", "Esis. totale", ProfileGrid.FieldOptions.KeyField);
-            grd.AddField("TotOrdVen", "Tot. impegni", ProfileGrid.FieldOptions.KeyField);
-            grd.AddField("TotOrdAcq", "Tot. ordini", ProfileGrid.FieldOptions.KeyField);
+            grd.AddField("CodMag", "Magazzino", ProfileGrid.FieldOptions.Visible);
+            grd.AddField("EsisTot", "Esis. totale", ProfileGrid.FieldOptions.Visible);
+            grd.AddField("TotOrdVen", "Tot. impegni", ProfileGrid.FieldOptions.Visible);
+            grd.AddField("TotOrdAcq", "Tot. ordini", ProfileGrid.FieldOptions.Visible);
             grd.DefaultSearchField = "CodMag";
             grd.SortField = "CodMag";
             grd.ShowData = true;

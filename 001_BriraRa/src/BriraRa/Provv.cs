@@ -23,16 +23,16 @@ namespace BriraRa
         {
             ProfileGrid grid = new ProfileGrid("Provv");
             grid
-                .AddField("CodAge", "Agente", ProfileGrid.FieldOptions.Hidden)
-                .AddField("CodArt", "Articolo", ProfileGrid.FieldOptions.Hidden)
-                .AddField("AnaTipo", "Tipo anag.", ProfileGrid.FieldOptions.Hidden)
-                .AddField("AnaCod", "Cod. Anag", ProfileGrid.FieldOptions.Hidden)
-                .AddField("Perc", "Perc", ProfileGrid.FieldOptions.Hidden)
-                .AddField("Valore", "Valore", ProfileGrid.FieldOptions.Hidden)
-                .AddField("CodClsAna", "Cl. cliente", ProfileGrid.FieldOptions.Hidden)
-                .AddField("CodClsArt", "Cl. articolo", ProfileGrid.FieldOptions.Hidden)
-                .AddField("DaData", "Da data", ProfileGrid.FieldOptions.Hidden)
-                .AddField("AData", "A data", ProfileGrid.FieldOptions.Hidden)
+                .AddField("CodAge", "Agente", ProfileGrid.FieldOptions.None)
+                .AddField("CodArt", "Articolo", ProfileGrid.FieldOptions.None)
+                .AddField("AnaTipo", "Tipo anag.", ProfileGrid.FieldOptions.None)
+                .AddField("AnaCod", "Cod. Anag", ProfileGrid.FieldOptions.None)
+                .AddField("Perc", "Perc", ProfileGrid.FieldOptions.None)
+                .AddField("Valore", "Valore", ProfileGrid.FieldOptions.None)
+                .AddField("CodClsAna", "Cl. cliente", ProfileGrid.FieldOptions.None)
+                .AddField("CodClsArt", "Cl. articolo", ProfileGrid.FieldOptions.None)
+                .AddField("DaData", "Da data", ProfileGrid.FieldOptions.None)
+                .AddField("AData", "A data", ProfileGrid.FieldOptions.None)
                 .AddField("CodPromo", "Promozione")
                 .AddField("Starec", "Stato rec.");
             grid.DefaultSearchField = "CodArt";
@@ -104,8 +104,8 @@ namespace BriraRa
                                 anatipo,
                                 anacod,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                         case "2":
@@ -113,8 +113,8 @@ namespace BriraRa
                                 codart,
                                 codclsana,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                         case "3":
@@ -123,8 +123,8 @@ namespace BriraRa
                                 anacod,
                                 codclsart,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                         case "4":
@@ -132,16 +132,16 @@ namespace BriraRa
                                 codclsart,
                                 codclsana,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                         case "5":
                             if (data.GetProvvArt(codage,
                                 codart,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                         case "6":
@@ -149,15 +149,15 @@ namespace BriraRa
                                 anatipo,
                                 anacod,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                         case "7":
                             if (data.GetProvvAge(codage,
                                 dataval,
-                                out perc,
-                                out valore))
+                                ref perc,
+                                ref valore))
                                 tipo = p;
                             break;
                     }

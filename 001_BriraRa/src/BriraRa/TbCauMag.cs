@@ -37,8 +37,8 @@ namespace BriraRa {
         public static string Zoom() {
             ProfileGrid profile = new ProfileGrid("TbCauMag");
             // Code and description together form the key and are read-only once the record exists.
-            profile.AddField("Cod", "Codice", ProfileGrid.FieldOptions.PrimaryKey | ProfileGrid.FieldOptions.ReadOnlyWhenNotNew)
-                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.PrimaryKey | ProfileGrid.FieldOptions.ReadOnlyWhenNotNew)
+            profile.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Visible)
+                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Visible)
                 .AddField("DesSint", "Des. sintetica")
                 .AddField("Esis", "Mov. esist.")
                 .AddField("EsisIni", "Mov. esist. ini")

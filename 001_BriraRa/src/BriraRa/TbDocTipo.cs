@@ -50,8 +50,8 @@ namespace BriraRa
 		{
 			ProfileGrid profileGrid = new ProfileGrid("TbDocTipo");
 			profileGrid
-				.AddField("Cod", "Codice", ProfileGrid.FieldOptions.AggiungiZoom | ProfileGrid.FieldOptions.RicercaRapida)
-				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.AggiungiZoom | ProfileGrid.FieldOptions.RicercaRapida)
+				.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
 				.AddField("DesSint", "Des. sintetica")
 				.AddField("DocTipo", "Tipo")
 				.AddField("CodCau", "Caus.")

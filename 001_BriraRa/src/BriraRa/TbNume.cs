@@ -71,11 +71,11 @@ namespace BriraRa
             if (serie != null) src += " AND n.Serie = " + Conversions.ToSql(serie);
 
             ProfileGrid pg = new ProfileGrid("TbNume");
-            pg.AddField("Cod", "Numeratore", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Searchable)
-               .AddField("Anno", "Anno", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Searchable)
-               .AddField("Serie", "Serie", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Searchable)
-               .AddField("Nr", "Nr", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Searchable)
-               .AddField("Data", "Data", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Searchable)
+            pg.AddField("Cod", "Numeratore", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+               .AddField("Anno", "Anno", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+               .AddField("Serie", "Serie", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+               .AddField("Nr", "Nr", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+               .AddField("Data", "Data", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
                .AddField("Starec", "Stato rec.");
             pg.DefaultSearchField = "n.Cod";
             pg.SortField = "n.Cod";

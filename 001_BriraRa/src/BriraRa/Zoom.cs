@@ -18,8 +18,8 @@ namespace BriraRa
 			ProfileGrid profile = new ProfileGrid("TbAgenti");
 			// Nome campo, intestazione, pulsante di ricerca
 			profile
-				.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Find)
-				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Find)
+				.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
 				.AddField("CodMag", "Magazzino")
 				.AddField("Starec", "Stato rec.");
 			// Search and sort both default to the description column.
@@ -55,9 +55,9 @@ namespace BriraRa
 			ProfileGrid profile = new ProfileGrid("TbMag");
 			// Nome campo, intestazione, pulsante di ricerca
 			profile
-				.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Find)
-				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Find)
-				.AddField("Targa", "Targa", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.Find)
+				.AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+				.AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+				.AddField("Targa", "Targa", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
 				.AddField("TVUltChius", "Data ult. chiusura")
 				.AddField("Starec", "Stato rec.");
 			profile.DefaultSearchField = "Des";

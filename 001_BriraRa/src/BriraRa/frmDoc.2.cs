@@ -148,7 +148,7 @@ namespace BriraRa
 
 			// The free-text article keyboard option exists only in alphanumeric keyboard modes.
 			// When it is checked, the code box accepts up to 200 characters instead of 20.
-			if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.AlphaNumeric || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
+			if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.Enable || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
 			{
 				chkTastiera.Enabled = true;
 				chkTastiera.Checked = Shared.Options.ReadValue("CodArtTast", false, "BriraRa", "Preference").AsBool;
@@ -687,7 +687,7 @@ namespace BriraRa
 					int COMStampa = Shared.Options.ReadValue("COM Bluetooth/IrDa", 0, "BriraRa", "Globali").AsInt;
 					// The print prompt is skipped when the document is already flagged for
 					// printing, or when no report engine is configured.
-					if (doc.FlgInvio != Documenti.FlagInvio.Stampa && OptionGlobal.ReadReportEngine() != OptionGlobal.OpzReportEngine.Nessuno)
+					if (doc.FlgInvio != Documenti.FlagInvio.Stampa && OptionGlobal.ReadReportEngine() != OptionGlobal.OpzReportEngine.Disable)
 					{
 						frmStampaDoc frm = (frmStampaDoc)Shared.fs.PushForm(typeof(frmStampaDoc), new object[] {COMStampa});
 						frm.Message = "Stampare il documento?";

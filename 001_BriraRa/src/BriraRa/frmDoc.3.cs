@@ -555,7 +555,7 @@ namespace BriraRa
                         _qtaMag = _qta;
                     else
                         //AG20130 ottimizzazione come da bdp versione 17
-                        _qtaMag = ArticoliUm.ConvertToDoc(data, riga.CodArt, riga.CodUm, _qta);
+                        _qtaMag = ArticoliUm.ConvertToDoc(data, riga.CodArt, riga.CodUm, _qta, _qta);
 
                     // AG26490
                     if (OptionGlobal.PropBarcodeColli && riga.ClsArticoli.QtaMinOrd == 1)

@@ -25,6 +25,13 @@ namespace BriraRa
             Minimized
         }
 
+        private enum ButtonRowIdx
+        {
+            RowNew,
+            RowSave,
+            RowDel
+        }
+
         private enum ButtonIdx
         {
             DocSave = 0,
@@ -57,7 +64,7 @@ namespace BriraRa
         {
             // The keyboard checkbox is saved only for the two keyboard modes in which it applies;
             // in other modes the stored preference stays unchanged.
-            if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.Personalizzata
+            if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.Enable
                 || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
             {
                 Shared.Options.WriteValue(new OptionValue("BriraRa", "CodArtTast", chkTastiera.Checked), "Preference");

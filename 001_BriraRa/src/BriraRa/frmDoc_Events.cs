@@ -353,7 +353,7 @@ namespace BriraRa
                 }
                 else if (sender.Equals(lnkCodBudget))
                 {
-                    String Budget = Altevo.Client.MobileAltevo.Budget.Zoom(this.doc.CodAge);
+                    String Budget = BriraRa.Budget.Zoom(this.doc.CodAge);
                     if (Budget != string.Empty)
                     {
                         txtCodBudget.Text = Budget;

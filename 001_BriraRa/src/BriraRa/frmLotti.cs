@@ -304,7 +304,7 @@ namespace BriraRa
             txtQta.Numeric = true;
             txtQtaMag.Numeric = true;
 
-            if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.FullAlpha || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
+            if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.Enable || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
             {
                 chkTastiera.Enabled = true;
                 // The checkbox state is a saved preference. When it is checked, the on-screen
@@ -937,7 +937,7 @@ namespace BriraRa
 
             doc.RowChanged -= new Documenti.OnRowChanged(doc_RowChanghed);
 
-            if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.FullAlpha || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
+            if (OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.Enable || OptionGlobal.ReadTastiera() == OptionGlobal.OpzTastiera.OnlyAlphaNumeric)
             {
                 Shared.Options.WriteValue(new OptionValue("BriraRa", "CodLottoTast", this.chkTastiera.Checked), "Preference");
             }

@@ -669,7 +669,7 @@ namespace BriraRa
                 ld = Shared.GetLogicalDrives();
                 // The file extension follows the data engine: .sdf for SQL Server Compact, .db
                 // otherwise. The same rule is used when a new file is created.
-                string ext = Shared.DataProvider.EngineType == System.Data.EngineType.SqlServerCompact ? ".sdf" : ".db";
+                string ext = Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE ? ".sdf" : ".db";
                 // The application folder and its Business Mobile subfolder are searched before
                 // every logical drive, so those matches are listed first.
                 foreach (string dr in new string[] { Shared.ApplicationPath, System.IO.Path.Combine(Shared.ApplicationPath, "Business Mobile") })
@@ -746,7 +746,7 @@ namespace BriraRa
                 string filePath = p.FilePath;
                 Shared.fs.Pop();
 
-                string ext = Shared.DataProvider.EngineType == System.Data.EngineType.SqlServerCompact ? ".sdf" : ".db";
+                string ext = Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE ? ".sdf" : ".db";
                 string nFilePath = System.IO.Path.Combine(filePath, "Profiles" + ext);
                 int i = 0;
                 // Existing files are skipped by numbering the name, for example Profiles.db, then

@@ -26,7 +26,7 @@ namespace BriraRa
             InitializeComponent();
             base.InitUI();
             btnCanc.ImageIndex = Shared.ToolBarButton.Undo;
-            textBoxValue.ShowKeyboard = Shared.Shared.ShowKeyboardAlpha;
+            textBoxValue.ShowKeyboard = Shared.ShowKeyboardAlpha;
             listViewKey.Columns.Add("Nome opzione", listViewKey.ClientSize.Width - 20, HorizontalAlignment.Left);
             labelDescription.Text = "";
         }
@@ -64,12 +64,12 @@ namespace BriraRa
                 try
                 {
                     // Values are read from and written to section "BriraRa", group "Globali".
-                    textBoxValue.Text = Shared.Shared.Options.ReadValue(entry.Key, "", "BriraRa", "Globali").AsString;
+                    textBoxValue.Text = Shared.Options.ReadValue(entry.Key, "", "BriraRa", "Globali").AsString;
                     precValue = textBoxValue.Text;
                 }
                 catch (Exception ex)
                 {
-                    Shared.Shared.HandleError(this, ex);
+                    Shared.HandleError(this, ex);
                 }
             }
         }
@@ -87,11 +87,11 @@ namespace BriraRa
                     KeyValuePair<string, OptionKeyObject> entry = (KeyValuePair<string, OptionKeyObject>)listViewKey.Items[precIdx].Tag;
                     if (string.IsNullOrEmpty(textBoxValue.Text.Trim()))
                     {
-                        Shared.Shared.Options.DeleteValue(new OptionValue("BriraRa", entry.Key), "Globali");
+                        Shared.Options.DeleteValue(new OptionValue("BriraRa", entry.Key), "Globali");
                     }
                     else
                     {
-                        Shared.Shared.Options.WriteValue(new OptionValue("BriraRa", entry.Key, textBoxValue.Text), "Globali");
+                        Shared.Options.WriteValue(new OptionValue("BriraRa", entry.Key, textBoxValue.Text), "Globali");
                     }
                     // The comparison is against the value shown when the option was selected, so
                     // writing the same value back does not count as a change.
@@ -103,7 +103,7 @@ namespace BriraRa
             }
             catch (Exception ex)
             {
-                Shared.Shared.HandleError(this, ex);
+                Shared.HandleError(this, ex);
             }
         }
 
@@ -126,7 +126,7 @@ namespace BriraRa
                     MessageBoxIcon.Information);
                 // Cached forms and the document option flags are cleared so they reload the
                 // options.
-                Shared.Shared.fs.ClearCache();
+                Shared.fs.ClearCache();
                 Documenti.OptionsInitialized = false;
                 RigaDoc.OptionsInitialized = false;
             }

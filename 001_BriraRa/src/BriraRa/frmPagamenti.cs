@@ -389,7 +389,7 @@ namespace BriraRa
 
                     // The print prompt is shown only when a report engine is configured. It also
                     // appears when the user answered No to saving.
-                    if(OptionGlobal.ReadReportEngine() != ReportEngine.None) 
+                    if(OptionGlobal.ReadReportEngine() != OptionGlobal.OpzReportEngine.Disable) 
                     {
                         DialogResult stampaPag;
                         frmStampaDoc f = (frmStampaDoc)Shared.fs.PushForm(typeof(frmStampaDoc), comStampa);

@@ -535,7 +535,7 @@ namespace BriraRa
                 {
                     forceOrderBy += "RecurLun ASC,";
 
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						// On the Mssql engine the same rule uses datepart: hour plus minute must
 						// be nonzero. A time of exactly midnight counts as no visit that day.
@@ -553,7 +553,7 @@ namespace BriraRa
                 if (RecurMar)
                 {
                     forceOrderBy += "RecurMar ASC,";
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						sqlWhere += "(datepart(hh, RecurMar) + datepart(n, RecurMar)) <> 0 OR ";
 					}
@@ -566,7 +566,7 @@ namespace BriraRa
                 {
                     forceOrderBy += "RecurMer ASC,";
 
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						sqlWhere += "(datepart(hh, RecurMer) + datepart(n, RecurMer)) <> 0 OR ";
 					}
@@ -578,7 +578,7 @@ namespace BriraRa
                 if (RecurGio)
                 {
                     forceOrderBy += "RecurGio ASC,";
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						sqlWhere += "(datepart(hh, RecurGio) + datepart(n, RecurGio)) <> 0 OR ";
 					}
@@ -590,7 +590,7 @@ namespace BriraRa
                 if (RecurVen)
                 {
                     forceOrderBy += "RecurVen ASC,";
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						sqlWhere += "(datepart(hh, RecurVen) + datepart(n, RecurVen)) <> 0 OR ";
 					}
@@ -602,7 +602,7 @@ namespace BriraRa
                 if (RecurSab)
                 {
                     forceOrderBy += "RecurSab ASC,";
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						sqlWhere += "(datepart(hh, RecurSab) + datepart(n, RecurSab)) <> 0 OR ";
 					}
@@ -614,7 +614,7 @@ namespace BriraRa
                 if (RecurDom)
                 {
                     forceOrderBy += "RecurDom ASC,";
-					if (Shared.DataProvider.EngineType == ProviderType.Mssql)
+					if (Shared.DataProvider.EngineType == Shared.DbEngine.SqlCE)
 					{
 						sqlWhere += "(datepart(hh, RecurDom) + datepart(n, RecurDom)) <> 0 OR ";
 					}

@@ -24,7 +24,7 @@ namespace BriraRa
             btnDefault.ImageIndex = Shared.ToolBarButton.Reload;
             string sExt = "";
             // Large screens load the "48_" variants of the images.
-            if (Shared.Shared.IsBigScreen)
+            if (Shared.IsBigScreen)
             {
                 sExt = "48_";
             }
@@ -209,7 +209,7 @@ namespace BriraRa
                 {
                     string s = "";
                     // The new name is limited to 20 characters.
-                    if (Shared.Shared.TastieraEx(string.Format("Inserire il nuovo nome per {0}", gridField.HeaderText), 20,
+                    if (Shared.TastieraEx(string.Format("Inserire il nuovo nome per {0}", gridField.HeaderText), 20,
                         ref s))
                     {
                         RenameField(gridField, s);

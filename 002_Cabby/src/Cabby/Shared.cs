@@ -46,8 +46,8 @@ namespace Cabby
 			}
 		}
 		/// <summary>
-		/// Shell execute hands the cab to its registered handler. Blocking until that handler exits
-		/// keeps the packages installing one at a time.
+		/// Shell execute hands the cab to the device's installer, wceload, as the shell does for a
+		/// .cab. Blocking until it exits keeps the packages installing one at a time.
 		/// </summary>
 		public static bool InstallCab(string cabFile)
 		{
@@ -61,7 +61,8 @@ namespace Cabby
 					throw new FileNotFoundException(String.Format("File '{0}' inesistente", cabFile));
 
 				ProcessStartInfo psi = p.StartInfo;
-				psi.FileName = cabFile;
+				psi.FileName = "wceload.exe";
+				psi.Arguments = "\"" + cabFile + "\"";
 				psi.UseShellExecute = true;
 
 				if (p.Start())

@@ -882,6 +882,29 @@ namespace BriraRa
                 return dataProvider;
             }
         }
+
+        static internal string GetConnectionString(string fileName)
+        {
+            return GetConnectionString(fileName, "");
+        }
+
+        static internal string GetConnectionString(string fileName, string tempPath)
+        {
+            string cs = "Data Source=" + fileName;
+            if (DataProvider.EngineType == DbEngine.SqlCE)
+            {
+                // The temp directory is applied only for SqlCE; an empty tempPath adds nothing.
+                if (tempPath != string.Empty)
+                {
+                    cs = cs + ";Temp File Directory=" + tempPath;
+                }
+            }
+            else
+            {
+                cs += ";BinaryGUID=0;Journal Mode=Memory;Page Size=4096;Cache Size=4000;";
+            }
+            return cs;
+        }
         /// <summary>
         /// Opening failures are shown to the user and then rethrown. An unset ProfilePath is
         /// reported as an error, not opened.

@@ -10,6 +10,7 @@ using LorleTec.Internal.Core.Extensions;
 using System.Data.Common;
 using LorleTec.Sync.Common.Commands;
 using System.IO;
+using LorleTec.Sync.Common.Enums;
 
 namespace LorleTec.Sync.One.Commands
 {
@@ -27,10 +28,10 @@ namespace LorleTec.Sync.One.Commands
         {
             try
             {
-                // The SQL Server Compact side packs the current files of each article into one
+                // The publisher (SQL Server) side packs the current files of each article into one
                 // archive per code; any other provider is treated as the SQLite side, which writes
                 // delete signals and unpacks those archives.
-                if (session.SQLType == SyncSessionBase.SQLTypeEnum.SQLCE)
+                if (session.SQLType == SyncSessionBase.SQLTypeEnum.SQLServer)
                 {
                     string currTransactionPathOut = Path.Combine(session.SessionTmpPathOut, transactionId);
 
@@ -154,7 +155,7 @@ namespace LorleTec.Sync.One.Commands
                                     // prelevo la Cod e sostituisco il [blank] se è blank (mai nulla)
                                     string cod = drFilesRig.Field<string>("Cod").ToLower();
                                     // An empty code is mapped to "[blank]" so the folder and
-                                    // archive name match what the SQL Server Compact side wrote.
+                                    // archive name match what the publisher side wrote.
                                     if ( cod == "" )
                                         cod = "[blank]";
 

@@ -13,8 +13,8 @@ namespace LorleTec.Sync.One.Commands
 
         protected override bool ExecuteCommand()
         {
-            // On SQL Anywhere nothing is locked, yet the command reports success.
-            if (session.SQLType == SyncSessionBase.SQLTypeEnum.SQLAnywhere)
+            // On the device database (SQLite) nothing is locked, yet the command reports success.
+            if (session.SQLType == SyncSessionBase.SQLTypeEnum.SQLite)
             {
                 return true;
             }

@@ -6,7 +6,6 @@ using LorleTec.Internal.Core.Data.Virtual;
 using LorleTec.Internal.Core.Extensions;
 using LorleTec.Sync.Common;
 using LorleTec.Sync.Common.Commands;
-using LorleTec.Sync.Common.Log;
 
 namespace LorleTec.Sync.One.Commands
 {
@@ -52,10 +51,10 @@ namespace LorleTec.Sync.One.Commands
                 // The resolve attempt counter is reset for every row.
                 resolveAttempt = 0;
                 syncOper = di.Row.Field<byte>("SyncOper");
-                // Insert-or-update rows carry their identity in Guid and VerRec, and the previous
+                // Insert rows carry their identity in Guid and VerRec, and the previous
                 // version is taken to equal the current one. Other operations read the
                 // SyncGuidRec, SyncVerRec and SyncPrecVerRec columns instead.
-                if (syncOper == (byte)ReconcileDataOperation.InsertOrUpdate)
+                if (syncOper == (byte)ReconcileDataOperation.Insert)
                 {
                     syncGuidRec = di.Row.Field<Guid>("Guid");
                     syncVerRec = di.Row.Field<long?>("VerRec");

@@ -12,5 +12,7 @@ namespace LorleTec.Sync.One.Groups
         {
             AddTableFile(new One.Units.Files(session, this));
         }
+
+        public FilesGroup(SyncSessionBase session, TableFilesGroup parentGroup) : this(session) { }
     }
 }

@@ -28,5 +28,7 @@ namespace LorleTec.Sync.One.Groups
             if (session.PublisherSchemaVer < 5)
                 AddTableFile(new Units.Stats(session, this));
         }
+
+        public MobileDownloadGroup(SyncSessionBase session, TableFilesGroup parentGroup) : this(session) { }
     }
 }

@@ -24,5 +24,7 @@ namespace LorleTec.Sync.One.Groups
             AddTableFile(new TbNum(session, this));
             AddTableFile(new TbNume(session, this));
         }
+
+        public MobileUploadGroup(SyncSessionBase session, TableFilesGroup parentGroup) : this(session) { }
     }
 }

@@ -11,5 +11,7 @@ namespace LorleTec.Sync.One.Groups {
         public StatisticsGroup(SyncSessionBase session) : base(session, "StatisticsGroup", "Stats") {
             AddTableFile(new Stats(session, this));
         }
+
+        public StatisticsGroup(SyncSessionBase session, TableFilesGroup parentGroup) : this(session) { }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using LorleTec.Core;
 using LorleTec.Internal.Core.Data;
 using LorleTec.Internal.Core.Data.DatabaseSchema;
-using LorleTec.Internal.Core.Data.SqlServer;
 using LorleTec.Internal.Core.Extensions;
 using LorleTec.Internal.Core.Data.Virtual;
 using LorleTec.Sync.Common;

@@ -57,17 +57,17 @@ CONSTRAINT PK_ArticoliKit PRIMARY KEY(
                 .AddColumn("CodPadre", StorageType.AnsiString, false)
                 .AddColumn("Riga", StorageType.Integer, false)
                 .AddColumn("Guid", StorageType.Guid, false)
-                .AddColumn("StaRec", StorageType.Byte, owner: true)
-                .AddColumn("VerRec", StorageType.LongInt, owner: true)
-                .AddColumn("DataIns", StorageType.DateTime, owner: true)
-                .AddColumn("DataMod", StorageType.DateTime, owner: true)
-                .AddColumn("UidIns", StorageType.AnsiString, owner: true)
-                .AddColumn("UidMod", StorageType.AnsiString, owner: true)
-                .AddColumn("CodFiglio", StorageType.AnsiString, owner: true)
-                .AddColumn("Des", StorageType.AnsiString, owner: true)
-                .AddColumn("CodUm", StorageType.AnsiString, owner: true)
-                .AddColumn("Qta", StorageType.Currency, owner: true)
-                .AddColumn("CodExt", StorageType.AnsiString, owner: true);
+                .AddColumn("StaRec", StorageType.Byte, nullable: true)
+                .AddColumn("VerRec", StorageType.LongInt, nullable: true)
+                .AddColumn("DataIns", StorageType.DateTime, nullable: true)
+                .AddColumn("DataMod", StorageType.DateTime, nullable: true)
+                .AddColumn("UidIns", StorageType.AnsiString, nullable: true)
+                .AddColumn("UidMod", StorageType.AnsiString, nullable: true)
+                .AddColumn("CodFiglio", StorageType.AnsiString, nullable: true)
+                .AddColumn("Des", StorageType.AnsiString, nullable: true)
+                .AddColumn("CodUm", StorageType.AnsiString, nullable: true)
+                .AddColumn("Qta", StorageType.Currency, nullable: true)
+                .AddColumn("CodExt", StorageType.AnsiString, nullable: true);
         }        
 
         protected override string[] SqlTriggersSysTrack

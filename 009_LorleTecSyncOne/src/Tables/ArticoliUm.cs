@@ -74,15 +74,15 @@ CONSTRAINT PK_ArticoliUm PRIMARY KEY(
                 .AddColumn("CodArt", StorageType.AnsiString, false)
                 .AddColumn("CodUm", StorageType.AnsiString, false)
                 .AddColumn("Guid", StorageType.Guid, false)
-                .AddColumn("StaRec", StorageType.Byte, owner: true)
-                .AddColumn("VerRec", StorageType.LongInt, owner: true)
-                .AddColumn("DataIns", StorageType.DateTime, owner: true)
-                .AddColumn("DataMod", StorageType.DateTime, owner: true)
-                .AddColumn("UidIns", StorageType.AnsiString, owner: true)
-                .AddColumn("UidMod", StorageType.AnsiString, owner: true)
-                .AddColumn("Conv", StorageType.AnsiString, owner: true)
-                .AddColumn("Tipo", StorageType.Byte, owner: true)
-                .AddColumn("Ven", StorageType.Flag, owner: true);
+                .AddColumn("StaRec", StorageType.Byte, nullable: true)
+                .AddColumn("VerRec", StorageType.LongInt, nullable: true)
+                .AddColumn("DataIns", StorageType.DateTime, nullable: true)
+                .AddColumn("DataMod", StorageType.DateTime, nullable: true)
+                .AddColumn("UidIns", StorageType.AnsiString, nullable: true)
+                .AddColumn("UidMod", StorageType.AnsiString, nullable: true)
+                .AddColumn("Conv", StorageType.AnsiString, nullable: true)
+                .AddColumn("Tipo", StorageType.Byte, nullable: true)
+                .AddColumn("Ven", StorageType.Flag, nullable: true);
         }
 
         protected override string[] SqlTriggersSysTrack

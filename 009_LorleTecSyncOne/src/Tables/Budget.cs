@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using LorleTec.Internal.Core.Data.Database;
 using LorleTec.Internal.Core.Data.DatabaseSchema;
 using LorleTec.Internal.Core.Data.Virtual;
 using LorleTec.Internal.Core.Extensions;

@@ -2,7 +2,6 @@ using System;
 using LorleTec.Core;
 using LorleTec.Internal.Core.Data;
 using LorleTec.Internal.Core.Data.DatabaseSchema;
-using LorleTec.Internal.Core.Data.SqlServer;
 using LorleTec.Internal.Core.Extensions;
 using LorleTec.Internal.Core.Data.Virtual;
 using LorleTec.Sync.Common;

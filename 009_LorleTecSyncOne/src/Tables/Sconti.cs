@@ -144,18 +144,18 @@ CONSTRAINT PK_Sconti PRIMARY KEY(
                 .AddColumn("AData", StorageType.DateTime, false)
                 .AddColumn("AQta", StorageType.Currency, false)
                 .AddColumn("Guid", StorageType.Guid, false)
-                .AddColumn("StaRec", StorageType.Byte, owner: true)
-                .AddColumn("VerRec", StorageType.LongInt, owner: true)
-                .AddColumn("DataIns", StorageType.DateTime, owner: true)
-                .AddColumn("DataMod", StorageType.DateTime, owner: true)
-                .AddColumn("UidIns", StorageType.AnsiString, owner: true)
-                .AddColumn("UidMod", StorageType.AnsiString, owner: true)
-                .AddColumn("Sco1", StorageType.Currency, owner: true)
-                .AddColumn("Sco2", StorageType.Currency, owner: true)
-                .AddColumn("Sco3", StorageType.Currency, owner: true)
-                .AddColumn("Sco4", StorageType.Currency, owner: true)
-                .AddColumn("Sco5", StorageType.Currency, owner: true)
-                .AddColumn("Sco6", StorageType.Currency, owner: true);
+                .AddColumn("StaRec", StorageType.Byte, nullable: true)
+                .AddColumn("VerRec", StorageType.LongInt, nullable: true)
+                .AddColumn("DataIns", StorageType.DateTime, nullable: true)
+                .AddColumn("DataMod", StorageType.DateTime, nullable: true)
+                .AddColumn("UidIns", StorageType.AnsiString, nullable: true)
+                .AddColumn("UidMod", StorageType.AnsiString, nullable: true)
+                .AddColumn("Sco1", StorageType.Currency, nullable: true)
+                .AddColumn("Sco2", StorageType.Currency, nullable: true)
+                .AddColumn("Sco3", StorageType.Currency, nullable: true)
+                .AddColumn("Sco4", StorageType.Currency, nullable: true)
+                .AddColumn("Sco5", StorageType.Currency, nullable: true)
+                .AddColumn("Sco6", StorageType.Currency, nullable: true);
         }
 
         protected override string[] SqlTriggersSysTrack

@@ -1,6 +1,7 @@
 using LorleTec.Sync.Common;
 using LorleTec.Internal.Core.Extensions;
 using LorleTec.Internal.Core.Data;
+using DatabaseSchema = LorleTec.Internal.Core.Data.DatabaseSchema;
 
 namespace LorleTec.Sync.One.Tables
 {

@@ -71,14 +71,14 @@ CONSTRAINT PK_TbAziende PRIMARY KEY(
             return new DataColumns(dataSelect)
                 .AddColumn("Cod", StorageType.Word, false)
                 .AddColumn("Guid", StorageType.Guid, false)
-                .AddColumn("StaRec", StorageType.Byte, owner: true)
-                .AddColumn("VerRec", StorageType.LongInt, owner: true)
-                .AddColumn("DataIns", StorageType.DateTime, owner: true)
-                .AddColumn("DataMod", StorageType.DateTime, owner: true)
-                .AddColumn("UidIns", StorageType.AnsiString, owner: true)
-                .AddColumn("UidMod", StorageType.AnsiString, owner: true)
-                .AddColumn("Des", StorageType.AnsiString, owner: true)
-                .AddColumn("PercMar", StorageType.Currency, owner: true);
+                .AddColumn("StaRec", StorageType.Byte, nullable: true)
+                .AddColumn("VerRec", StorageType.LongInt, nullable: true)
+                .AddColumn("DataIns", StorageType.DateTime, nullable: true)
+                .AddColumn("DataMod", StorageType.DateTime, nullable: true)
+                .AddColumn("UidIns", StorageType.AnsiString, nullable: true)
+                .AddColumn("UidMod", StorageType.AnsiString, nullable: true)
+                .AddColumn("Des", StorageType.AnsiString, nullable: true)
+                .AddColumn("PercMar", StorageType.Currency, nullable: true);
         }
     }
 }

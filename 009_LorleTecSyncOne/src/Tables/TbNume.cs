@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using LorleTec.Core;
-using LorleTec.Data;
-using LorleTec.Data.SQLite;
 using LorleTec.Internal.Core;
 using LorleTec.Internal.Core.Data;
 using LorleTec.Internal.Core.Data.Virtual;

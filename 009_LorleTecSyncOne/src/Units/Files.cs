@@ -3,6 +3,7 @@ using System.Linq;
 using LorleTec.Core;
 using LorleTec.Internal.Core.Extensions;
 using LorleTec.Sync.Common;
+using LorleTec.Sync.Common.Enums;
 
 namespace LorleTec.Sync.One.Units
 {

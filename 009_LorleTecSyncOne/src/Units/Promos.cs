@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using LorleTec.Internal.Core.Data;
+using LorleTec.Internal.Core.Data.DatabaseSchema;
 using LorleTec.Internal.Core.Extensions;
 using LorleTec.Internal.Core.Data.Virtual;
 using LorleTec.Sync.Common;

@@ -1,5 +1,3 @@
-using LorleTec.Core.Collections;
-
 namespace LorleTec.Sync.Common
 {
 	/// ---------------------------------------------------------------------------------

@@ -7,10 +7,6 @@ using System.Collections.Generic;
 using LorleTec.Core.Utils;
 using LorleTec.Internal.Core.Data.DatabaseSchema;
 using LorleTec.Internal.Core.Data;
-using LorleTec.Internal.Core.Collections;
-using LorleTec.Core.Data.Query;
-using LorleTec.Internal.Core.Data.SQLFunction;
-using LorleTec.Internal.Core.Data.Expression;
 using LorleTec.Internal.Core.Data.Virtual;
 
 

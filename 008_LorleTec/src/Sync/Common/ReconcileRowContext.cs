@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorleTec.Data;
 using LorleTec.Internal.Core.Data.Virtual;
 
 namespace LorleTec.Sync.Common

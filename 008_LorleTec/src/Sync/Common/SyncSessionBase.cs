@@ -13,7 +13,6 @@ namespace LorleTec.Sync.Common
   using LorleTec.Sync.Common.Diagnostic;
   using LorleTec.Core.Data;
   using LorleTec.Core.Utils;
-  using LorleTec.Sync.Common.Reconciler;
 
   /// <summary>
   /// Classe base sessione di sincronizzazione

@@ -1356,6 +1356,11 @@ namespace LorleTec.Core
             return strName;
         }
 
+        public static string FormatEnum(Type enumType, object value)
+        {
+            return FormatEnum(enumType, value, "G");
+        }
+
         /// <summary>
         /// Returns the underlying numeric value. enumType and format are not used.
         /// </summary>

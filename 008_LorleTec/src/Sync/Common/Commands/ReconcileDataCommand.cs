@@ -33,7 +33,7 @@ namespace LorleTec.Sync.Common.Commands
 
         System.Data.IDbCommand logConflictCommand;
 
-        public ReconcileDataCommand(SyncSessionBase session, string transactionId, LorleTec.Core.TableFile tableFile)
+        public ReconcileDataCommand(SyncSessionBase session, string transactionId, TableFile tableFile)
             : base(session, transactionId, tableFile)
         {
             // Only GuidAndVerRec and Guid get a command cache. PK updates build literal SQL each

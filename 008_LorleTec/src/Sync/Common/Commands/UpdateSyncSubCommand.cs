@@ -38,7 +38,7 @@ namespace LorleTec.Sync.Common.Commands
                 var dataPartId = false;
                 // On SQL Server a zero-row select probes whether the optional UserAgent and
                 // DataPartId columns exist, so one code path serves both schemas.
-                if (session.SQLType == SqlType.MSSqlServer)
+                if (session.SQLType == SyncSessionBase.SQLTypeEnum.SQLServer)
                 {
                     try
                     {
@@ -68,7 +68,7 @@ namespace LorleTec.Sync.Common.Commands
                     sqlCmd = "update SysSyncSub set DataMod = {0}, UidMod = {1}";
                     // The expiry moves only on inbound runs: one already past today is reset to
                     // the maximum date, and otherwise it stays as it is.
-                    if (direction == SyncTransactionDirection.Inbound)
+                    if (direction == SyncTransactionDirection.Receive)
                     {
                         sqlCmd += " ,DataScad = case when DataScad < {4} then {2} else DataScad end";
                     }

@@ -1,0 +1,8 @@
+namespace Mobile.Report.Drivers
+{
+    public enum PaperOrientation
+    {
+        Portrait,
+        Landscape
+    }
+}

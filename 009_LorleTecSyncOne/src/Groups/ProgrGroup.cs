@@ -1,0 +1,30 @@
+using LorleTec.Sync.Common;
+using LorleTec.Sync.One.Tables;
+
+namespace LorleTec.Sync.One.Groups
+{
+    /// <summary>
+    /// Progressivi di magazzino e dei lotti. Dalla versione 5 dello schema si scaricano in una
+    /// transazione a parte ("Progr"); prima erano un sottogruppo del download mobile.
+    /// </summary>
+    public class ProgrGroup : TableFilesGroup
+    {
+        public ProgrGroup(SyncSessionBase session)
+            : base(session, "ProgrGroup", "Progr")
+        {
+            AddTables(session);
+        }
+
+        public ProgrGroup(SyncSessionBase session, TableFilesGroup parentGroup)
+            : base(session, parentGroup, "ProgrGroup")
+        {
+            AddTables(session);
+        }
+
+        private void AddTables(SyncSessionBase session)
+        {
+            AddTableFile(new ProgrSta(session, this));
+            AddTableFile(new ProgrLotti(session, this));
+        }
+    }
+}

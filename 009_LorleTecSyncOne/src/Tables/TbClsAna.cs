@@ -1,0 +1,74 @@
+namespace LorleTec.Sync.One.Tables
+{
+    using System;
+    using LorleTec.Internal.Core.Extensions;
+    using LorleTec.Internal.Core.Data;
+    using LorleTec.Internal.Core.Data.DatabaseSchema;
+    using LorleTec.Internal.Core.Data.Virtual;
+    using LorleTec.Sync.Common;
+
+    /// <summary>
+    /// Customer classes (classi anagrafiche), used by the price, discount and commission lookups.
+    /// </summary>
+    public class TbClsAna : TableFileOne
+    {
+        public TbClsAna(SyncSessionBase session, TableFilesGroup parentGroup)
+            : base(session, parentGroup, @"TbClsAna")
+        {
+        }
+
+        protected override void InitDataHolder(SyncSessionBase session)
+        {
+            dataHolder.AddDataSelect(new DataSelectOne(name) { PublishedColumns = GetPublishedColumns(name) });
+        }
+
+        protected override string SqlSchema
+        {
+            get
+            {
+                return @"
+CREATE TABLE [TbClsAna](
+	[Az] smallint NOT NULL,
+	[Cod] varchar(5) NOT NULL COLLATE NOCASE,
+	[Guid] uniqueidentifier UNIQUE NOT NULL COLLATE NOCASE,
+	[StaRec] tinyint NULL,
+	[VerRec] bigint NULL,
+	[DataIns] datetime NULL,
+	[DataMod] datetime NULL,
+	[UidIns] varchar(20) NULL COLLATE NOCASE,
+	[UidMod] varchar(20) NULL COLLATE NOCASE,
+	[Des] varchar(50) NULL COLLATE NOCASE,
+CONSTRAINT PK_TbClsAna PRIMARY KEY(
+	[Az],
+	[Cod]
+)
+)
+";
+            }
+        }
+
+        protected DataColumns GetPublishedColumns(string dataSelect)
+        {
+            return new DataColumns(dataSelect)
+                .AddColumn("Az", StorageType.Int16, false)
+                .AddColumn("Cod", StorageType.String, false)
+                .AddColumn("Guid", StorageType.Guid, false)
+                .AddColumn("StaRec", StorageType.Byte, true)
+                .AddColumn("VerRec", StorageType.Int64, true)
+                .AddColumn("DataIns", StorageType.DateTime, true)
+                .AddColumn("DataMod", StorageType.DateTime, true)
+                .AddColumn("UidIns", StorageType.String, true)
+                .AddColumn("UidMod", StorageType.String, true)
+                .AddColumn("Des", StorageType.String, true)
+                ;
+        }
+
+        /// <summary>
+        /// With null templates, this table gets no tracking triggers.
+        /// </summary>
+        protected override string[] SqlTriggersSysTrack
+        {
+            get { return null; }
+        }
+    }
+}
