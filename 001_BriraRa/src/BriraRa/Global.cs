@@ -109,8 +109,8 @@ namespace BriraRa
             Barcode.Codes.Definitions.Add(codeDef);
         }
 
-        // Punto di ingresso per l'applicazione
-        static void Main(string[] args)
+        // Punto di ingresso per l'applicazione (BusMobile.exe)
+        internal static void Main(string[] args)
         {
             BriraRa.Shared.CommandOptions.args = args;
             BriraRa.Shared.fs = new BriraRa.FormsStack();
