@@ -65,7 +65,7 @@ namespace BriraRa
                 values.Append(String.Format(", @{0}", dc.ColumnName));
 
                 insertCommand.AddParameter("@" + dc.ColumnName, GetTypeMap(dc.DataType), 0, ParameterDirection.Input, 
-                    dc.ColumnName, DataRowVersion.Proposed, false);
+                    dc.ColumnName, DataRowVersion.Current, false);
             }
 
             String strColumns = columns.ToString().Substring(2);
@@ -88,7 +88,7 @@ namespace BriraRa
             {
                 columns.AppendFormat(String.Format(", {0} = @{0} ", dc.ColumnName));
                 updateCommand.AddParameter("@" + dc.ColumnName, GetTypeMap(dc.DataType), 0, ParameterDirection.Input,
-                     dc.ColumnName, DataRowVersion.Proposed, false);
+                     dc.ColumnName, DataRowVersion.Current, false);
             }
 
             String strColumns = columns.ToString().Substring(2);

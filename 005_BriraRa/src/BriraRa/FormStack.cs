@@ -117,6 +117,7 @@ namespace BriraRa{
 		Scale(Shared.DisplayScaleFactor);
 		if (StandardToolBar != null)
 			StandardToolBar.ImageList = Shared.ToolbarImageList;
+		LoadFormSettings();
 	}
 
 	/// <summary>

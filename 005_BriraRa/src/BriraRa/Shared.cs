@@ -1212,14 +1212,15 @@ namespace BriraRa
             try
             {
                 // This only checks that the file exists. Relative names are not resolved against
-                // the application folder.
+                // the application folder: they are started from the current folder, where the
+                // check looked (Mono would otherwise search only PATH).
                 if (!File.Exists(fileName))
                 {
                     throw new FileNotFoundException(string.Format("File '{0}' inesistente", fileName));
                 }
 
                 System.Diagnostics.ProcessStartInfo si = process.StartInfo;
-                si.FileName = fileName;
+                si.FileName = Path.GetFullPath(fileName);
                 si.Arguments = arguments;
                 si.UseShellExecute = false;
 

@@ -9,12 +9,12 @@ using LorleTec.Core.Config;
 using One.Core.Exceptions;
 using One.Sync;
 
-using VODbAccess;
+using VODbAccess = BriraRa;
 
 namespace BriraRa {
     public class frmSync : FormStack {
 
-        private GroupBox grpStato;
+        private BriraRa.controls.GroupBox grpStato;
 
         private Label label2;
         private InputBox txtInviati;
@@ -25,7 +25,7 @@ namespace BriraRa {
         private ToolBarButton toolBarButtonExtraMenu;
         private ToolBarButton btnCanc;
 
-        private GroupBox grpTipo;
+        private BriraRa.controls.GroupBox grpTipo;
 
         private Label label3;
         private Label label5;
@@ -34,8 +34,8 @@ namespace BriraRa {
         private RadioButton optXECar;
         private RadioButton optXEScar;
         private RadioButton optFineGior;
-        private DateTimePicker dtpDataXECar;
-        private DateTimePicker dtpDataXEScar;
+        private BriraRa.controls.DateTimePicker dtpDataXECar;
+        private BriraRa.controls.DateTimePicker dtpDataXEScar;
         private Label label1;
         private CheckBox chkInviaSolo;
         private System.Windows.Forms.Panel pnlTasti;
@@ -331,7 +331,7 @@ namespace BriraRa {
             tasto = new Tasto("folder_greenup.bmp", "folder_greendn.bmp", 168, 3);
             this.tasti.Add(tasto);
 
-            this.pnl = new MenuPanel(pnlTasti, 48, 48);
+            this.pnl = new MenuPanel(pnlTasti, 48, 48, new string[0]);
             // Removing first keeps a repeat InitUI from subscribing the handler twice.
             this.pnl.Click -= this.panelSync_Click;
             this.pnl.Click += this.panelSync_Click;
@@ -341,7 +341,7 @@ namespace BriraRa {
             System.Windows.Forms.MenuItem menuItem;
 
             // Inizializzo connessioni
-            foreach (var c in Shared.GetCurrentParamAz.GetListCon()) {
+            foreach (Shared.ComboBoxClass c in Shared.GetCurrentParamAz.GetListCon()) {
                 txt = string.Format("Test conn.: {0} - {1}", c.Des, c.Cod);
                 menuItem = new System.Windows.Forms.MenuItem { Text = txt, };
                 menuItem.Click += this.menu_Click;
@@ -351,7 +351,7 @@ namespace BriraRa {
                 // after it get neither.
                 if (i < this.tasti.Count) {
                     tasto = (Tasto)this.tasti[i];
-                    this.pnl.AddButton(c.Cod, i + 1, c.Des, tasto.ImgUp, tasto.ImgDown, tasto.PosX, tasto.PosY);
+                    this.pnl.AddButton(c.Cod, i + 1, c.Des, tasto.ImgUp, tasto.ImgDown, tasto.PosX, tasto.PosY, 0, 0);
                     i += 1;
                     
                 }
@@ -437,8 +437,8 @@ namespace BriraRa {
 
                             // Sync Mode
                             syncOptions.SyncDirection = this.chkInviaSolo.Checked 
-                                ? One.Common.Constants.SyncMode.UploadOnly
-                                : One.Common.Constants.SyncMode.Bidirectional;
+                                ? One.Common.Constants.SyncMode.Upload
+                                : One.Common.Constants.SyncMode.Both;
                             // The cast relies on the combo order matching the enum values: 0 "Non
                             // scaricare", 1 "Scarica solo nuove/variate", 2 "Riscarica tutte".
                             // Reordering the items changes what is sent.
@@ -452,7 +452,7 @@ namespace BriraRa {
                             // When neither XE option is checked this falls back to Carico. It only
                             // matters when CreateXEDocument is true.
                             syncOptions.XEType = this.optXEScar.Checked ? One.Common.Constants.DocXETipo.Scarico : One.Common.Constants.DocXETipo.Carico;
-                            syncOptions.XEDocumentDate = this.dtpDataXECar.Value;
+                            syncOptions.XEDocumentDate = this.optXEScar.Checked ? this.dtpDataXEScar.Value : this.dtpDataXECar.Value;
 
                             syncClient = new BriraRa.Sync.SyncBriraRaClient(syncOptions);
 

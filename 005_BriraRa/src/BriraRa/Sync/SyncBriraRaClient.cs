@@ -25,11 +25,13 @@ using System.IO;
 using One.Core.Extensions;
 using LorleTec.Core.Utils;
 using LorleTec.Sync.One;
-using LorleTec.Core.Security;
 using ProgressEventArgs = LorleTec.Core.Net.SocketServer.ProgressEventArgs;
 
 namespace BriraRa.Sync
 {
+    // DocStor is the publication's table, not BriraRa.DocStor (the device's lookup of it).
+    using DocStor = LorleTec.Sync.One.Tables.DocStor;
+
     /// <summary>
     /// Client side of the mobile sync. One SyncAll run opens a single server session, uploads local
     /// changes, runs the requested special actions, downloads the data groups and optional resource

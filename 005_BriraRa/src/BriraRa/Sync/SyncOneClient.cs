@@ -13,6 +13,7 @@ using LorleTec.Sync.SQLite.Subscriber;
 using One.Core;
 using One.Sync;
 using One.Common.SyncActions;
+using ProgressEventArgs = LorleTec.Core.Net.SocketServer.ProgressEventArgs;
 
 namespace BriraRa.Sync
 {
@@ -418,7 +419,7 @@ namespace BriraRa.Sync
             // existing Italian comment.
             string sql = string.Format("select count(*) from SysSyncConflict where SessionId = {0} and PartId = {1} " +
             "and ErrCod < 1000", // ignoro gli errori poveri, quelli con codici >= 1000
-                Conversions.ToSql(sessionId), Conversions.ToSql(syncOptions.PartId));
+                Conversions.ToSql(sessionId), Conversions.ToSql(syncOptions.DeviceId));
             int ret = syncOptions.Storage.ExecuteScalarInt(sql);
             return ret;
         }

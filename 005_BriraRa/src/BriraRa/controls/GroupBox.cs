@@ -37,6 +37,8 @@ namespace BriraRa.controls
 			this.labelText.Location = new System.Drawing.Point(0, 0);
 			this.labelText.Name = "labelText";
 			this.labelText.Size = new System.Drawing.Size(100, 20);
+			// a font of its own: the label would otherwise ask the GroupBox, whose Font asks the label
+			this.labelText.Font = Control.DefaultFont;
 			// 
 			// GroupBox
 			// 

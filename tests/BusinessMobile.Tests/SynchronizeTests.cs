@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using BriraRa;
+using BriraRa.Sync;
+using LorleTec.Core.Net.SocketServer;
+using One.Common.SyncActions;
+using Xunit;
+
+namespace BusinessMobile.Tests
+{
+    public class SynchronizeTests
+    {
+        /// <summary>
+        /// The head office stand-in (stubs/OneSyncServer) with a new database, on a free loopback port.
+        /// </summary>
+        sealed class Server : IDisposable
+        {
+            public readonly string Db;
+            public readonly int Port;
+            readonly Process process;
+
+            public Server(string dir)
+            {
+                Db = Path.Combine(dir, "hq.db");
+                string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OneSyncServer.exe");
+                process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --db \"{1}\" --port 0", exe, Db))
+                    { UseShellExecute = false, RedirectStandardOutput = true });
+                string line;
+                while ((line = process.StandardOutput.ReadLine()) != null)
+                {
+                    Match m = Regex.Match(line, @"127\.0\.0\.1:(\d+)");
+                    if (m.Success)
+                    {
+                        Port = int.Parse(m.Groups[1].Value);
+                        break;
+                    }
+                }
+                Assert.NotEqual(0, Port);
+                new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+            }
+
+            public object Scalar(string sql)
+            {
+                using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + Db + ";BinaryGUID=False;Default Timeout=30"))
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, cn))
+                {
+                    cn.Open();
+                    return cmd.ExecuteScalar();
+                }
+            }
+
+            public void Dispose()
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
+        }
+
+        static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "bm-sync-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// Agent A1's device with an empty database, as Shared.CreateSyncOptions makes it but syncing both ways.
+        /// </summary>
+        static SyncOptions Device(string dir, int port)
+        {
+            SyncOptions o = new SyncOptions(new LocalStorage(Path.Combine(dir, "One.db")), "Mobile", "A1", "OneMob01",
+                Guid.NewGuid().ToString("N").ToUpper(), 1, 0, new LorleTec.Sync.One.PublicationMetadata());
+            o.ServerAddress = "127.0.0.1:" + port;
+            o.SyncDirection = One.Common.Constants.SyncMode.Both;
+            o.SyncTmpPath = Path.Combine(dir, "tmp");
+            o.ResourceFilesPath = Path.Combine(dir, "ResourceFiles");
+            o.SyncFilesDestinationPath = Path.Combine(dir, "Catalogo");
+            o.CodAge = "A1";
+            o.CodMag = 11;
+            return o;
+        }
+
+        /// <summary>
+        /// SyncAll as frmSync runs it: the device's own tables are made with the sync system tables.
+        /// </summary>
+        static void Sync(SyncBriraRaClient client, SyncOptions o)
+        {
+            client.SyncSysTableCreated += (s, e) => OneData.CreateAllTables(o.Storage);
+            client.SyncAll();
+        }
+
+        [Fact]
+        public void FirstSyncInitsThenADocumentGoesUpAndAServerChangeComesDown()
+        {
+            string dir = NewDir();
+            using (Server server = new Server(dir))
+            {
+                SyncOptions o = Device(dir, server.Port);
+                Sync(new SyncBriraRaClient(o), o);
+                // the payment terms visible on mobile came down; the other one did not
+                Assert.Equal("B30,RD", o.Storage.ExecuteScalarString("select group_concat(Cod) from (select Cod from TbPaga order by Cod)"));
+                Assert.Equal(1, o.Storage.ExecuteScalarInt("select count(*) from TbAgenti where Cod = 'A1'"));
+
+                Guid doc = Guid.NewGuid();
+                o.Storage.ExecuteNonQuery(string.Format("insert into DocTes (Az, Tipo, Anno, Serie, Nr, Guid, StaRec, DocTipo, AnaTipo, AnaCod, Data, CodAge, ReplUid) " +
+                    "values (1, 'OV', 2024, 'A', 901, '{0}', 0, 'OV', 'C', 1, '2024-05-02 00:00:00', 'A1', 'A1')", doc));
+                server.Scalar("update TbPaga set Des = 'Rimessa diretta alla consegna' where Az = 1 and Cod = 'RD'");
+
+                Sync(new SyncBriraRaClient(o), o);
+                Assert.Equal(901, Convert.ToInt32(server.Scalar(string.Format("select Nr from DocTes where Guid = '{0}'", doc))));
+                Assert.Equal("Rimessa diretta alla consegna", o.Storage.ExecuteScalarString("select Des from TbPaga where Cod = 'RD'"));
+                // what was sent is no longer pending on the device
+                Assert.Equal(0, o.Storage.ExecuteScalarInt("select count(*) from SysSyncData"));
+            }
+        }
+
+        [Fact]
+        public void TestConnectionAveragesThreeEchoesAndFailsWithoutServer()
+        {
+            string dir = NewDir();
+            using (Server server = new Server(dir))
+            {
+                Assert.InRange(new SyncBriraRaClient(Device(dir, server.Port)).MessagePing(), 0, 5000);
+            }
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Assert.ThrowsAny<Exception>(() => new SyncBriraRaClient(Device(dir, port)).MessagePing());
+        }
+
+        /// <summary>
+        /// The first copy of the first downloaded part comes cut short.
+        /// </summary>
+        class InterruptedDownloadClient : SyncBriraRaClient
+        {
+            public readonly List<string> Downloads = new List<string>();
+
+            public InterruptedDownloadClient(SyncOptions o) : base(o) { }
+
+            protected override ActionResponseBinary SendBinaryAction(MessageClient client, string actionId, string parameters, int responseTimeout)
+            {
+                ActionResponseBinary response = base.SendBinaryAction(client, actionId, parameters, responseTimeout);
+                if (actionId == "sync-download-file")
+                {
+                    Downloads.Add(parameters);
+                    if (Downloads.Count == 1)
+                    {
+                        response.Data = response.Data.Take(response.Data.Length / 2).ToArray();
+                    }
+                }
+                return response;
+            }
+        }
+
+        [Fact]
+        public void APartWithAWrongMD5IsFetchedAgain()
+        {
+            string dir = NewDir();
+            using (Server server = new Server(dir))
+            {
+                SyncOptions o = Device(dir, server.Port);
+                InterruptedDownloadClient client = new InterruptedDownloadClient(o);
+                Sync(client, o);
+                Assert.Equal(client.Downloads[0], client.Downloads[1]);
+                Assert.Equal("B30,RD", o.Storage.ExecuteScalarString("select group_concat(Cod) from (select Cod from TbPaga order by Cod)"));
+            }
+        }
+    }
+}
