@@ -273,6 +273,11 @@ namespace LorleTec.Sync.Common.Commands
             }
             catch (Exception ex)
             {
+                // A command that failed is not run again: the SQLite provider leaves its statement
+                // unreset, and the next row would fail with "bad parameter or other API misuse".
+                insertCommands.Remove(context.DataSelect.Name);
+                cmd.Dispose();
+
                 // Only a duplicate key counts as an insert conflict. It is passed on with the
                 // operation the row arrived with, Init or Insert. Any other failure propagates.
                 if (session.IsDuplicateKeyException(ex))
