@@ -21,7 +21,7 @@ namespace BusinessMobile.Tests
         /// <summary>
         /// The head office stand-in (stubs/OneSyncServer) with a new database, on a free loopback port.
         /// </summary>
-        sealed class Server : IDisposable
+        internal sealed class Server : IDisposable
         {
             public readonly string Db;
             public readonly int Port;
@@ -74,7 +74,7 @@ namespace BusinessMobile.Tests
         /// <summary>
         /// Agent A1's device with an empty database, as Shared.CreateSyncOptions makes it but syncing both ways.
         /// </summary>
-        static SyncOptions Device(string dir, int port)
+        internal static SyncOptions Device(string dir, int port)
         {
             SyncOptions o = new SyncOptions(new LocalStorage(Path.Combine(dir, "One.db")), "Mobile", "A1", "OneMob01",
                 Guid.NewGuid().ToString("N").ToUpper(), 1, 0, new LorleTec.Sync.One.PublicationMetadata());
@@ -91,7 +91,7 @@ namespace BusinessMobile.Tests
         /// <summary>
         /// SyncAll as frmSync runs it: the device's own tables are made with the sync system tables.
         /// </summary>
-        static void Sync(SyncBriraRaClient client, SyncOptions o)
+        internal static void Sync(SyncBriraRaClient client, SyncOptions o)
         {
             client.SyncSysTableCreated += (s, e) => OneData.CreateAllTables(o.Storage);
             client.SyncAll();

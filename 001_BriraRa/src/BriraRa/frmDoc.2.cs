@@ -521,7 +521,12 @@ namespace BriraRa
 					this.BindingManager.Position = this.BindingManager.Count - 1;
 					break;
 				case Documenti.RowEventArgs.DirectionPosition.To:
-					this.BindingManager.Position = e.Position;
+					// Mono makes the first row added to an empty list current without raising
+					// CurrentChanged, so the new row is joined here.
+					if (this.BindingManager.Position == e.Position && doc.InAddNew)
+						doc.CurrentRowChanged();
+					else
+						this.BindingManager.Position = e.Position;
 					break;
 			}
 		}

@@ -386,12 +386,14 @@ namespace BriraRa
         void frmMain_Closing(object sender, CancelEventArgs e)
         {
             // The default button is No, so accidental confirmation does not quit. Answering Yes
-            // stops the form stack.
+            // stops the form stack; the handler is removed first, because Application.Exit closes
+            // this form again and would ask again.
             if (MessageBox.Show("Confermi uscita", "Business Mobile", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
                 e.Cancel = true;
                 return;
             }
+            this.Closing -= new CancelEventHandler(frmMain_Closing);
             Shared.fs.Stop();
         }
 

@@ -161,7 +161,7 @@ namespace BriraRa
 					Shared.StorageCard.DiskFreeSpace fds = Shared.StorageCard.GetDiskFreeSpace(path);
 					// The root drive maps to the application folder; any other drive gets a
 					// "Business Mobile" subfolder under it.
-					string filepath = (di.FullName == "\\") ? Shared.ApplicationPath : System.IO.Path.Combine(di.FullName, "Business Mobile");
+					string filepath = (di.Parent == null) ? Shared.ApplicationPath : System.IO.Path.Combine(di.FullName, "Business Mobile");
 					// Bytes to megabytes, e.g. 257372160 bytes / 1048576 = 245.45 MB.
 					float totspase = fds.TotalBytes / (1024f * 1024f);
 					float libero = fds.FreeBytesAvailable / (1024f * 1024f);
