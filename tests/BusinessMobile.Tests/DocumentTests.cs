@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -8,23 +8,73 @@ using System.Windows.Forms;
 using BriraRa;
 using LorleTec.Core.Config;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace BusinessMobile.Tests
 {
-    public class DocumentTests
+    /// <summary>
+    /// The document editor as the menu opens it (frmDoc over Documenti) on a device brought down
+    /// from the sync stand-in, agent A1. Customer 2 buys on price list 2 with 10% off ART002.
+    /// </summary>
+    public sealed class DocumentTests : IDisposable
     {
-        readonly ITestOutputHelper output;
-        public DocumentTests(ITestOutputHelper output) { this.output = output; }
+        readonly Device device = new Device();
+        readonly List<string> dialogs = new List<string>();
+        volatile bool running = true;
+        readonly Documenti.KeyDoc key = new Documenti.KeyDoc { Az = 1, Tipo = "OV", Anno = (short)DateTime.Now.Year, Serie = "A", Nr = 1 };
 
-        static object F(object o, string name)
+        public DocumentTests()
         {
-            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+            Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
+            Shared.fs = new FormsStack();
+            OneData data = OneData.Data;
+            // the head office's progressives of articles and customers, which the publication does not bring down
+            data.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS ProgrArt (Az smallint, CodArt varchar(20), CostUlt decimal, CostMed decimal, OAPDataCons datetime)");
+            data.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS ProgrAnag (Az smallint, AnaTipo varchar(1), AnaCod int, CodDest varchar(10), TotBVDaFat decimal, TotBVImpPag decimal, " +
+                "ResMeseRif int, ResTotFatPrec decimal, ResTotBVDaFatPrec decimal, ResUti decimal, FidoRes decimal, FidoCon decimal)");
+            // AQta is the quantity a price or discount holds up to
+            data.ExecuteNonQuery("UPDATE Listini SET AQta = 999999");
+            data.ExecuteNonQuery("UPDATE Sconti SET AQta = 999999 WHERE AQta = 0");
+            data.ExecuteNonQuery("INSERT INTO Provv (Az, CodAge, CodArt, AnaTipo, AnaCod, CodClsAna, CodClsArt, CodPromo, DaData, AData, Guid, Perc, Valore) " +
+                "VALUES (1, 'A1', 'ART002', 'C', 2, '', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 'c0000000-0000-0000-0000-000000000001', 5, 0)");
+            data.ExecuteNonQuery("UPDATE ArticoliUm SET Conv = 'QTA*6' WHERE CodArt = 'ART001' AND CodUm = 'CF'");
+            data.ExecuteNonQuery("UPDATE Articoli SET GesLotti = 1 WHERE Cod = 'ART003'");
+            data.ExecuteNonQuery("INSERT INTO ArticoliLotti (Az, CodArt, Cod, Guid) VALUES (1, 'ART003', 'L001', 'c0000000-0000-0000-0000-000000000002'), (1, 'ART003', 'L002', 'c0000000-0000-0000-0000-000000000003')");
+            data.ExecuteNonQuery("INSERT INTO TbStrBar (Az, Cod, Guid, Tipo, Sep, Defin) VALUES (1, 1, 'c0000000-0000-0000-0000-000000000004', 1, ';', 'B;Q'), (1, 2, 'c0000000-0000-0000-0000-000000000005', 1, ';', 'A;L;Q')");
+            Shared.Options.WriteValue(new OptionValue(OptionGlobal.CATEGORY, "Gestione Lotti", 1), OptionGlobal.CHIAVE_GLOBALE);
+            Shared.Options.WriteValue(new OptionValue(OptionGlobal.CATEGORY, "Blocco OTP", "B"), OptionGlobal.CHIAVE_GLOBALE);
+            Documenti.OptionsInitialized = false;
+            RigaDoc.OptionsInitialized = false;
+            Global.Initialize();
+
+            // answers every dialog as the agent would: yes, cancel a password, then OK
+            Thread closer = new Thread(() =>
+            {
+                while (running)
+                {
+                    try
+                    {
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !(f is frmDoc)).ToArray())
+                            f.BeginInvoke((Action)(() =>
+                            {
+                                Control[] all = All(f).ToArray();
+                                FieldInfo message = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                                lock (dialogs) dialogs.Add(f.GetType().Name + ": " + (message != null ? message.GetValue(f) : string.Join(" | ", all.Select(c => c.Text).Where(t => t != ""))));
+                                Button button = new[] { "Yes", "Annulla", "OK" }.Select(t => all.OfType<Button>().FirstOrDefault(b => b.Text == t)).FirstOrDefault(b => b != null);
+                                if (button != null) button.PerformClick(); else f.Close();
+                            }));
+                    }
+                    catch (InvalidOperationException) { }
+                    Thread.Sleep(200);
+                }
+            });
+            closer.IsBackground = true;
+            closer.Start();
         }
 
-        static object Call(object o, string name, params object[] args)
+        public void Dispose()
         {
-            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, Array.ConvertAll(args, a => a.GetType() == typeof(frmDoc) ? typeof(object) : a.GetType()), null).Invoke(o, args);
+            running = false;
+            device.Dispose();
         }
 
         static IEnumerable<Control> All(Control c)
@@ -36,106 +86,169 @@ namespace BusinessMobile.Tests
             }
         }
 
-        List<string> seen = new List<string>();
-        volatile bool running = true;
-
-        void Closer()
+        static object Field(object o, string name)
         {
-            Thread t = new Thread(() =>
-            {
-                while (running)
-                {
-                    try
-                    {
-                        foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                        {
-                            if (f is frmDoc || f is frmMain || !f.Visible) continue;
-                            f.BeginInvoke((Action)(() =>
-                            {
-                                string text = f.GetType().Name + ": " + string.Join(" | ", All(f).Select(c => c.Text).Where(s => !string.IsNullOrEmpty(s))) + "\n   STACK " + string.Join("\n   ", Environment.StackTrace.Split('\n').Where(l => l.Contains("BriraRa")).Take(8));
-                                lock (seen) seen.Add(text);
-                                Button yes = All(f).OfType<Button>().FirstOrDefault(b => b.Text == "Yes" || b.Text == "&Yes" || b.Text == "OK" || b.Text == "Ok");
-                                if (yes != null) yes.PerformClick(); else f.Close();
-                            }));
-                        }
-                    }
-                    catch (Exception) { }
-                    Thread.Sleep(300);
-                }
-            });
-            t.IsBackground = true;
-            t.Start();
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        static void Call(object o, string name, params object[] args)
+        {
+            o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
+        }
+
+        /// <summary>
+        /// Types into a field of the form and leaves it, as the agent does.
+        /// </summary>
+        static void Type(frmDoc f, string field, string text, string validate)
+        {
+            Control c = (Control)Field(f, field);
+            c.Text = text;
+            Call(f, validate, c);
+        }
+
+        static void Row(frmDoc f, string codArt, string qta)
+        {
+            Type(f, "txtCodArt", codArt, "ValidateRig");
+            Type(f, "txtQta", qta, "ValidateRig");
+            Call(f, "ToolbarManagerRighe", 1);
+        }
+
+        /// <summary>
+        /// Nuovo doc for customer 2, as frmMain opens it with no customer chosen.
+        /// </summary>
+        frmDoc NewDoc()
+        {
+            frmDoc f = (frmDoc)Shared.fs.Push(typeof(frmDoc), key, "", 0, true);
+            // the agent's choice to scan article codes (a scanner ends with Enter)
+            ((CheckBox)Field(f, "chkTastiera")).Checked = true;
+            Type(f, "txtAnaCod", "2", "ValidateTes");
+            return f;
+        }
+
+        static Documenti Doc(frmDoc f)
+        {
+            return (Documenti)Field(f, "doc");
+        }
+
+        List<string> Dialogs(string form)
+        {
+            lock (dialogs) return dialogs.Where(d => d.StartsWith(form + ":")).ToList();
         }
 
         [Fact]
-        public void Explore()
+        public void ANewDocumentGetsPricesDiscountsAndTotalsAndIsSavedAndReadBack()
         {
-            using (Device device = new Device())
-            {
-                Closer();
-                try
-                {
-                    Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
-                    Shared.fs = new FormsStack();
-                    Shared.Options.WriteValue(new OptionValue(OptionGlobal.CATEGORY, "Gestione Lotti", 1), OptionGlobal.CHIAVE_GLOBALE);
-                    OneData.Data.ExecuteNonQuery("UPDATE Articoli SET GesLotti = 1 WHERE Cod = 'ART003'");
-                    OneData.Data.ExecuteNonQuery("INSERT INTO ArticoliLotti (Az, CodArt, Cod, Guid, Des) VALUES (1, 'ART003', 'L001', 'a1b2c3d4-0000-0000-0000-000000000001', 'Lotto 1')");
-                    OneData.Data.ExecuteNonQuery("INSERT INTO ArticoliLotti (Az, CodArt, Cod, Guid, Des) VALUES (1, 'ART003', 'L002', 'a1b2c3d4-0000-0000-0000-000000000002', 'Lotto 2')");
-                    OneData.Data.ExecuteNonQuery("INSERT INTO TbStrBar (Az, Cod, Guid, Tipo, Sep, Defin) VALUES (1, 1, 'a1b2c3d4-0000-0000-0000-000000000003', 1, ';', 'B;Q')");
-                    OneData.Data.ExecuteNonQuery("INSERT INTO TbStrBar (Az, Cod, Guid, Tipo, Sep, Defin) VALUES (1, 2, 'a1b2c3d4-0000-0000-0000-000000000004', 1, ';', 'A;L;Q')");
-                    OneData.Data.ExecuteNonQuery("CREATE TABLE ProgrArt (Az smallint, CodArt varchar(20), CostUlt decimal, CostMed decimal, OAPDataCons datetime)");
-                    OneData.Data.ExecuteNonQuery("CREATE TABLE ProgrAnag (Az smallint, AnaTipo varchar(1), AnaCod int, CodDest varchar(10), TotBVDaFat decimal, TotBVImpPag decimal, ResMeseRif int, ResTotFatPrec decimal, ResTotBVDaFatPrec decimal, ResUti decimal, FidoRes decimal, FidoCon decimal)");
-                    OneData.Data.ExecuteNonQuery("UPDATE Listini SET AQta = 999999");
-                    OneData.Data.ExecuteNonQuery("UPDATE Sconti SET AQta = 999999 WHERE AQta = 0");
-                    typeof(Documenti).GetField("OptionsInitialized").SetValue(null, false);
-                    Global.Initialize();
-                    Documenti.KeyDoc key = new Documenti.KeyDoc { Az = 1, Tipo = "OV", Anno = (short)DateTime.Now.Year, Serie = "A", Nr = 1 };
-                    frmDoc f = (frmDoc)Shared.fs.Push(typeof(frmDoc), key, Global.Anag.Tipo, Global.Anag.Cod, true);
-                    Control txtAnaCod = (Control)F(f, "txtAnaCod");
-                    txtAnaCod.Text = "2";
-                    Call(f, "ValidateTes", txtAnaCod);
-                    Documenti doc = (Documenti)F(f, "doc");
-                    output.WriteLine("riga null? " + (F(f, "riga") == null));
-                    output.WriteLine("rows " + doc.DtRighe.Rows.Count + " inaddnew " + doc.InAddNew + " pos " + doc.RowPosition);
-                    output.WriteLine("anag " + doc.ClsAnag.RagSoc + " list " + doc.CodList + " pag " + doc.CodPag);
+            frmDoc f = NewDoc();
+            Documenti doc = Doc(f);
+            Assert.Equal("2", doc.CodList);
+            Row(f, "ART002", "10");
+            Row(f, "ART001", "6");
+            // a row with no article is refused
+            Call(f, "ToolbarManagerRighe", 1);
+            Assert.Contains(Dialogs("MessageBoxForm"), d => d.Contains("Articolo '' inesistente"));
 
-                    Control txtCodArt = (Control)F(f, "txtCodArt"), txtQta = (Control)F(f, "txtQta");
-                    txtCodArt.Text = "ART002";
-                    Call(f, "ValidateRig", txtCodArt);
-                    txtQta.Text = "10";
-                    Call(f, "ValidateRig", txtQta);
-                    RigaDoc r = doc.ClsRiga;
-                    output.WriteLine("row: " + r.CodArt + " " + r.DesArt + " um " + r.CodUm + " qta " + r.Qta + " prz " + r.Prz + " sco " + r.Sco1 + " imp " + r.Imp + " iva " + r.CodIva + " prov " + r.Prov1);
-                    Call(f, "ToolbarManagerRighe", 1);
-                    output.WriteLine("after save rows " + doc.DtRighe.Rows.Count + " inaddnew " + doc.InAddNew);
+            doc.RowMoveFirst();
+            Assert.Equal(new object[] { 0.79m, 10m, 7.11m, 5m }, new object[] { doc.ClsRiga.Prz, doc.ClsRiga.Sco1, doc.ClsRiga.Imp, doc.ClsRiga.Prov1 });
+            doc.RicalcolaTotali();
+            Assert.Equal(new[] { 9.39m, 0.78m, 10.17m }, new[] { doc.TotImp, doc.TotIva, doc.TotDoc });
 
-                    txtCodArt.Text = "8001234567890;6";
-                    Call(f, "ValidateRig", txtCodArt);
-                    output.WriteLine("codes " + LorleTec.Core.Utils.Barcode.Codes.Definitions.Count + " art " + LorleTec.Core.Utils.Barcode.Codes.CodArt + " bc " + LorleTec.Core.Utils.Barcode.Codes.Barcode + " q " + LorleTec.Core.Utils.Barcode.Codes.Qta);
-                    r = doc.ClsRiga;
-                    output.WriteLine("bar row: " + r.CodArt + " " + r.DesArt + " um " + r.CodUm + " qta " + r.Qta + " qtamag " + r.QtaMag + " prz " + r.Prz + " imp " + r.Imp);
-                    Call(f, "ToolbarManagerRighe", 1);
+            Call(f, "ToolbarManager", 0);
+            Assert.Equal(1, OneData.Data.ExecuteScalarInt("SELECT Nr FROM TbNume WHERE Cod = 'OV' AND Serie = 'A'"));
 
-                    txtCodArt.Text = "ART003;L001;3";
-                    Call(f, "ValidateRig", txtCodArt);
-                    r = doc.ClsRiga;
-                    output.WriteLine("lot row: " + r.CodArt + " qta " + r.Qta + " qtamag " + r.QtaMag + " lots " + r.ClsLotti.TotQtaLottiRiga + " prz " + r.Prz);
-                    Call(f, "ToolbarManagerRighe", 1);
-                    output.WriteLine("rows " + doc.DtRighe.Rows.Count + " lots " + doc.DtLotti.Rows.Count);
+            Documenti read = Doc((frmDoc)Shared.fs.Push(typeof(frmDoc), key, "", 0, false));
+            read.RicalcolaTotali();
+            Assert.Equal(new object[] { 2, "B30", 10.17m }, new object[] { read.AnaCod, read.CodPag, read.TotDoc });
+            read.RowMoveFirst();
+            Assert.Equal(new object[] { "ART002", 10m, 7.11m }, new object[] { read.ClsRiga.CodArt, read.ClsRiga.Qta, read.ClsRiga.Imp });
+            Assert.Empty(Dialogs("frmError"));
+        }
 
-                    doc.RicalcolaTotali();
-                    output.WriteLine("tot imp " + doc.TotImp + " iva " + doc.TotIva + " doc " + doc.TotDoc);
-                    output.WriteLine("before save pos " + doc.RowPosition + "/" + doc.RowCount + " codart '" + txtCodArt.Text + "' riga " + doc.ClsRiga.CodArt + " focused " + f.ActiveControl?.Name);
-                    Call(f, "ToolbarManager", 0);
-                    output.WriteLine("saved: " + OneData.Data.ExecuteScalarInt("select count(*) from DocRig") + " rig, " + OneData.Data.ExecuteScalarInt("select count(*) from DocRigDet") + " det, nume " + OneData.Data.ExecuteScalarInt("select Nr from TbNume where Cod='OV' and Serie='A'"));
-                    f.Dispose();
-                }
-                finally
-                {
-                    running = false;
-                    lock (seen) foreach (string s in seen) output.WriteLine("DIALOG " + s);
-                }
-            }
+        [Fact]
+        public void AUnitOfMeasureFormulaGivesTheStockQuantityThatIsPriced()
+        {
+            frmDoc f = NewDoc();
+            Type(f, "txtCodArt", "ART001", "ValidateRig");
+            ComboBox um = (ComboBox)Field(f, "cmbCodUm");
+            um.SelectedItem = "CF";
+            Call(f, "ValidateRig", um);
+            Type(f, "txtQta", "2", "ValidateRig");
+            RigaDoc riga = Doc(f).ClsRiga;
+            Assert.Equal(new object[] { "CF", 2m, 12m, 4.56m }, new object[] { riga.CodUm, riga.Qta, riga.QtaMag, riga.Imp });
+        }
+
+        [Fact]
+        public void ABarcodeLineResolvesToItsArticleAndQuantity()
+        {
+            frmDoc f = NewDoc();
+            Control code = (Control)Field(f, "txtCodArt");
+            code.Text = "8001234567890;6";
+            Call(f, "txtCodArt_KeyDown", code, new KeyEventArgs(Keys.Enter));
+            Documenti doc = Doc(f);
+            doc.RowMoveFirst();
+            Assert.Equal(new object[] { "ART001", 6m, 2.28m }, new object[] { doc.ClsRiga.CodArt, doc.ClsRiga.Qta, doc.ClsRiga.Imp });
+        }
+
+        [Fact]
+        public void TheLotsCoverTheRowQuantity()
+        {
+            frmDoc f = NewDoc();
+            Control code = (Control)Field(f, "txtCodArt");
+            code.Text = "ART003;L001;3";
+            Call(f, "txtCodArt_KeyDown", code, new KeyEventArgs(Keys.Enter));
+            Documenti doc = Doc(f);
+            doc.RowMoveFirst();
+            Assert.Equal(3m, doc.ClsRiga.Qta);
+
+            // a second lot in frmLotti, confirmed
+            frmLotti lotti = (frmLotti)Shared.fs.PushForm(typeof(frmLotti), doc, "", 0m, 0m);
+            ((Control)Field(lotti, "txtLotto")).Text = "L002";
+            ((Control)Field(lotti, "txtQta")).Text = "1";
+            ((Control)Field(lotti, "txtQtaMag")).Text = "1";
+            Call(lotti, "ToolbarManager", 4);
+            Call(lotti, "ToolbarManager", 0);
+            Shared.fs.Pop();
+            Assert.Equal(4m, doc.ClsRiga.Qta);
+
+            Call(f, "ToolbarManager", 0);
+            Assert.Equal(4m, OneData.Data.ExecuteScalarDecimal("SELECT Qta FROM DocRig WHERE CodArt = 'ART003'"));
+            Assert.Equal("L001=3,L002=1", OneData.Data.ExecuteScalarString("SELECT group_concat(CodLotto || '=' || Qta) FROM (SELECT CodLotto, Qta FROM DocRigDet ORDER BY SubRiga)"));
+            // saving and closing leave the lots alone
+            Assert.Empty(Dialogs("frmLotti"));
+            Assert.Empty(Dialogs("frmError"));
+        }
+
+        [Fact]
+        public void ABlockedCustomerNeedsTheOneTimeCode()
+        {
+            OneData.Data.ExecuteNonQuery("UPDATE Anag SET StaRec = 2 WHERE Cod = 4");
+            frmDoc f = (frmDoc)Shared.fs.Push(typeof(frmDoc), key, "", 0, true);
+            int forms = Shared.fs.Count;
+            Type(f, "txtAnaCod", "4", "ValidateTes");
+            Assert.Single(Dialogs("frmPassword"));
+            Assert.Equal(0, Doc(f).AnaCod);
+            Assert.Equal(forms, Shared.fs.Count);
+        }
+
+        [Fact]
+        public void ExportThenImportGivesBackTheDocument()
+        {
+            frmDoc f = NewDoc();
+            Row(f, "ART002", "10");
+            Call(f, "ToolbarManager", 0);
+            string saved = OneData.Data.ExecuteScalarString("SELECT Guid || ' ' || Totale FROM DocTes");
+
+            frmImpExp impExp = (frmImpExp)Shared.fs.PushForm(typeof(frmImpExp));
+            Call(impExp, "cmdEsporta_Click", impExp, EventArgs.Empty);
+            Assert.True(File.Exists(Path.Combine(device.Dir, "MobDoc.xml")));
+            // as after INIT database
+            OneData.Data.ExecuteNonQuery("DELETE FROM DocTes");
+            OneData.Data.ExecuteNonQuery("DELETE FROM DocRig");
+            Call(impExp, "cmdImporta_Click", impExp, EventArgs.Empty);
+            Shared.fs.Pop();
+
+            Assert.Equal(saved, OneData.Data.ExecuteScalarString("SELECT Guid || ' ' || Totale FROM DocTes"));
+            Assert.Equal("ART002 10", OneData.Data.ExecuteScalarString("SELECT CodArt || ' ' || Qta FROM DocRig"));
+            Assert.Empty(Dialogs("frmError"));
         }
     }
 }

@@ -255,7 +255,7 @@ namespace BriraRa
                     .AddField("dAnaTipo", "Tipo C/F")
                     .AddField("dAnaCod", "Cod. C/F", ProfileGrid.FieldOptions.Visible)
                     .AddField("dCod", "Cod. dest.", ProfileGrid.FieldOptions.Visible)
-                    .AddField("dRagSoc", "Rag. sociale", ProfileGrid.FieldOptions.Visible)
+                    .AddField("dRagSoc", "Rag. sociale", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
                     .AddField("RagSocCli", "Rag. sociale C/F")
                     .AddField("RagSocDest", "Rag. sociale dest.")
                     .AddField("dInd", "Indirizzo", ProfileGrid.FieldOptions.Visible)

@@ -22,7 +22,7 @@ namespace BriraRa
             // already rounded.
             int dec = OptionGlobal.ReadDecQta();
 
-            string sql2 = "DocStor.Tipo, Anno, Serie, Nr, Riga, DocStor.StaRec, DocTipo, AnaTipo, AnaCod, ";
+            string sql2 = "DocStor.Tipo, Anno, Serie, Nr, Riga, DocStor.StaRec, AnaTipo, AnaCod, ";
                  sql2 += "Anag.RagSoc, Data, DocStor.CodAge, DocStor.CodDest, TesSco1, TesSco2, TesScoC, TotImp, TotIva, Totale,";
 
             // SqlCE has no round with this use, so it casts to numeric(18,dec); the other engine
@@ -32,7 +32,7 @@ namespace BriraRa
             else
                 sql2 += " CodArt, DesArt, CodUm, round(Qta, " + dec.ToString() + ") AS Qta, TipoOmag, Prz, DocStor.Sco1, DocStor.Sco2, ";
                                                                                             
-            sql2 += " Sco3, Sco4, Sco5, Sco6, PrzNetto, Imp, ReplUid";
+            sql2 += " Sco3, Sco4, Sco5, Sco6, PrzNetto, Imp";
             
             string sql = "SELECT " + sql2 + " FROM DocStor";
             // The inner join drops any DocStor line whose customer/supplier has no Anag row for

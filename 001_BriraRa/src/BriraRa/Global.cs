@@ -219,8 +219,8 @@ namespace BriraRa
                                             "divers",
                                             Shared.GetCurrentParamAz.Cod,
                                             Shared.GetCurrentParamAz.CodAge,
-                                            dv.ImpPagDoc,
-                                            dv.ImpPagSca);
+                                            dv.ImpPagDoc.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                                            dv.ImpPagSca.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
 
             string logPath = System.IO.Path.Combine(Shared.ApplicationPath, "MobilePrint.log");

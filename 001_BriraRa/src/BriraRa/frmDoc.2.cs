@@ -332,6 +332,8 @@ namespace BriraRa
 				CampiAgente();
 
 				Cls2MskTes();
+				// Mono's DataGrid refuses to move its current row before its window exists.
+				IntPtr gridHandle = dataGridEx.Handle;
 				dataGridEx.DataSource=doc.DtRighe;
 				this.BindingManager.CurrentChanged +=new EventHandler(BindingManager_CurrentChanged);
 
@@ -426,6 +428,7 @@ namespace BriraRa
 				new object[] {message});
 
 			valid = frmPwd.ShowDialog() == DialogResult.OK;
+			Shared.fs.Pop();
 		}
 
 		private void doc_HeaderChanged()

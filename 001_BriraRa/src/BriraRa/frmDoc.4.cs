@@ -44,6 +44,15 @@ namespace BriraRa
             ZoomMin = 11,
             Setting = 12
         }
+        /// <summary>
+        /// Mono validates every field when the form closes, where the device validates none: the
+        /// article code would then start a new row and open the lots again.
+        /// </summary>
+        public override bool ValidateChildren()
+        {
+            return true;
+        }
+
         private void frmDoc_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Closing asks for confirmation only when the document has unsaved changes; answering

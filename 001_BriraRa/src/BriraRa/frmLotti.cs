@@ -435,6 +435,8 @@ namespace BriraRa
         {
             this.lotti = doc.ClsRiga.ClsLotti;
             this.lotti.RowChanghed += new LottiDoc.OnRowChanghed(lotti_RowChanghed);
+            // Mono's DataGrid refuses to move its current row before its window exists.
+            IntPtr gridHandle = this.dataGridEx.Handle;
             this.dataGridEx.DataSource = lotti.DtLotti;
             this.lotti.BindingManagerBase = this.BindingContext[this.dataGridEx.DataSource];
         }

@@ -386,9 +386,9 @@ namespace BriraRa
 			//bind the combo list with the data profile
 			this.BindCombo();
 
-			// Only the customer profile ("anag", case-insensitive) gets the Info menu. "Nuovo
-			// cliente" is added only with the PrivGeAnagra privilege.
-			if(String.Compare(profgrid.ProcID, "anag", true) == 0)
+			// Only the customers' visit-round profile (Anag.ZoomGiro, case-insensitive) gets the
+			// Info menu. "Nuovo cliente" is added only with the PrivGeAnagra privilege.
+			if(String.Compare(profgrid.ProcID, Anag.PROCID_GIRO, true) == 0)
 			{
 				// Clear the menu first so that repeated Populate calls do not add duplicate items.
 				mnuInfo.MenuItems.Clear();

@@ -115,8 +115,13 @@ namespace BriraRa{
 	/// </summary>
 	public virtual void InitUI(){
 		Scale(Shared.DisplayScaleFactor);
-		if (StandardToolBar != null)
+		if (StandardToolBar != null) {
 			StandardToolBar.ImageList = Shared.ToolbarImageList;
+			// on the device the toolbar stands in the menu bar below the client area, which the
+			// form's controls fill: here it goes below them
+			StandardToolBar.Dock = DockStyle.Bottom;
+			ClientSize = new Size(ClientSize.Width, ClientSize.Height + StandardToolBar.Height);
+		}
 		LoadFormSettings();
 	}
 

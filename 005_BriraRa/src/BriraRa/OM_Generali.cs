@@ -40,16 +40,19 @@ namespace BriraRa
 		{
 			get
 			{
-				return labelInfo.Text;
+				// Mono's Form constructor reads and sets Text before InitUI builds labelInfo.
+				return labelInfo == null ? base.Text : labelInfo.Text;
 			}
 			set
 			{
+				base.Text = value;
+				if (labelInfo == null)
+					return;
 				// The placeholder title "Business Mobile" leaves the info label blank, but
 				// base.Text still gets the full value.
 				if (value == "Business Mobile")
 					labelInfo.Text = "";
 				else labelInfo.Text = value;
-				base.Text = value;
 			}
 		}
 
