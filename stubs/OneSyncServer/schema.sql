@@ -1666,6 +1666,40 @@ CONSTRAINT PK_ProgrLotti PRIMARY KEY(
 )
 );
 
+CREATE TABLE [ProgrAnag](
+	[Az] smallint NOT NULL,
+	[AnaTipo] varchar(1) NOT NULL COLLATE NOCASE,
+	[AnaCod] int NOT NULL,
+	[CodDest] varchar(10) NOT NULL COLLATE NOCASE,
+	[Guid] uniqueidentifier UNIQUE NOT NULL COLLATE NOCASE DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+	[StaRec] tinyint NULL,
+	[VerRec] bigint NULL,
+	[DataIns] datetime NULL,
+	[DataMod] datetime NULL,
+	[UidIns] varchar(20) NULL COLLATE NOCASE,
+	[UidMod] varchar(20) NULL COLLATE NOCASE,
+	[TotBVDaFat] decimal(18, 2) NULL,
+	[TotBVImpPag] decimal(18, 2) NULL,
+	[TotEsp] decimal(18, 2) NULL,
+	[TotFatImpPag] decimal(18, 2) NULL,
+	[TotRDScadImpPag] decimal(18, 2) NULL,
+	[TotInsImpPag] decimal(18, 2) NULL,
+	[ResMeseRif] int NULL,
+	[ResTotFatPrec] decimal(18, 2) NULL,
+	[ResTotBVDaFatPrec] decimal(18, 2) NULL,
+	[ResTotFat] decimal(18, 2) NULL,
+	[ResTotBVDaFat] decimal(18, 2) NULL,
+	[ResUti] decimal(18, 2) NULL,
+	[FidoCon] decimal(18, 2) NULL,
+	[FidoRes] decimal(18, 2) NULL,
+CONSTRAINT PK_ProgrAnag PRIMARY KEY(
+		[Az],
+		[AnaTipo],
+		[AnaCod],
+		[CodDest]
+)
+);
+
 CREATE TABLE [Stat](
 	[Az] smallint NOT NULL,
 	[Cod] int NOT NULL,
@@ -2045,6 +2079,9 @@ CREATE TRIGGER TrSyncProgrStaD AFTER DELETE ON ProgrSta BEGIN INSERT INTO SysSyn
 CREATE TRIGGER TrSyncProgrLottiI AFTER INSERT ON ProgrLotti BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrLotti', new.Guid, new.VerRec, null, datetime('now', 'localtime'), 1, null, null); END;
 CREATE TRIGGER TrSyncProgrLottiU AFTER UPDATE ON ProgrLotti BEGIN UPDATE ProgrLotti SET VerRec = max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1) WHERE Guid = new.Guid; INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrLotti', new.Guid, max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1), old.VerRec, datetime('now', 'localtime'), 2, null, '<row>' || case when old.Esis is null then '' else '<Esis>' || old.Esis || '</Esis>' end || '</row>'); END;
 CREATE TRIGGER TrSyncProgrLottiD AFTER DELETE ON ProgrLotti BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (old.Az, 'ProgrLotti', old.Guid, null, old.VerRec, datetime('now', 'localtime'), 3, null, '<row>' || case when old.Esis is null then '' else '<Esis>' || old.Esis || '</Esis>' end || '</row>'); END;
+CREATE TRIGGER TrSyncProgrAnagI AFTER INSERT ON ProgrAnag BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrAnag', new.Guid, new.VerRec, null, datetime('now', 'localtime'), 1, null, null); END;
+CREATE TRIGGER TrSyncProgrAnagU AFTER UPDATE ON ProgrAnag BEGIN UPDATE ProgrAnag SET VerRec = max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1) WHERE Guid = new.Guid; INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrAnag', new.Guid, max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1), old.VerRec, datetime('now', 'localtime'), 2, null, null); END;
+CREATE TRIGGER TrSyncProgrAnagD AFTER DELETE ON ProgrAnag BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (old.Az, 'ProgrAnag', old.Guid, null, old.VerRec, datetime('now', 'localtime'), 3, null, null); END;
 CREATE TRIGGER TrSyncStatI AFTER INSERT ON Stat BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'Stat', new.Guid, new.VerRec, null, datetime('now', 'localtime'), 1, null, null); END;
 CREATE TRIGGER TrSyncStatU AFTER UPDATE ON Stat BEGIN UPDATE Stat SET VerRec = max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1) WHERE Guid = new.Guid; INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'Stat', new.Guid, max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1), old.VerRec, datetime('now', 'localtime'), 2, null, '<row>' || case when old.StaRec is null then '' else '<StaRec>' || old.StaRec || '</StaRec>' end || case when old.CodAge is null then '' else '<CodAge>' || replace(replace(replace(old.CodAge, '&', '&amp;'), '<', '&lt;'), '>', '&gt;') || '</CodAge>' end || '</row>'); END;
 CREATE TRIGGER TrSyncStatD AFTER DELETE ON Stat BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (old.Az, 'Stat', old.Guid, null, old.VerRec, datetime('now', 'localtime'), 3, null, '<row>' || case when old.StaRec is null then '' else '<StaRec>' || old.StaRec || '</StaRec>' end || case when old.CodAge is null then '' else '<CodAge>' || replace(replace(replace(old.CodAge, '&', '&amp;'), '<', '&lt;'), '>', '&gt;') || '</CodAge>' end || '</row>'); END;

@@ -4,7 +4,8 @@
 -- office warehouse 1; every agent is its own child in TbAgentiRel, as the publication's selects
 -- expect. Customers with destinations, articles with units, prices, discounts and stock, payment
 -- terms, document types with their numbering (XEC and XES are the van load and unload documents
--- that create-xedocument makes), a few open due items and the options the device reads.
+-- that create-xedocument makes), a few open due items with the customers' progressives and the
+-- options the device reads.
 -- The change-tracking triggers log every row into SysSyncData.
 
 INSERT INTO TbAziende (Cod, StaRec, VerRec, DataIns, UidIns, Des, PercMar) VALUES
@@ -25,9 +26,11 @@ INSERT INTO TbMag (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, Targa, PropSer
 	(1, 11, 0, 1, datetime('now', 'localtime'), 'seed', 'Furgone Rossi', 'AB123CD', 'A', 1, 0, 1, 1),
 	(1, 12, 0, 1, datetime('now', 'localtime'), 'seed', 'Furgone Bianchi', 'EF456GH', 'B', 1, 0, 1, 1);
 
-INSERT INTO TbAgenti (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, UserName, PropSerie, PrivDoc, CodMag, GiorniDoc, CodClsArt, CodClsDocPro) VALUES
-	(1, 'A1', 0, 1, datetime('now', 'localtime'), 'seed', 'Mario Rossi', 'rossi', 'A', 1, 11, 30, '', ''),
-	(1, 'A2', 0, 1, datetime('now', 'localtime'), 'seed', 'Luca Bianchi', 'bianchi', 'B', 1, 12, 30, '', '');
+-- A1 works as an agent in the field: he may change payment terms, destinations, price lists, prices,
+-- discounts and gifts on a document, create customers and collect payments (PrivGeSca).
+INSERT INTO TbAgenti (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, UserName, PropSerie, PrivPag, PrivDest, PrivList, PrivPrz, PrivSco, PrivOmag, PrivGeAnagra, PrivGeSca, PrivDoc, CodMag, GiorniDoc, CodClsArt, CodClsDocPro) VALUES
+	(1, 'A1', 0, 1, datetime('now', 'localtime'), 'seed', 'Mario Rossi', 'rossi', 'A', 1, 1, 1, 1, 1, 1, 1, 1, 1, 11, 30, '', ''),
+	(1, 'A2', 0, 1, datetime('now', 'localtime'), 'seed', 'Luca Bianchi', 'bianchi', 'B', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 1, 12, 30, '', '');
 
 INSERT INTO TbAgentiRel (Az, CodPadre, CodFiglio, StaRec, VerRec, DataIns, UidIns) VALUES
 	(1, 'A1', 'A1', 0, 1, datetime('now', 'localtime'), 'seed'),
@@ -114,13 +117,23 @@ INSERT INTO Scaden (Az, AnaTipo, AnaCod, Anno, Serie, Num, Rata, StaRec, VerRec,
 	(1, 'C', 2, CAST(strftime('%Y', 'now', 'localtime') AS integer), 'A', 15, 2, 0, 1, datetime('now', 'localtime'), 'seed', 1, date('now', 'localtime', '-20 days') || ' 00:00:00', 1220.00, date('now', 'localtime', '+40 days') || ' 00:00:00', 610.00, 'N', 0, 0, 0),
 	(1, 'C', 3, CAST(strftime('%Y', 'now', 'localtime') AS integer), 'B', 7, 1, 0, 1, datetime('now', 'localtime'), 'seed', 1, date('now', 'localtime', '-30 days') || ' 00:00:00', 254.50, date('now', 'localtime') || ' 00:00:00', 254.50, 'N', 0, 0, 0);
 
+-- The customers' progressives kept by the head office: exposure (TotEsp) is the open due items above,
+-- the residual credit (FidoRes) the credit granted (FidoCon) less the exposure; the invoices are the
+-- figures of the reference month (ResMeseRif) for the returns. No DDT waits to be invoiced.
+INSERT INTO ProgrAnag (Az, AnaTipo, AnaCod, CodDest, StaRec, VerRec, DataIns, UidIns, TotBVDaFat, TotBVImpPag, TotEsp, TotFatImpPag, TotRDScadImpPag, TotInsImpPag, ResMeseRif, ResTotFatPrec, ResTotBVDaFatPrec, ResTotFat, ResTotBVDaFat, ResUti, FidoCon, FidoRes) VALUES
+	(1, 'C', 1, '', 0, 1, datetime('now', 'localtime'), 'seed', 0, 0, 366.00, 0, 0, 0, CAST(strftime('%m', 'now', 'localtime') AS integer), 366.00, 0, 0, 0, 0, 2000.00, 1634.00),
+	(1, 'C', 2, '', 0, 1, datetime('now', 'localtime'), 'seed', 0, 0, 1220.00, 0, 0, 0, CAST(strftime('%m', 'now', 'localtime') AS integer), 1220.00, 0, 0, 0, 0, 5000.00, 3780.00),
+	(1, 'C', 3, '', 0, 1, datetime('now', 'localtime'), 'seed', 0, 0, 254.50, 0, 0, 0, CAST(strftime('%m', 'now', 'localtime') AS integer), 254.50, 0, 0, 0, 0, 1000.00, 745.50);
+
+-- The device reads the options of its agent's scope (Ambito) only; Tipo is the kind of value
+-- (LorleTec.Core.Config.ValueTypes: 1 text, 2 number, 5 yes/no).
 INSERT INTO Opzioni (Id, StaRec, VerRec, DataIns, UidIns, Fam, Nome, Area, Azienda, Dispositivo, Username, Ambito, Tipo, Val) VALUES
-	(1001, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Gestione Listini', NULL, 1, NULL, NULL, NULL, 5, '1,2'),
-	(1002, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Gestione Sconti', NULL, 1, NULL, NULL, NULL, 5, '1,2,3'),
-	(1003, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Gestione Lotti', NULL, 1, NULL, NULL, NULL, 5, '0'),
-	(1004, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.CR salva riga', NULL, 1, NULL, NULL, NULL, 5, '1'),
-	(1005, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Prop. tot. colli', NULL, 1, NULL, NULL, NULL, 5, '1'),
-	(1006, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.GG espos entro', NULL, 1, NULL, NULL, '<tbagenti.cod>A2</tbagenti.cod>', 5, '30');
+	(1001, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Gestione Listini', NULL, 1, NULL, NULL, '<tbagenti.cod>A1</tbagenti.cod>', 1, '1,2'),
+	(1002, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Gestione Sconti', NULL, 1, NULL, NULL, '<tbagenti.cod>A1</tbagenti.cod>', 1, '1,2,3'),
+	(1003, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Gestione Lotti', NULL, 1, NULL, NULL, '<tbagenti.cod>A1</tbagenti.cod>', 2, '0'),
+	(1004, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.CR salva riga', NULL, 1, NULL, NULL, '<tbagenti.cod>A1</tbagenti.cod>', 5, '1'),
+	(1005, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.Prop. tot. colli', NULL, 1, NULL, NULL, '<tbagenti.cod>A1</tbagenti.cod>', 5, '1'),
+	(1006, 0, 1, datetime('now', 'localtime'), 'seed', 'One', 'BriraRa.Globali.GG espos entro', NULL, 1, NULL, NULL, '<tbagenti.cod>A2</tbagenti.cod>', 2, '30');
 
 -- The article files: FilesTes '' holds in Path the folder the files are read from, which
 -- OneSyncServer sets to its --files folder (articoli/) when it starts.

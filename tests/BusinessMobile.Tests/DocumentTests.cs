@@ -46,7 +46,7 @@ namespace BusinessMobile.Tests
             RigaDoc.OptionsInitialized = false;
             Global.Initialize();
 
-            // answers every dialog as the agent would: yes, cancel a password, then OK
+            // answers every dialog as the agent would: yes or OK, and no one-time code
             Thread closer = new Thread(() =>
             {
                 while (running)
@@ -59,8 +59,8 @@ namespace BusinessMobile.Tests
                                 Control[] all = All(f).ToArray();
                                 FieldInfo message = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                                 lock (dialogs) dialogs.Add(f.GetType().Name + ": " + (message != null ? message.GetValue(f) : string.Join(" | ", all.Select(c => c.Text).Where(t => t != ""))));
-                                Button button = new[] { "Yes", "Annulla", "OK" }.Select(t => all.OfType<Button>().FirstOrDefault(b => b.Text == t)).FirstOrDefault(b => b != null);
-                                if (button != null) button.PerformClick(); else f.Close();
+                                Button button = (f is frmPassword ? new[] { "Annulla" } : new[] { "Yes", "OK" }).Select(t => all.OfType<Button>().FirstOrDefault(b => b.Text == t)).FirstOrDefault(b => b != null);
+                                if (button != null) button.PerformClick(); else if (f.Modal) f.DialogResult = DialogResult.OK; else f.Close();
                             }));
                     }
                     catch (InvalidOperationException) { }
@@ -155,6 +155,8 @@ namespace BusinessMobile.Tests
             Call(f, "ToolbarManager", 0);
             Assert.Equal(1, OneData.Data.ExecuteScalarInt("SELECT Nr FROM TbNume WHERE Cod = 'OV' AND Serie = 'A'"));
 
+            // Apri doc after a new start
+            Shared.fs = new FormsStack();
             Documenti read = Doc((frmDoc)Shared.fs.Push(typeof(frmDoc), key, "", 0, false));
             read.RicalcolaTotali();
             Assert.Equal(new object[] { 2, "B30", 10.17m }, new object[] { read.AnaCod, read.CodPag, read.TotDoc });

@@ -128,8 +128,6 @@ namespace BusinessMobile.Tests
         /// </summary>
         static string Print(string template, object item)
         {
-            // the head office's running totals, which the sync does not bring down yet
-            OneData.Data.ExecuteNonQuery("create table if not exists ProgrAnag (Az, AnaTipo, AnaCod, CodDest, TotBVDaFat, TotBVImpPag)");
             Shared.fs = new FormsStack();
             Shared.Options.WriteValue(new OptionValue(OptionGlobal.CATEGORY, OptionGlobal.KeyName.REPORT_ENGINE, (int)OptionGlobal.OpzReportEngine.Termica), OptionGlobal.CHIAVE_GLOBALE);
             string output = Path.Combine(Environment.CurrentDirectory, "COM7.prn");

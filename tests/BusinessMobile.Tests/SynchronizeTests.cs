@@ -108,6 +108,8 @@ namespace BusinessMobile.Tests
                 // the payment terms visible on mobile came down; the other one did not
                 Assert.Equal("B30,RD", o.Storage.ExecuteScalarString("select group_concat(Cod) from (select Cod from TbPaga order by Cod)"));
                 Assert.Equal(1, o.Storage.ExecuteScalarInt("select count(*) from TbAgenti where Cod = 'A1'"));
+                // the progressives of the agent's customers came down; customer 3 is A2's
+                Assert.Equal("1,2", o.Storage.ExecuteScalarString("select group_concat(AnaCod) from (select AnaCod from ProgrAnag order by AnaCod)"));
 
                 Guid doc = Guid.NewGuid();
                 o.Storage.ExecuteNonQuery(string.Format("insert into DocTes (Az, Tipo, Anno, Serie, Nr, Guid, StaRec, DocTipo, AnaTipo, AnaCod, Data, CodAge, ReplUid) " +

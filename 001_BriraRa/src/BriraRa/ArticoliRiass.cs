@@ -100,15 +100,15 @@ namespace BriraRa
             ProfileGrid zf = new ProfileGrid("ArticoliRiass");
 
             //Elenco campi
-            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.SearchField)
-                .AddField("a.Cod", "Codice", ProfileGrid.FieldOptions.SearchField)
-                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.SearchField)
-                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.SearchField)
+            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("a.Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
                 .AddField("Qta", "Q.tà", ProfileGrid.FieldOptions.All)
-                .AddField("QtaConf", "Q.tà conf.", ProfileGrid.FieldOptions.SearchField)
-                .AddField("FlagCes", "Cess.", ProfileGrid.FieldOptions.SearchField)
-                .AddField("RagsocCes", "Cessionario", ProfileGrid.FieldOptions.SearchField)
-                .AddField("TipoRiass", "Tipo riass.", ProfileGrid.FieldOptions.SearchField)
+                .AddField("QtaConf", "Q.tà conf.", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("FlagCes", "Cess.", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("RagsocCes", "Cessionario", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("TipoRiass", "Tipo riass.", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
                 .AddField("DesAna", "Des. analitica")
                 .AddField("AnaCodGrp", "Gruppo")
                 .AddField("TipoRiass", "Tipo riass.")

@@ -62,15 +62,15 @@ namespace BriraRa
             ProfileGrid zf = new ProfileGrid("ProgVen");
 
             //Elenco campi
-            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.SearchField)
-                .AddField("Cod", "Codice", ProfileGrid.FieldOptions.SearchField)
-                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.SearchField)
-                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.SearchField)
+            zf.AddField("Sel", "Sel", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("Cod", "Codice", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("Des", "Descrizione", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("CodUm", "UM", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
                 .AddField("Qta", "Q.tà", ProfileGrid.FieldOptions.All)
-                .AddField("QtaScoMin", "Q.tà scorta min.", ProfileGrid.FieldOptions.SearchField)
-                .AddField("QtaVen", "Q.tà venduta", ProfileGrid.FieldOptions.SearchField)
-                .AddField("EsisMag", "Esistenza", ProfileGrid.FieldOptions.SearchField)
-                .AddField("Esaur", "In esaur.", ProfileGrid.FieldOptions.SearchField)
+                .AddField("QtaScoMin", "Q.tà scorta min.", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("QtaVen", "Q.tà venduta", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("EsisMag", "Esistenza", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
+                .AddField("Esaur", "In esaur.", ProfileGrid.FieldOptions.Visible | ProfileGrid.FieldOptions.SearchField)
                 .AddField("DesAna", "Des. analitica")
                 .AddField("ArtEsisDisp", "Disponibiltà")
                 .AddField("QtaConf", "Q.tà conf.")

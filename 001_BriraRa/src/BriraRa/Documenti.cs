@@ -3271,7 +3271,7 @@ namespace BriraRa
             try
             {
                 this.StampaAggiornaTotali();
-                Global.Print(printPort, tbDocTipo.NrCopie, tbDocTipo.DocTipo, this);
+                Global.Print(printPort, tbDocTipo.NrCopie, "doc", this);
             }
             catch
             {

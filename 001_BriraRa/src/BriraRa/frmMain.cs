@@ -305,7 +305,11 @@ namespace BriraRa
                     f2.ShowDialog();
                     break;
                 case TASTO_UPDATE:
+                    // As in DoSynchronize, the exit that follows the updater's start does not ask
+                    // (Application.Exit raises Closing here); if the start fails, Esci asks again.
+                    this.Closing -= new CancelEventHandler(frmMain_Closing);
                     Shared.UpdateProgram();
+                    this.Closing += new CancelEventHandler(frmMain_Closing);
                     break;
                 case TASTO_INFO:
                     Shared.fs.Push(typeof(frmInfo));

@@ -1423,9 +1423,10 @@ namespace BriraRa
 				                   MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
 				{
 					// Clearing the stored profile path and exiting makes the next start ask for a
-					// new location.
+					// new location. Cancel makes the caller stop the program, as after the init:
+					// Application.Exit from inside this dialog left its modal loop waiting.
 					Shared.Settings.SetValue("ProfilePath", "" );
-					Application.Exit();
+					this.DialogResult = DialogResult.Cancel;
 				}
 			}
 			catch(Exception ex)

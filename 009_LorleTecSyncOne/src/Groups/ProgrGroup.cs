@@ -4,7 +4,7 @@ using LorleTec.Sync.One.Tables;
 namespace LorleTec.Sync.One.Groups
 {
     /// <summary>
-    /// Progressivi di magazzino e dei lotti. Dalla versione 5 dello schema si scaricano in una
+    /// Progressivi di magazzino, dei lotti e dei clienti. Dalla versione 5 dello schema si scaricano in una
     /// transazione a parte ("Progr"); prima erano un sottogruppo del download mobile.
     /// </summary>
     public class ProgrGroup : TableFilesGroup
@@ -25,6 +25,7 @@ namespace LorleTec.Sync.One.Groups
         {
             AddTableFile(new ProgrSta(session, this));
             AddTableFile(new ProgrLotti(session, this));
+            AddTableFile(new ProgrAnag(session, this));
         }
     }
 }
