@@ -735,6 +735,7 @@ CREATE TABLE [Anag](
 	[AnaCodCes] int NULL,
 	[AnaTipoFat] varchar(1) NULL COLLATE NOCASE,
 	[AnaCodFat] int NULL,
+	[Rifat] bit NULL,
 	[Ces] bit NULL,
 	[GiornoCons] tinyint NULL,
 	[StaRap] varchar(1) NULL COLLATE NOCASE,
@@ -792,6 +793,8 @@ CREATE TABLE [AnagDest](
 	[Prov] varchar(2) NULL COLLATE NOCASE,
 	[SiglaRic] varchar(50) NULL COLLATE NOCASE,
 	[CodAge] varchar(5) NULL COLLATE NOCASE,
+	[AnaTipoCol] varchar(1) NULL COLLATE NOCASE,
+	[AnaCodCol] int NULL,
 	[PercValReso] decimal(8, 4) NULL,
 CONSTRAINT PK_AnagDest PRIMARY KEY(
 		[Az],
@@ -1099,7 +1102,10 @@ CREATE TABLE [ArticoliRiass](
 	[Az] smallint NOT NULL,
 	[AnaCodGrp] int NOT NULL,
 	[AnaCod] int NOT NULL,
+	[CodDest] varchar(10) NOT NULL COLLATE NOCASE,
 	[CodArt] varchar(20) NOT NULL COLLATE NOCASE,
+	[CodGMerc] varchar(5) NOT NULL COLLATE NOCASE,
+	[CodSGMerc] varchar(5) NOT NULL COLLATE NOCASE,
 	[AnaCodCes] int NOT NULL,
 	[Guid] uniqueidentifier UNIQUE NOT NULL COLLATE NOCASE DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
 	[StaRec] tinyint NULL,
@@ -1114,7 +1120,10 @@ CONSTRAINT PK_ArticoliRiass PRIMARY KEY(
 		[Az],
 		[AnaCodGrp],
 		[AnaCod],
+		[CodDest],
 		[CodArt],
+		[CodGMerc],
+		[CodSGMerc],
 		[AnaCodCes]
 )
 );
@@ -1579,6 +1588,8 @@ CREATE TABLE [DocRig](
 	[QtaOmag] decimal(18, 6) NULL,
 	[PercQtaOmag] decimal(8, 4) NULL,
 	[QtaEvas] decimal(18, 6) NULL,
+	[Evas] bit NULL,
+	[QtaPren] decimal(18, 6) NULL,
 CONSTRAINT PK_DocRig PRIMARY KEY(
 		[Az],
 		[Tipo],
@@ -1697,6 +1708,25 @@ CONSTRAINT PK_ProgrAnag PRIMARY KEY(
 		[AnaTipo],
 		[AnaCod],
 		[CodDest]
+)
+);
+
+CREATE TABLE [ProgrArt](
+	[Az] smallint NOT NULL,
+	[CodArt] varchar(20) NOT NULL COLLATE NOCASE,
+	[Guid] uniqueidentifier UNIQUE NOT NULL COLLATE NOCASE DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+	[StaRec] tinyint NULL,
+	[VerRec] bigint NULL,
+	[DataIns] datetime NULL,
+	[DataMod] datetime NULL,
+	[UidIns] varchar(20) NULL COLLATE NOCASE,
+	[UidMod] varchar(20) NULL COLLATE NOCASE,
+	[CostUlt] decimal(18, 6) NULL,
+	[CostMed] decimal(18, 6) NULL,
+	[OAPDataCons] datetime NULL,
+CONSTRAINT PK_ProgrArt PRIMARY KEY(
+		[Az],
+		[CodArt]
 )
 );
 
@@ -2082,6 +2112,9 @@ CREATE TRIGGER TrSyncProgrLottiD AFTER DELETE ON ProgrLotti BEGIN INSERT INTO Sy
 CREATE TRIGGER TrSyncProgrAnagI AFTER INSERT ON ProgrAnag BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrAnag', new.Guid, new.VerRec, null, datetime('now', 'localtime'), 1, null, null); END;
 CREATE TRIGGER TrSyncProgrAnagU AFTER UPDATE ON ProgrAnag BEGIN UPDATE ProgrAnag SET VerRec = max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1) WHERE Guid = new.Guid; INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrAnag', new.Guid, max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1), old.VerRec, datetime('now', 'localtime'), 2, null, null); END;
 CREATE TRIGGER TrSyncProgrAnagD AFTER DELETE ON ProgrAnag BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (old.Az, 'ProgrAnag', old.Guid, null, old.VerRec, datetime('now', 'localtime'), 3, null, null); END;
+CREATE TRIGGER TrSyncProgrArtI AFTER INSERT ON ProgrArt BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrArt', new.Guid, new.VerRec, null, datetime('now', 'localtime'), 1, null, null); END;
+CREATE TRIGGER TrSyncProgrArtU AFTER UPDATE ON ProgrArt BEGIN UPDATE ProgrArt SET VerRec = max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1) WHERE Guid = new.Guid; INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'ProgrArt', new.Guid, max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1), old.VerRec, datetime('now', 'localtime'), 2, null, null); END;
+CREATE TRIGGER TrSyncProgrArtD AFTER DELETE ON ProgrArt BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (old.Az, 'ProgrArt', old.Guid, null, old.VerRec, datetime('now', 'localtime'), 3, null, null); END;
 CREATE TRIGGER TrSyncStatI AFTER INSERT ON Stat BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'Stat', new.Guid, new.VerRec, null, datetime('now', 'localtime'), 1, null, null); END;
 CREATE TRIGGER TrSyncStatU AFTER UPDATE ON Stat BEGIN UPDATE Stat SET VerRec = max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1) WHERE Guid = new.Guid; INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (new.Az, 'Stat', new.Guid, max(ifnull(new.VerRec, 0), ifnull(old.VerRec, 0) + 1), old.VerRec, datetime('now', 'localtime'), 2, null, '<row>' || case when old.StaRec is null then '' else '<StaRec>' || old.StaRec || '</StaRec>' end || case when old.CodAge is null then '' else '<CodAge>' || replace(replace(replace(old.CodAge, '&', '&amp;'), '<', '&lt;'), '>', '&gt;') || '</CodAge>' end || '</row>'); END;
 CREATE TRIGGER TrSyncStatD AFTER DELETE ON Stat BEGIN INSERT INTO SysSyncData (PubId, Tabella, GuidRec, VerRec, PrecVerRec, DataIns, Oper, Transact, Data) VALUES (old.Az, 'Stat', old.Guid, null, old.VerRec, datetime('now', 'localtime'), 3, null, '<row>' || case when old.StaRec is null then '' else '<StaRec>' || old.StaRec || '</StaRec>' end || case when old.CodAge is null then '' else '<CodAge>' || replace(replace(replace(old.CodAge, '&', '&amp;'), '<', '&lt;'), '>', '&gt;') || '</CodAge>' end || '</row>'); END;

@@ -2,8 +2,8 @@
 -- OneSyncServer loads into a new database after schema.sql, so that a device can initialise.
 -- Company 1 with two agents, A1 and A2, each with a van (warehouse 11 and 12) besides the head
 -- office warehouse 1; every agent is its own child in TbAgentiRel, as the publication's selects
--- expect. Customers with destinations, articles with units, prices, discounts and stock, payment
--- terms, document types with their numbering (XEC and XES are the van load and unload documents
+-- expect. Customers with destinations, articles with units, prices, discounts, stock and costs,
+-- payment terms, document types with their numbering (XEC and XES are the van load and unload documents
 -- that create-xedocument makes), a few open due items with the customers' progressives and the
 -- options the device reads.
 -- The change-tracking triggers log every row into SysSyncData.
@@ -75,30 +75,32 @@ INSERT INTO Articoli (Az, Cod, StaRec, VerRec, DataIns, UidIns, Tipo, Des, DesAn
 	(1, 'ART003', 0, 1, datetime('now', 'localtime'), 'seed', 0, 'Olio extravergine di oliva 1 l', NULL, 'PZ', 'PZ', 'CF', 'PZ', 'PZ', 12, '04', 0, 0, 0, 0, '', 1),
 	(1, 'ART004', 0, 1, datetime('now', 'localtime'), 'seed', 0, 'Caffè in grani 1 kg', NULL, 'KG', 'KG', 'KG', 'KG', 'KG', 1, '22', 0, 0, 0, 0, '', 1);
 
+-- Conv is the formula that gives the base unit's quantity from QTA, the quantity in this unit.
 INSERT INTO ArticoliUm (Az, CodArt, CodUm, StaRec, VerRec, DataIns, UidIns, Conv, Tipo, Ven) VALUES
-	(1, 'ART001', 'PZ', 0, 1, datetime('now', 'localtime'), 'seed', '1', 0, 1),
-	(1, 'ART001', 'CF', 0, 1, datetime('now', 'localtime'), 'seed', '6', 1, 1),
-	(1, 'ART002', 'PZ', 0, 1, datetime('now', 'localtime'), 'seed', '1', 0, 1),
-	(1, 'ART002', 'CF', 0, 1, datetime('now', 'localtime'), 'seed', '24', 1, 1),
-	(1, 'ART003', 'PZ', 0, 1, datetime('now', 'localtime'), 'seed', '1', 0, 1),
-	(1, 'ART003', 'CF', 0, 1, datetime('now', 'localtime'), 'seed', '12', 1, 1),
-	(1, 'ART004', 'KG', 0, 1, datetime('now', 'localtime'), 'seed', '1', 0, 1);
+	(1, 'ART001', 'PZ', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA', 0, 1),
+	(1, 'ART001', 'CF', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA*6', 1, 1),
+	(1, 'ART002', 'PZ', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA', 0, 1),
+	(1, 'ART002', 'CF', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA*24', 1, 1),
+	(1, 'ART003', 'PZ', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA', 0, 1),
+	(1, 'ART003', 'CF', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA*12', 1, 1),
+	(1, 'ART004', 'KG', 0, 1, datetime('now', 'localtime'), 'seed', 'QTA', 0, 1);
 
 INSERT INTO Barcode (Az, Code, StaRec, VerRec, DataIns, UidIns, CodArt) VALUES
 	(1, '8001234567890', 0, 1, datetime('now', 'localtime'), 'seed', 'ART001'),
 	(1, '8002345678901', 0, 1, datetime('now', 'localtime'), 'seed', 'ART002');
 
+-- AQta is the quantity up to which a price or discount holds.
 INSERT INTO Listini (Az, CodArt, AnaTipo, AnaCod, Cod, CodUm, CodClsAna, CodClsArt, DaData, AData, AQta, StaRec, VerRec, DataIns, UidIns, Prz, CodPromo, Netto) VALUES
-	(1, 'ART001', '', 0, '1', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 0.45, '', 0),
-	(1, 'ART002', '', 0, '1', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 0.89, '', 0),
-	(1, 'ART003', '', 0, '1', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 8.5, '', 0),
-	(1, 'ART004', '', 0, '1', 'KG', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 14.9, '', 0),
-	(1, 'ART001', '', 0, '2', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 0.38, '', 0),
-	(1, 'ART002', '', 0, '2', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 0.79, '', 0),
-	(1, 'ART003', 'C', 1, '', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 7.9, '', 1);
+	(1, 'ART001', '', 0, '1', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 0.45, '', 0),
+	(1, 'ART002', '', 0, '1', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 0.89, '', 0),
+	(1, 'ART003', '', 0, '1', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 8.5, '', 0),
+	(1, 'ART004', '', 0, '1', 'KG', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 14.9, '', 0),
+	(1, 'ART001', '', 0, '2', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 0.38, '', 0),
+	(1, 'ART002', '', 0, '2', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 0.79, '', 0),
+	(1, 'ART003', 'C', 1, '', 'PZ', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 7.9, '', 1);
 
 INSERT INTO Sconti (Az, CodArt, AnaTipo, AnaCod, Cod, CodPromo, CodClsAna, CodClsArt, DaData, AData, AQta, StaRec, VerRec, DataIns, UidIns, Sco1, Sco2, Sco3, Sco4, Sco5, Sco6) VALUES
-	(1, 'ART002', 'C', 2, '', '', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 0, 0, 1, datetime('now', 'localtime'), 'seed', 10, 0, 0, 0, 0, 0),
+	(1, 'ART002', 'C', 2, '', '', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 999999, 0, 1, datetime('now', 'localtime'), 'seed', 10, 0, 0, 0, 0, 0),
 	(1, 'ART004', '', 0, '', '', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 10, 0, 1, datetime('now', 'localtime'), 'seed', 5, 0, 0, 0, 0, 0);
 
 INSERT INTO ProgrSta (Az, CodMag, CodArt, StaRec, VerRec, DataIns, UidIns, Esis, TotOrdVen, TotOrdAcq, ArtEsisDisp) VALUES
@@ -110,6 +112,13 @@ INSERT INTO ProgrSta (Az, CodMag, CodArt, StaRec, VerRec, DataIns, UidIns, Esis,
 	(1, 11, 'ART002', 0, 1, datetime('now', 'localtime'), 'seed', 48, 0, 0, 48),
 	(1, 12, 'ART003', 0, 1, datetime('now', 'localtime'), 'seed', 24, 0, 0, 24),
 	(1, 12, 'ART004', 0, 1, datetime('now', 'localtime'), 'seed', 5, 0, 0, 5);
+
+-- The articles' progressives: last and average purchase cost, no purchase order pending.
+INSERT INTO ProgrArt (Az, CodArt, StaRec, VerRec, DataIns, UidIns, CostUlt, CostMed, OAPDataCons) VALUES
+	(1, 'ART001', 0, 1, datetime('now', 'localtime'), 'seed', 0.26, 0.25, NULL),
+	(1, 'ART002', 0, 1, datetime('now', 'localtime'), 'seed', 0.56, 0.55, NULL),
+	(1, 'ART003', 0, 1, datetime('now', 'localtime'), 'seed', 5.9, 5.8, NULL),
+	(1, 'ART004', 0, 1, datetime('now', 'localtime'), 'seed', 10.8, 10.5, NULL);
 
 INSERT INTO Scaden (Az, AnaTipo, AnaCod, Anno, Serie, Num, Rata, StaRec, VerRec, DataIns, UidIns, Tipo, DataFat, TotFat, DataScad, Imp, Saldo, Ins, Aut, SyncDis) VALUES
 	(1, 'C', 1, CAST(strftime('%Y', 'now', 'localtime') AS integer), 'A', 12, 1, 0, 1, datetime('now', 'localtime'), 'seed', 1, date('now', 'localtime', '-40 days') || ' 00:00:00', 366.00, date('now', 'localtime', '-10 days') || ' 00:00:00', 366.00, 'N', 0, 0, 0),

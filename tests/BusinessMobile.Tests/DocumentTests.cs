@@ -27,16 +27,8 @@ namespace BusinessMobile.Tests
             Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
             Shared.fs = new FormsStack();
             OneData data = OneData.Data;
-            // the head office's progressives of articles and customers, which the publication does not bring down
-            data.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS ProgrArt (Az smallint, CodArt varchar(20), CostUlt decimal, CostMed decimal, OAPDataCons datetime)");
-            data.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS ProgrAnag (Az smallint, AnaTipo varchar(1), AnaCod int, CodDest varchar(10), TotBVDaFat decimal, TotBVImpPag decimal, " +
-                "ResMeseRif int, ResTotFatPrec decimal, ResTotBVDaFatPrec decimal, ResUti decimal, FidoRes decimal, FidoCon decimal)");
-            // AQta is the quantity a price or discount holds up to
-            data.ExecuteNonQuery("UPDATE Listini SET AQta = 999999");
-            data.ExecuteNonQuery("UPDATE Sconti SET AQta = 999999 WHERE AQta = 0");
             data.ExecuteNonQuery("INSERT INTO Provv (Az, CodAge, CodArt, AnaTipo, AnaCod, CodClsAna, CodClsArt, CodPromo, DaData, AData, Guid, Perc, Valore) " +
                 "VALUES (1, 'A1', 'ART002', 'C', 2, '', '', '', '2000-01-01 00:00:00', '2200-12-31 00:00:00', 'c0000000-0000-0000-0000-000000000001', 5, 0)");
-            data.ExecuteNonQuery("UPDATE ArticoliUm SET Conv = 'QTA*6' WHERE CodArt = 'ART001' AND CodUm = 'CF'");
             data.ExecuteNonQuery("UPDATE Articoli SET GesLotti = 1 WHERE Cod = 'ART003'");
             data.ExecuteNonQuery("INSERT INTO ArticoliLotti (Az, CodArt, Cod, Guid) VALUES (1, 'ART003', 'L001', 'c0000000-0000-0000-0000-000000000002'), (1, 'ART003', 'L002', 'c0000000-0000-0000-0000-000000000003')");
             data.ExecuteNonQuery("INSERT INTO TbStrBar (Az, Cod, Guid, Tipo, Sep, Defin) VALUES (1, 1, 'c0000000-0000-0000-0000-000000000004', 1, ';', 'B;Q'), (1, 2, 'c0000000-0000-0000-0000-000000000005', 1, ';', 'A;L;Q')");

@@ -305,11 +305,7 @@ namespace BriraRa
                     f2.ShowDialog();
                     break;
                 case TASTO_UPDATE:
-                    // As in DoSynchronize, the exit that follows the updater's start does not ask
-                    // (Application.Exit raises Closing here); if the start fails, Esci asks again.
-                    this.Closing -= new CancelEventHandler(frmMain_Closing);
                     Shared.UpdateProgram();
-                    this.Closing += new CancelEventHandler(frmMain_Closing);
                     break;
                 case TASTO_INFO:
                     Shared.fs.Push(typeof(frmInfo));
@@ -390,14 +386,12 @@ namespace BriraRa
         void frmMain_Closing(object sender, CancelEventArgs e)
         {
             // The default button is No, so accidental confirmation does not quit. Answering Yes
-            // stops the form stack; the handler is removed first, because Application.Exit closes
-            // this form again and would ask again.
+            // stops the form stack.
             if (MessageBox.Show("Confermi uscita", "Business Mobile", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
                 e.Cancel = true;
                 return;
             }
-            this.Closing -= new CancelEventHandler(frmMain_Closing);
             Shared.fs.Stop();
         }
 

@@ -41,7 +41,9 @@ namespace BriraRa
         public void Stop()
         {
             CloseAllForms();
-            Application.Exit();
+            // Ends the message loop without closing the first form again: on the desktop
+            // Application.Exit would raise its Closing, and frmMain would ask once more.
+            Application.ExitThread();
         }
 
         public void ClearCache()

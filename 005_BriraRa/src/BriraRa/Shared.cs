@@ -1024,6 +1024,8 @@ namespace BriraRa
         static internal void InvalidateCurrentParamAz()
         {
             currparamaz = null;
+            // the options are read for the company's agent
+            options = null;
         }
 
         static internal void HandleError(object caller, Exception ex) { Shared.HandleError(caller, ex, null); }

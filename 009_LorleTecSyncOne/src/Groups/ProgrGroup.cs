@@ -4,7 +4,7 @@ using LorleTec.Sync.One.Tables;
 namespace LorleTec.Sync.One.Groups
 {
     /// <summary>
-    /// Progressivi di magazzino, dei lotti e dei clienti. Dalla versione 5 dello schema si scaricano in una
+    /// Progressivi di magazzino, dei lotti, dei clienti e degli articoli. Dalla versione 5 dello schema si scaricano in una
     /// transazione a parte ("Progr"); prima erano un sottogruppo del download mobile.
     /// </summary>
     public class ProgrGroup : TableFilesGroup
@@ -26,6 +26,7 @@ namespace LorleTec.Sync.One.Groups
             AddTableFile(new ProgrSta(session, this));
             AddTableFile(new ProgrLotti(session, this));
             AddTableFile(new ProgrAnag(session, this));
+            AddTableFile(new ProgrArt(session, this));
         }
     }
 }

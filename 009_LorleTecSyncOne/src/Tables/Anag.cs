@@ -115,6 +115,7 @@ CREATE TABLE [Anag](
 	[AnaCodCes] int NULL,
 	[AnaTipoFat] varchar(1) NULL COLLATE NOCASE,
 	[AnaCodFat] int NULL,
+	[Rifat] bit NULL,
 	[Ces] bit NULL,
 	[GiornoCons] tinyint NULL,
 	[StaRap] varchar(1) NULL COLLATE NOCASE,
@@ -181,6 +182,7 @@ CONSTRAINT PK_Anag PRIMARY KEY(
                 .AddColumn("AnaCodCes", StorageType.Int32, true)
                 .AddColumn("AnaTipoFat", StorageType.String, true)
                 .AddColumn("AnaCodFat", StorageType.Int32, true)
+                .AddColumn("Rifat", StorageType.Boolean, true)
                 .AddColumn("Ces", StorageType.Boolean, true)
                 .AddColumn("GiornoCons", StorageType.Byte, true)
                 .AddColumn("StaRap", StorageType.String, true)

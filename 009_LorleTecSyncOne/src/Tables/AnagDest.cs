@@ -53,6 +53,8 @@ CREATE TABLE [AnagDest](
 	[Prov] varchar(2) NULL COLLATE NOCASE,
 	[SiglaRic] varchar(50) NULL COLLATE NOCASE,
 	[CodAge] varchar(5) NULL COLLATE NOCASE,
+	[AnaTipoCol] varchar(1) NULL COLLATE NOCASE,
+	[AnaCodCol] int NULL,
 	[PercValReso] decimal(8, 4) NULL,
 CONSTRAINT PK_AnagDest PRIMARY KEY(
 	[Az],
@@ -86,6 +88,8 @@ CONSTRAINT PK_AnagDest PRIMARY KEY(
                 .AddColumn("Prov", StorageType.String, true)
                 .AddColumn("SiglaRic", StorageType.String, true)
                 .AddColumn("CodAge", StorageType.String, true)
+                .AddColumn("AnaTipoCol", StorageType.String, true)
+                .AddColumn("AnaCodCol", StorageType.Int32, true)
                 .AddColumn("PercValReso", StorageType.Decimal, true)
                 ;
         }

@@ -10,6 +10,7 @@ namespace LorleTec.Sync.One.Tables
     /// <summary>
     /// Assortments: the articles of a customer (AnaCod) or of a customer group (AnaCodGrp, with AnaCod 0),
     /// with the assignee (AnaCodCes) and the exclusion flag; only for the articles the device receives.
+    /// The device matches a row on the destination and the goods group and subgroup too, '' for any.
     /// </summary>
     public class ArticoliRiass : TableFileOne
     {
@@ -38,7 +39,10 @@ CREATE TABLE [ArticoliRiass](
 	[Az] smallint NOT NULL,
 	[AnaCodGrp] int NOT NULL,
 	[AnaCod] int NOT NULL,
+	[CodDest] varchar(10) NOT NULL COLLATE NOCASE,
 	[CodArt] varchar(20) NOT NULL COLLATE NOCASE,
+	[CodGMerc] varchar(5) NOT NULL COLLATE NOCASE,
+	[CodSGMerc] varchar(5) NOT NULL COLLATE NOCASE,
 	[AnaCodCes] int NOT NULL,
 	[Guid] uniqueidentifier UNIQUE NOT NULL COLLATE NOCASE,
 	[StaRec] tinyint NULL,
@@ -53,7 +57,10 @@ CONSTRAINT PK_ArticoliRiass PRIMARY KEY(
 	[Az],
 	[AnaCodGrp],
 	[AnaCod],
+	[CodDest],
 	[CodArt],
+	[CodGMerc],
+	[CodSGMerc],
 	[AnaCodCes]
 )
 )
@@ -67,7 +74,10 @@ CONSTRAINT PK_ArticoliRiass PRIMARY KEY(
                 .AddColumn("Az", StorageType.Int16, false)
                 .AddColumn("AnaCodGrp", StorageType.Int32, false)
                 .AddColumn("AnaCod", StorageType.Int32, false)
+                .AddColumn("CodDest", StorageType.String, false)
                 .AddColumn("CodArt", StorageType.String, false)
+                .AddColumn("CodGMerc", StorageType.String, false)
+                .AddColumn("CodSGMerc", StorageType.String, false)
                 .AddColumn("AnaCodCes", StorageType.Int32, false)
                 .AddColumn("Guid", StorageType.Guid, false)
                 .AddColumn("StaRec", StorageType.Byte, true)

@@ -235,6 +235,8 @@ CREATE TABLE [DocRig](
 	[QtaOmag] decimal(18, 6) NULL,
 	[PercQtaOmag] decimal(8, 4) NULL,
 	[QtaEvas] decimal(18, 6) NULL,
+	[Evas] bit NULL,
+	[QtaPren] decimal(18, 6) NULL,
 CONSTRAINT PK_DocRig PRIMARY KEY(
 	[Az],
 	[Tipo],
@@ -405,6 +407,8 @@ CONSTRAINT PK_DocRigDet PRIMARY KEY(
                 .AddColumn("QtaOmag", StorageType.Decimal, true)
                 .AddColumn("PercQtaOmag", StorageType.Decimal, true)
                 .AddColumn("QtaEvas", StorageType.Decimal, true)
+                .AddColumn("Evas", StorageType.Boolean, true)
+                .AddColumn("QtaPren", StorageType.Decimal, true)
                 ;
         }
 
