@@ -551,17 +551,18 @@ namespace BriraRa
 				// Zero is the "<TUTTI>" entry of the assignee combo and adds no condition.
 				t = t + "r.AnaCodCes = " + Conversions.ToSql(codCes);
 			}
+			// The article's goods group: the assortment row (r) has group columns of its own.
 			if (codgru != string.Empty)
 			{
 				if (t.ToUpper().IndexOf("WHERE") == -1) t += " WHERE ";
 				else t += " AND ";
-				t = t + "CodGMerc = " + Conversions.ToSql(codgru);
+				t = t + "a.CodGMerc = " + Conversions.ToSql(codgru);
 			}
 			if (codsgru != string.Empty)
 			{
 				if (t.ToUpper().IndexOf("WHERE") == -1) t += " WHERE ";
 				else t += " AND ";
-				t = t + "CodSGMerc = " + Conversions.ToSql(codsgru);
+				t = t + "a.CodSGMerc = " + Conversions.ToSql(codsgru);
 			}
 			if (codraggr != string.Empty)
 			{
