@@ -83,7 +83,7 @@ namespace BriraRa
 
         public bool LeggiConDefault()
         {
-            // Passing -1 always loads the demo connection, not a stored default.
+            // -1 loads the stored default connection, or the demo one when none is stored.
             return this.LeggiCon(this.Cod, -1);
         }
 
@@ -142,9 +142,12 @@ namespace BriraRa
         {
             try
             {
-                // The demo connection is filled in memory only; dtCon keeps its previous value, so
-                // a later SalvaCon or DeleteCon works on whatever row was last loaded.
-                if (cod == -1) //	connessione dimostrativa
+                // -1 asks for the default connection (def = 1, GetParamCon's branch for -1). When
+                // none is stored the demo connection is filled in memory only; dtCon keeps its
+                // previous value, so a later SalvaCon or DeleteCon works on whatever row was last
+                // loaded.
+                DataTable dt = Shared.ProfilesData.GetParamCon(codaz, cod);
+                if (cod == -1 && dt.Rows.Count == 0) //	connessione dimostrativa
                 {
                     CodCon = -1;
                     DesCon = "One Demo";
@@ -156,7 +159,7 @@ namespace BriraRa
                 }
                 else
                 {
-                    dtCon = Shared.ProfilesData.GetParamCon(codaz, cod);
+                    dtCon = dt;
                     if (dtCon.Rows.Count == 0)
                     {
                         DefaultCon();
