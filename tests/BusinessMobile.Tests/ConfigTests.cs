@@ -232,9 +232,10 @@ namespace BusinessMobile.Tests
         {
             using (Device device = new Device())
             {
-                Shared.CommandOptions.args = new[] { "-nosplash" };
+                Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
                 Shared.fs = new FormsStack();
                 frmMain main = new frmMain();
+                StartupTests.Startup(main);
                 string[] args = Started("synchronize.exe", () => Call(main, "DoSynchronize"));
 
                 object p = Parse("synchronize.exe", args);

@@ -96,7 +96,7 @@ namespace BusinessMobile.Tests
             Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
             Shared.fs = new FormsStack();
             frmMain main = new frmMain();
-            typeof(frmMain).GetMethod("Startup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+            StartupTests.Startup(main);
             return main;
         }
 

@@ -61,9 +61,13 @@ namespace BusinessMobile.Tests
 
     public class StartupTests
     {
-        static void Startup(frmMain main)
+        /// <summary>
+        /// The splash timer's tick, which stops the timer and runs Startup: a frmMain left with its
+        /// timer running would start again in a later test's message loop.
+        /// </summary>
+        internal static void Startup(frmMain main)
         {
-            typeof(frmMain).GetMethod("Startup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+            typeof(frmMain).GetMethod("timerSplash_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
         }
 
         [Fact]
