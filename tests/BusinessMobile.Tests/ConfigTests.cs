@@ -216,9 +216,9 @@ namespace BusinessMobile.Tests
                     Form main = new Form();
                     main.Shown += (s, e) => error = Answering(() => args = Started("updater.exe", Shared.UpdateProgram));
                     Application.Run(main);
-                });
+                }) { IsBackground = true };
                 t.Start();
-                t.Join();
+                Assert.True(t.Join(TimeSpan.FromMinutes(2)), "the program did not exit");
 
                 Assert.Null(error);
                 object p = Parse("updater.exe", args);
