@@ -87,12 +87,17 @@ namespace BusinessMobile.Tests
 
         /// <summary>
         /// The arguments of the program named exe that act starts from this process, as the
-        /// program receives them; the program is stopped as soon as they are read.
+        /// program receives them; the program is stopped as soon as they are read. Stopped while
+        /// it writes the suite's Settings.xml, it would leave that file empty for every later
+        /// program, so the file is put back as it was.
         /// </summary>
         static string[] Started(string exe, Action act)
         {
             int self = Process.GetCurrentProcess().Id;
             string[] argv = null;
+            Process started = null;
+            string settings = Path.Combine(Shared.ApplicationPath, "Settings.xml");
+            byte[] saved = File.Exists(settings) ? File.ReadAllBytes(settings) : null;
             Thread watcher = new Thread(() =>
             {
                 for (int n = 0; argv == null && n < 1500; n++)
@@ -108,7 +113,8 @@ namespace BusinessMobile.Tests
                             int i = Array.FindIndex(cmd, a => a.EndsWith("/" + exe));
                             if (i < 0)
                                 continue;
-                            Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill();
+                            started = Process.GetProcessById(int.Parse(Path.GetFileName(dir)));
+                            started.Kill();
                             argv = cmd.Skip(i + 1).ToArray();
                         }
                         catch (Exception) { }
@@ -119,6 +125,12 @@ namespace BusinessMobile.Tests
             watcher.Start();
             act();
             watcher.Join();
+            if (started != null)
+                started.WaitForExit();
+            if (saved != null)
+                File.WriteAllBytes(settings, saved);
+            else
+                File.Delete(settings);
             return argv;
         }
 
