@@ -244,10 +244,7 @@ namespace BusinessMobile.Tests
         {
             using (Device device = new Device())
             {
-                Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
-                Shared.fs = new FormsStack();
-                frmMain main = new frmMain();
-                StartupTests.Startup(main);
+                frmMain main = CustomerTests.Menu();
                 string[] args = Started("synchronize.exe", () => Call(main, "DoSynchronize"));
 
                 object p = Parse("synchronize.exe", args);

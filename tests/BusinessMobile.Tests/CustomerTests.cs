@@ -90,7 +90,7 @@ namespace BusinessMobile.Tests
         /// <summary>
         /// BusMobile's menu after its start, with no customer chosen yet.
         /// </summary>
-        static frmMain Menu()
+        internal static frmMain Menu()
         {
             typeof(Global).GetField("anag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Shared.CommandOptions.args = new[] { "-nosplash", "-uitest" };
