@@ -1402,6 +1402,7 @@ namespace BriraRa
                     row["ImpPag"] = impPag;
                     totPag += impPag;
                     incassato -= impPag;
+                    totRes = tot - totPag;
                     ReadValues(row);
                     row["Saldo"] = impRes > new decimal(0) ? 'C' : 'S';
                     WriteFields();
