@@ -121,6 +121,32 @@ namespace BusinessMobile.Tests
                 Assert.Equal("Rimessa diretta alla consegna", o.Storage.ExecuteScalarString("select Des from TbPaga where Cod = 'RD'"));
                 // what was sent is no longer pending on the device
                 Assert.Equal(0, o.Storage.ExecuteScalarInt("select count(*) from SysSyncData"));
+
+                // A document with two rows and an option, changed again before the next sync: one row
+                // changed, the other deleted, the option's value changed. The server and the device
+                // change customer 2's Tel: the one real conflict, the server's value stays.
+                Guid doc2 = Guid.NewGuid();
+                o.Storage.ExecuteNonQuery(string.Format("insert into DocTes (Az, Tipo, Anno, Serie, Nr, Guid, StaRec, DocTipo, AnaTipo, AnaCod, Data, CodAge, ReplUid) " +
+                    "values (1, 'OV', 2024, 'A', 902, '{0}', 0, 'OV', 'C', 2, '2024-05-03 00:00:00', 'A1', 'A1')", doc2));
+                o.Storage.ExecuteNonQuery(string.Format("insert into DocRig (Az, Tipo, Anno, Serie, Nr, Riga, Guid, StaRec, DocTipo, CodArt, Qta) values " +
+                    "(1, 'OV', 2024, 'A', 902, 1, '{0}', 0, 'OV', 'ART002', 10), (1, 'OV', 2024, 'A', 902, 2, '{1}', 0, 'OV', 'ART004', 1)", Guid.NewGuid(), Guid.NewGuid()));
+                o.Storage.ExecuteNonQuery(string.Format("insert into Opzioni (Id, Guid, StaRec, Nome, Azienda, Dispositivo, Ambito, Tipo, Val) " +
+                    "values (9001, '{0}', 0, 'BriraRa.Globali.Report engine', 1, '', '<tbagenti.cod>A1</tbagenti.cod>', 2, '1')", Guid.NewGuid()));
+                o.Storage.ExecuteNonQuery("update DocRig set Qta = 6 where Nr = 902 and Riga = 1");
+                o.Storage.ExecuteNonQuery("delete from DocRig where Nr = 902 and Riga = 2");
+                o.Storage.ExecuteNonQuery("update DocTes set Totale = 12 where Nr = 902");
+                o.Storage.ExecuteNonQuery("update Opzioni set Val = '3' where Id = 9001");
+                server.Scalar("update Anag set Tel = '039 111111' where Az = 1 and Tipo = 'C' and Cod = 2");
+                o.Storage.ExecuteNonQuery("update Anag set Tel = '039 222222' where Az = 1 and Tipo = 'C' and Cod = 2");
+
+                Sync(new SyncBriraRaClient(o), o);
+                Assert.Equal("1|ART002|6", server.Scalar("select group_concat(Riga || '|' || CodArt || '|' || Qta) from DocRig where Nr = 902"));
+                Assert.Equal("12", Convert.ToString(server.Scalar("select Totale from DocTes where Nr = 902")));
+                Assert.Equal("3", server.Scalar("select Val from Opzioni where Id = 9001"));
+                Assert.Equal(0L, server.Scalar("select count(*) from DocRig where Nr = 0 or Guid = '00000000-0000-0000-0000-000000000000'"));
+                Assert.Equal("200|Anag", server.Scalar("select group_concat(ErrCod || '|' || Tabella) from SysSyncConflict"));
+                Assert.Equal("039 111111", server.Scalar("select Tel from Anag where Az = 1 and Tipo = 'C' and Cod = 2"));
+                Assert.Equal("039 111111", o.Storage.ExecuteScalarString("select Tel from Anag where Az = 1 and Tipo = 'C' and Cod = 2"));
             }
         }
 

@@ -7,6 +7,7 @@ using LorleTec.Core;
 using LorleTec.Internal.Core.Data.DatabaseSchema;
 using LorleTec.Internal.Core.Data.Serializer;
 using LorleTec.Internal.Core.Data.Virtual;
+using LorleTec.Internal.Core.Extensions;
 
 namespace LorleTec.Sync.Common
 {
@@ -157,7 +158,10 @@ namespace LorleTec.Sync.Common
         /// Aggiunge a DataTable le righe della select. Per le modifiche lette dal publisher
         /// (database non SQLite) decide la partizione: una riga che non la riguarda è saltata, una
         /// che vi entra diventa un inserimento (con le righe collegate), una che ne esce una
-        /// cancellazione. Restituisce il numero di righe di DataTable.
+        /// cancellazione. Per le modifiche lette dal dispositivo una riga inserita dopo l'ultimo
+        /// invio va su solo con il suo inserimento, che porta i valori e il VerRec che ha ora, e per
+        /// niente se non c'è più: le sue modifiche e cancellazioni seguenti non si inviano.
+        /// Restituisce il numero di righe di DataTable.
         /// </summary>
         public virtual int Fill(SyncSessionBase session, TableFile tableFile)
         {
@@ -166,6 +170,8 @@ namespace LorleTec.Sync.Common
                 DataTable = new DataTable(new MemoryDataProvider(GetTableSchema(session, tableFile)));
             }
             bool partition = !session.IsInit && session.SQLType != SyncSessionBase.SQLTypeEnum.SQLite;
+            bool subscriberChanges = !session.IsInit && session.SQLType == SyncSessionBase.SQLTypeEnum.SQLite;
+            HashSet<Guid> inserted = new HashSet<Guid>();
 
             using (DbCommand cmd = session.CreateCommand(GetSelectSql(session, tableFile)))
             using (DbDataReader reader = cmd.ExecuteReader())
@@ -173,6 +179,14 @@ namespace LorleTec.Sync.Common
                 while (reader.Read())
                 {
                     Row row = DataTable.LoadRow(reader);
+                    if (subscriberChanges)
+                    {
+                        Guid guidRec = row.Field<Guid>("SyncGuidRec");
+                        if (inserted.Contains(guidRec) || (row.Field<byte>("SyncOper") == (byte)ReconcileDataOperation.Insert && inserted.Add(guidRec) && row.IsNull("Guid")))
+                        {
+                            continue;
+                        }
+                    }
                     if (partition)
                     {
                         TableFile.FilterPartitionDataResult status = tableFile.GetPartitionDataStatus(Name, row, session);
