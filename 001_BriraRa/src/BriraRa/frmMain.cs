@@ -402,6 +402,9 @@ namespace BriraRa
             // Scaling runs right after the designer layout and before the splash is sized to the
             // form.
             this.Scale(Shared.DisplayScaleFactor);
+            // on the device every form stands at the screen's top-left
+            StartPosition = FormStartPosition.Manual;
+            Location = new Point(0, 0);
 
             string sbig = "";
             // Big screens load the _big variants of the splash and background images.

@@ -115,6 +115,9 @@ namespace BriraRa{
 	/// </summary>
 	public virtual void InitUI(){
 		Scale(Shared.DisplayScaleFactor);
+		// on the device every form stands at the screen's top-left
+		StartPosition = FormStartPosition.Manual;
+		Location = new Point(0, 0);
 		if (StandardToolBar != null) {
 			StandardToolBar.ImageList = Shared.ToolbarImageList;
 			// on the device the toolbar stands in the menu bar below the client area, which the

@@ -21,6 +21,8 @@ namespace LorleTec.Cabby
             labelTimer.Text = "";
             labelStatus.Text = "Preparazione in corso...";
             labelCabFile.Text = "";
+            // the form places itself, in the middle of the screen
+            this.StartPosition = FormStartPosition.Manual;
             this.Location = new Point((Screen.PrimaryScreen.WorkingArea.Width - Width) / 2, (Screen.PrimaryScreen.WorkingArea.Height - Height) / 2);
         }
 
