@@ -149,11 +149,16 @@ namespace BusinessMobile.Tests
 
             // Apri doc after a new start
             Shared.fs = new FormsStack();
-            Documenti read = Doc((frmDoc)Shared.fs.Push(typeof(frmDoc), key, "", 0, false));
+            frmDoc reopened = (frmDoc)Shared.fs.Push(typeof(frmDoc), key, "", 0, false);
+            Documenti read = Doc(reopened);
             read.RicalcolaTotali();
             Assert.Equal(new object[] { 2, "B30", 10.17m }, new object[] { read.AnaCod, read.CodPag, read.TotDoc });
             read.RowMoveFirst();
             Assert.Equal(new object[] { "ART002", 10m, 7.11m }, new object[] { read.ClsRiga.CodArt, read.ClsRiga.Qta, read.ClsRiga.Imp });
+
+            // an article ticked in the search (its row starts with Sel) shows its code in the grid
+            Call(reopened, "AddRowsFromZoomArt", (object)OneData.Data.Execute("SELECT 'SI' AS Sel, Cod, 1 AS Qta FROM Articoli WHERE Cod = 'ART004'").Select());
+            Assert.Equal("ART004", ((DataGrid)Field(reopened, "dataGridEx"))[2, 0]);
             Assert.Empty(Dialogs("frmError"));
         }
 
