@@ -4,8 +4,8 @@
 -- office warehouse 1; every agent is its own child in TbAgentiRel, as the publication's selects
 -- expect. Customers with destinations, articles with units, prices, discounts, stock and costs,
 -- payment terms, document types with their numbering (XEC and XES are the van load and unload documents
--- that create-xedocument makes), a few open due items with the customers' progressives and the
--- options the device reads.
+-- that create-xedocument makes), a few open due items with the customers' progressives, A1's visits,
+-- frequent articles, catalogue and last year's invoices, and the options the device reads.
 -- The change-tracking triggers log every row into SysSyncData.
 
 INSERT INTO TbAziende (Cod, StaRec, VerRec, DataIns, UidIns, Des, PercMar) VALUES
@@ -28,9 +28,9 @@ INSERT INTO TbMag (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, Targa, PropSer
 
 -- A1 works as an agent in the field: he may change payment terms, destinations, price lists, prices,
 -- discounts and gifts on a document, create customers and collect payments (PrivGeSca).
-INSERT INTO TbAgenti (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, UserName, PropSerie, PrivPag, PrivDest, PrivList, PrivPrz, PrivSco, PrivOmag, PrivGeAnagra, PrivGeSca, PrivDoc, CodMag, GiorniDoc, CodClsArt, CodClsDocPro) VALUES
-	(1, 'A1', 0, 1, datetime('now', 'localtime'), 'seed', 'Mario Rossi', 'rossi', 'A', 1, 1, 1, 1, 1, 1, 1, 1, 1, 11, 30, '', ''),
-	(1, 'A2', 0, 1, datetime('now', 'localtime'), 'seed', 'Luca Bianchi', 'bianchi', 'B', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 1, 12, 30, '', '');
+INSERT INTO TbAgenti (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, UserName, PropSerie, PropCodCatal, PrivPag, PrivDest, PrivList, PrivPrz, PrivSco, PrivOmag, PrivGeAnagra, PrivGeSca, PrivDoc, CodMag, GiorniDoc, CodClsArt, CodClsDocPro) VALUES
+	(1, 'A1', 0, 1, datetime('now', 'localtime'), 'seed', 'Mario Rossi', 'rossi', 'A', 'CAT1', 1, 1, 1, 1, 1, 1, 1, 1, 1, 11, 30, '', ''),
+	(1, 'A2', 0, 1, datetime('now', 'localtime'), 'seed', 'Luca Bianchi', 'bianchi', 'B', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 1, 12, 30, '', '');
 
 INSERT INTO TbAgentiRel (Az, CodPadre, CodFiglio, StaRec, VerRec, DataIns, UidIns) VALUES
 	(1, 'A1', 'A1', 0, 1, datetime('now', 'localtime'), 'seed'),
@@ -125,6 +125,33 @@ INSERT INTO Scaden (Az, AnaTipo, AnaCod, Anno, Serie, Num, Rata, StaRec, VerRec,
 	(1, 'C', 2, CAST(strftime('%Y', 'now', 'localtime') AS integer), 'A', 15, 1, 0, 1, datetime('now', 'localtime'), 'seed', 1, date('now', 'localtime', '-20 days') || ' 00:00:00', 1220.00, date('now', 'localtime', '+10 days') || ' 00:00:00', 610.00, 'N', 0, 0, 0),
 	(1, 'C', 2, CAST(strftime('%Y', 'now', 'localtime') AS integer), 'A', 15, 2, 0, 1, datetime('now', 'localtime'), 'seed', 1, date('now', 'localtime', '-20 days') || ' 00:00:00', 1220.00, date('now', 'localtime', '+40 days') || ' 00:00:00', 610.00, 'N', 0, 0, 0),
 	(1, 'C', 3, CAST(strftime('%Y', 'now', 'localtime') AS integer), 'B', 7, 1, 0, 1, datetime('now', 'localtime'), 'seed', 1, date('now', 'localtime', '-30 days') || ' 00:00:00', 254.50, date('now', 'localtime') || ' 00:00:00', 254.50, 'N', 0, 0, 0);
+
+-- A1's visits (Giro visite): customers 1 and 2 every day of the week, customer 4 on Wednesdays;
+-- only the time of day counts.
+INSERT INTO Calend (Az, AnaTipo, AnaCod, CodDest, CodAge, StaRec, VerRec, DataIns, UidIns, RecurLun, RecurMar, RecurMer, RecurGio, RecurVen, RecurSab, RecurDom) VALUES
+	(1, 'C', 1, '', 'A1', 0, 1, datetime('now', 'localtime'), 'seed', '1900-01-01 09:00:00', '1900-01-01 09:00:00', '1900-01-01 09:00:00', '1900-01-01 09:00:00', '1900-01-01 09:00:00', '1900-01-01 09:00:00', '1900-01-01 09:00:00'),
+	(1, 'C', 2, '', 'A1', 0, 1, datetime('now', 'localtime'), 'seed', '1900-01-01 11:30:00', '1900-01-01 11:30:00', '1900-01-01 11:30:00', '1900-01-01 11:30:00', '1900-01-01 11:30:00', '1900-01-01 11:30:00', '1900-01-01 11:30:00'),
+	(1, 'C', 4, '', 'A1', 0, 1, datetime('now', 'localtime'), 'seed', NULL, NULL, '1900-01-01 15:00:00', NULL, NULL, NULL, NULL);
+
+-- The customers' frequent articles (Frequenti) with their usual quantity.
+INSERT INTO ArticoliFreq (Az, AnaTipo, AnaCod, CodDest, CodArt, StaRec, VerRec, DataIns, UidIns, Qta) VALUES
+	(1, 'C', 1, '', 'ART001', 0, 1, datetime('now', 'localtime'), 'seed', 12),
+	(1, 'C', 1, '', 'ART003', 0, 1, datetime('now', 'localtime'), 'seed', 6),
+	(1, 'C', 2, '', 'ART002', 0, 1, datetime('now', 'localtime'), 'seed', 24);
+
+-- The catalogue that A1 proposes (TbAgenti.PropCodCatal), an article on each of its two pages.
+INSERT INTO CatalTes (Az, Cod, StaRec, VerRec, DataIns, UidIns, Des, DaData, AData) VALUES
+	(1, 'CAT1', 0, 1, datetime('now', 'localtime'), 'seed', 'Catalogo dell''anno', date('now', 'localtime', 'start of year') || ' 00:00:00', date('now', 'localtime', 'start of year', '+1 year', '-1 day') || ' 00:00:00');
+
+INSERT INTO CatalRig (Az, Cod, Pag, CodArt, StaRec, VerRec, DataIns, UidIns, Qta) VALUES
+	(1, 'CAT1', 1, 'ART001', 0, 1, datetime('now', 'localtime'), 'seed', 6),
+	(1, 'CAT1', 2, 'ART004', 0, 1, datetime('now', 'localtime'), 'seed', 1);
+
+-- The customers' history (Storico): last year's invoices, two rows for customer 1 and one for customer 2.
+INSERT INTO DocStor (Az, Tipo, Anno, Serie, Nr, Riga, StaRec, VerRec, DataIns, UidIns, AnaTipo, AnaCod, RagSoc, Data, CodAge, CodDest, TesSco1, TesSco2, TesScoC, TotImp, TotIva, Totale, CodArt, DesArt, CodUm, Qta, TipoOmag, Prz, Sco1, Sco2, Sco3, Sco4, Sco5, Sco6, PrzNetto, Imp) VALUES
+	(1, 'FV', CAST(strftime('%Y', 'now', 'localtime') AS integer) - 1, 'A', 45, 1, 0, 1, datetime('now', 'localtime'), 'seed', 'C', 1, 'Bar Centrale snc', (CAST(strftime('%Y', 'now', 'localtime') AS integer) - 1) || '-03-15 00:00:00', 'A1', '', 0, 0, 0, 58.20, 4.27, 62.47, 'ART001', 'Acqua minerale naturale 1,5 l', 'PZ', 24, 0, 0.45, 0, 0, 0, 0, 0, 0, 0.45, 10.80),
+	(1, 'FV', CAST(strftime('%Y', 'now', 'localtime') AS integer) - 1, 'A', 45, 2, 0, 1, datetime('now', 'localtime'), 'seed', 'C', 1, 'Bar Centrale snc', (CAST(strftime('%Y', 'now', 'localtime') AS integer) - 1) || '-03-15 00:00:00', 'A1', '', 0, 0, 0, 58.20, 4.27, 62.47, 'ART003', 'Olio extravergine di oliva 1 l', 'PZ', 6, 0, 7.90, 0, 0, 0, 0, 0, 0, 7.90, 47.40),
+	(1, 'FV', CAST(strftime('%Y', 'now', 'localtime') AS integer) - 1, 'A', 52, 1, 0, 1, datetime('now', 'localtime'), 'seed', 'C', 2, 'Ristorante Da Gino', (CAST(strftime('%Y', 'now', 'localtime') AS integer) - 1) || '-04-20 00:00:00', 'A1', '', 0, 0, 0, 34.13, 1.37, 35.50, 'ART002', 'Pasta di semola 500 g', 'PZ', 48, 0, 0.79, 10, 0, 0, 0, 0, 0, 0.711, 34.13);
 
 -- The customers' progressives kept by the head office: exposure (TotEsp) is the open due items above,
 -- the residual credit (FidoRes) the credit granted (FidoCon) less the exposure; the invoices are the

@@ -227,8 +227,7 @@ namespace BusinessMobile.Tests
                 OneData.Data.ExecuteNonQuery(string.Format("INSERT INTO DocStor (Az, Tipo, Anno, Serie, Nr, Riga, Guid, AnaTipo, AnaCod, Data, CodArt, Qta) VALUES " +
                     "(1, 'BV', {0}, 'A', 7, 1, 'c8000000-0000-0000-0000-000000000011', 'C', 2, '{0}-01-10 00:00:00', 'ART001', 6), " +
                     "(1, 'BV', {0}, 'A', 7, 2, 'c8000000-0000-0000-0000-000000000012', 'C', 2, '{0}-01-10 00:00:00', 'ART003', 1), " +
-                    "(1, 'BV', {1}, 'A', 3, 1, 'c8000000-0000-0000-0000-000000000013', 'C', 2, '{1}-05-10 00:00:00', 'ART002', 2), " +
-                    "(1, 'BV', {0}, 'A', 8, 1, 'c8000000-0000-0000-0000-000000000014', 'C', 1, '{0}-02-10 00:00:00', 'ART002', 4)", year, year - 1));
+                    "(1, 'BV', {0}, 'A', 8, 1, 'c8000000-0000-0000-0000-000000000014', 'C', 1, '{0}-02-10 00:00:00', 'ART002', 4)", year));
                 Global.Anag.Leggi("C", 2);
                 List<string> rows = new List<string>();
                 using (new User().On<frmZoomDocStor>(f =>
@@ -239,6 +238,7 @@ namespace BusinessMobile.Tests
                     Call(f, "ToolbarManager", 0);
                 }))
                     Press(main, "STORICO");
+                // the seed's invoice of last year for customer 2 is left out
                 Assert.Equal(new[] { "7/1 ART001", "7/2 ART003" }, rows);
                 main.Dispose();
             }
@@ -251,8 +251,6 @@ namespace BusinessMobile.Tests
             {
                 frmMain main = Menu();
                 OneData.Data.ExecuteNonQuery("UPDATE Anag SET AnaCodGrp = 10 WHERE Cod = 2");
-                OneData.Data.ExecuteNonQuery("INSERT INTO ArticoliFreq (Az, AnaTipo, AnaCod, CodDest, CodArt, Guid, Qta) VALUES " +
-                    "(1, 'C', 2, '', 'ART001', 'c8000000-0000-0000-0000-000000000001', 5), (1, 'C', 1, '', 'ART002', 'c8000000-0000-0000-0000-000000000002', 3)");
                 OneData.Data.ExecuteNonQuery("INSERT INTO ArticoliRiass (Az, AnaCodGrp, AnaCod, CodDest, CodGMerc, CodSGMerc, CodArt, AnaCodCes, Guid, Tipo, Escl) VALUES " +
                     "(1, 10, 0, '', '', '', 'ART003', 0, 'c8000000-0000-0000-0000-000000000003', 1, 0), (1, 10, 2, '', '', '', 'ART004', 0, 'c8000000-0000-0000-0000-000000000004', 2, 0)");
                 Global.Anag.Leggi("C", 2);
@@ -270,8 +268,8 @@ namespace BusinessMobile.Tests
                     Press(main, "FREQUENTI");
                     Assert.Equal(new[] { typeof(frmZoomArtFreq), typeof(frmZoomRiass) }, user.Forms);
                 }
-                // the customer's frequent item, then the assortment of its group and its own
-                Assert.Equal(new[] { "ART001", "ART003", "ART004" }, rows);
+                // the customer's frequent item from the seed, then the assortment of its group and its own
+                Assert.Equal(new[] { "ART002", "ART003", "ART004" }, rows);
                 main.Dispose();
             }
         }
