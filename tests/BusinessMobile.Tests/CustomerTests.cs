@@ -19,12 +19,12 @@ namespace BusinessMobile.Tests
     /// </summary>
     public class CustomerTests
     {
-        static object F(object o, string name)
+        internal static object F(object o, string name)
         {
             return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
 
-        static object Call(object o, string name, params object[] args)
+        internal static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
         }

@@ -47,12 +47,11 @@ namespace BusinessMobile.Tests
                 // Incasso Fatt.: 810 collected, split over the two instalments of 610
                 Shared.fs = new FormsStack();
                 frmScaden scaden = (frmScaden)Shared.fs.Push(typeof(frmScaden), "C", 2, (byte)1, (byte)1, new System.Collections.ArrayList(), "locked");
-                System.Windows.Forms.Control incassato = (System.Windows.Forms.Control)typeof(frmScaden).GetField("txtIncassato", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scaden);
+                System.Windows.Forms.Control incassato = (System.Windows.Forms.Control)CustomerTests.F(scaden, "txtIncassato");
                 incassato.Text = "810";
-                typeof(frmScaden).GetMethod("Validate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scaden, new object[] { incassato });
-                typeof(frmScaden).GetMethod("buttonSplitImp_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scaden, new object[] { null, EventArgs.Empty });
-                System.Windows.Forms.Control totRes = (System.Windows.Forms.Control)typeof(frmScaden).GetField("txtTotRes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scaden);
-                Assert.Equal(410m.ToString(FormatToVideo.FORMAT_IMPORTO), totRes.Text);
+                CustomerTests.Call(scaden, "Validate", incassato);
+                CustomerTests.Call(scaden, "buttonSplitImp_Click", null, EventArgs.Empty);
+                Assert.Equal(410m.ToString(FormatToVideo.FORMAT_IMPORTO), ((System.Windows.Forms.Control)CustomerTests.F(scaden, "txtTotRes")).Text);
                 Shared.fs.Pop();
 
                 Pay(2, 1, 200, 1, DateTime.Now);
