@@ -313,7 +313,7 @@ namespace BriraRa
             string sql         = "select " + startfields + " from articoliRiass a";
                    sql        += " left join anag an";
                    sql        += " on a.az = an.az and";
-                   sql        += " an.tipo = 'c' and";
+                   sql        += " an.tipo = " + Conversions.ToSql(Anag.TipoAna.Cliente) + " and";
                    sql        += " coalesce(an.ces, 0) = 1 and";
                    sql        += " a.AnaCodCes = an.cod";
                    sql        += " where a.Az = " + Conversions.ToSql(Shared.AZIENDA);
