@@ -146,7 +146,7 @@ namespace BriraRa
 		/// </summary>
 		public static string Decodifica(string cod)
 		{
-			return OneData.Decodifica(OneData.Data, cod);
+			return Decodifica(OneData.Data, cod);
 		}
 
 		/// <summary>
