@@ -132,7 +132,7 @@ namespace BriraRa
                 if (pos == -1) throw new Exception("TableName not found in SelectCommand");
 
                 pos += keyword.Length;
-                endPos = sql.IndexOf(" ", pos);
+                endPos = sql.IndexOfAny(new[] { ' ', '\t', '\r', '\n' }, pos);
                 if (endPos == -1) endPos = sql.Length;
 
                 return sql.Substring(pos, endPos - pos).Trim();
@@ -144,12 +144,12 @@ namespace BriraRa
             StringBuilder wherePart = new StringBuilder();
             foreach (string key in PrimaryKey)
             {
-                // Key lookup ignores case. The SQL text uses the key's spelling, but the parameter
-                // name uses the column's spelling. For key "cod" and column "Cod", the text says
-                // @Wherecod and the parameter is @WhereCod.
-                wherePart.AppendFormat(string.Format("AND {0} = @Where{0} ", key));
+                // Key lookup ignores case. The column in the SQL text uses the key's spelling, while
+                // the placeholder and the parameter both use the column's spelling. For key "cod"
+                // and column "Cod", both are @WhereCod.
                 DataColumn dc = Columns.FirstOrDefault(c => string.Compare(c.ColumnName, key, true) == 0);
                 if (dc == null) throw new Exception("PrimaryKey column not found in Columns list");
+                wherePart.AppendFormat("AND {0} = @Where{1} ", key, dc.ColumnName);
                 command.AddParameter("@Where" + dc.ColumnName, GetTypeMap(dc.DataType), 0, ParameterDirection.Input, dc.ColumnName, DataRowVersion.Original);
             }
             // Substring(4) drops the leading "AND ". An empty PrimaryKey array throws here.
