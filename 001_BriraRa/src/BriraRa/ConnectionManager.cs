@@ -61,13 +61,21 @@ namespace BriraRa
                 resolvedAddress = address;
             }
 
-            // The address counts as public only if it matches none of these text prefixes.
+            // The address counts as public only if it matches none of these text prefixes or the 172.16-172.31 range.
             return (!resolvedAddress.StartsWith("192.168.")
                 && !resolvedAddress.StartsWith("10.")
                 && !resolvedAddress.StartsWith("127.")
                 && !resolvedAddress.StartsWith("169.254")
-                && !resolvedAddress.StartsWith("172.")
+                && !IsPrivate172(resolvedAddress)
                 && !resolvedAddress.StartsWith("224."));
+        }
+
+        private static bool IsPrivate172(string address)
+        {
+            string[] parts = address.Split('.');
+            int second;
+            return parts.Length > 1 && parts[0] == "172"
+                && int.TryParse(parts[1], out second) && second >= 16 && second <= 31;
         }
 
         /// <summary>
