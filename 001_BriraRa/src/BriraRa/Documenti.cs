@@ -869,7 +869,7 @@ namespace BriraRa
 
         private void CommitPrecValues()
         {
-            precImpPag = ImpPag;
+            precImpPag = TotImpPag;
             precTotImp = TotImp;
             precTotOmag = TotOmag;
             precTotReso = TotReso;
@@ -904,9 +904,9 @@ namespace BriraRa
                     UpdateProgMag(trans, true);
                     // Progr. anagrafiche + Testata
                     if (this.tbDocTipo.DocTipo == "BV" && this.Evas != "S" || this.tbDocTipo.DocTipo == "FV" || this.tbDocTipo.DocTipo == "OV") 
-                        ProgrAnag.UpdateMobTot(data, trans, this.tbDocTipo.DocTipo, this.AnaTipo, this.AnaCod, this.CodDest, -(this.TotDoc - this.TotOmag), -this.TotImpPag);
+                        ProgrAnag.UpdateMobTot(data, trans, this.tbDocTipo.DocTipo, this.AnaTipo, this.AnaCod, this.CodDest, -(this.precTot - this.precTotOmag), -this.precImpPag);
                     if (this.tbDocTipo.DocTipo == "BV" || this.tbDocTipo.DocTipo == "FV")
-                        ProgrAnag.UpdateMobTotResi(data, trans, this.tbDocTipo.DocTipo, this.AnaTipo, this.AnaCod, this.CodDest, this.dataDoc, -this.TotReso, -this.TotImp);
+                        ProgrAnag.UpdateMobTotResi(data, trans, this.tbDocTipo.DocTipo, this.AnaTipo, this.AnaCod, this.CodDest, this.dataDoc, -this.precTotReso, -this.precTotImp);
 
                     // Testata e righe documento
                     data.DeleteMobDoc(trans, Tipo, Anno, Serie, Nr, gesLotti);
@@ -934,7 +934,7 @@ namespace BriraRa
         /// Stock counters are updated by first reversing what each changed row had booked and then
         /// booking its current values. Deleted and modified rows reverse their original quantities.
         /// Modified and added rows then apply their current quantities. With forzaStorno set, every
-        /// row is reversed and nothing is reapplied, which is how a deleted document takes back all
+        /// stored row is reversed and nothing is reapplied, which is how a deleted document takes back all
         /// its stock movements.
         /// </summary>
         private void UpdateProgMag(DbTransaction trans, bool forzaStorno)
@@ -952,7 +952,7 @@ namespace BriraRa
                     // A deleted DataRow only exposes its Original version, so the whole reversal
                     // pass reads DataRowVersion.Original. A modified row passes through both
                     // blocks: its old quantity is taken out and its new one put back.
-                    if (forzaStorno || irow.RowState == DataRowState.Deleted || irow.RowState == DataRowState.Modified)
+                    if ((forzaStorno && irow.RowState != DataRowState.Added) || irow.RowState == DataRowState.Deleted || irow.RowState == DataRowState.Modified)
                     {
                         // The document type is read from the first row touched and reused for
                         // every later row. All rows of one document are expected to carry the same
@@ -1144,11 +1144,11 @@ namespace BriraRa
                         dc = dc.AddHours(OptionGlobal.PropDataConsHours);
                         if (dc.DayOfWeek == DayOfWeek.Sunday)
                         {
-                            dc.AddDays(2);
+                            dc = dc.AddDays(2);
                         }
                         else if (dc.DayOfWeek == DayOfWeek.Saturday)
                         {
-                            dc.AddDays(1);
+                            dc = dc.AddDays(1);
                         }
                     }
                     this.DataCons = dc;
@@ -1384,7 +1384,16 @@ namespace BriraRa
 
         public int RowCount
         {
-            get { return dtrig.Rows.Count; }
+            get
+            {
+                int n = 0;
+                foreach (DataRow irow in dtrig.Rows)
+                {
+                    if (irow.RowState != DataRowState.Deleted)
+                        n++;
+                }
+                return n;
+            }
         }
 
         public void RowMoveFirst()
@@ -2624,7 +2633,7 @@ namespace BriraRa
                 // If removing the current row empties the table, a blank row is opened so the grid
                 // always has a current row.
                 this.totRowOutOfSync = true;
-                if (this.dtrig.Rows.Count == 0)
+                if (this.RowCount == 0)
                     this.NewRow();
                 this.IsDirty = true;
             }
