@@ -280,35 +280,24 @@ namespace BriraRa
 		/// <param name="allowOverwrite">indica se consentire la sovrascrittura</param>
 		public void Backup(string toFileName, bool allowOverwrite)
 		{
-			// The connection is closed so the file can be copied whole. Copy errors are swallowed,
-			// so callers get no sign that the backup failed.
+			// The connection is closed so the file can be copied whole. Copy errors are passed
+			// on to the caller.
 			if(Exists) {
 				Close();
-				try {
-					File.Copy(FileName, toFileName, allowOverwrite);
-				}
-				catch {
-				}
+				File.Copy(FileName, toFileName, allowOverwrite);
 			}
 		}
 
 		/// <summary>
 		/// Overwrites the live database with the .bak file when one exists; copy errors are
-		/// swallowed, and the connection is left closed.
+		/// passed on to the caller, and the connection is left closed.
 		/// </summary>
 		public void RestoreBackup()
 		{
 			if (ExistsBackup)
 			{
 				Close();
-				try
-				{
-					File.Copy(BackupFileName, fileName, true);
-				}
-				catch 
-				{
-				}
-
+				File.Copy(BackupFileName, fileName, true);
 			}
 		}
 
@@ -739,10 +728,9 @@ namespace BriraRa
 			}
 			cmd.Parameters.Clear();
 			cmd.CommandText = string.Empty;
-			// A null transaction leaves any transaction already set on the cached command in
-			// place.
-			if(trans != null)
-				cmd.Transaction = trans;
+			// The given transaction, or none when null, replaces any transaction already set on
+			// the cached command.
+			cmd.Transaction = trans;
 			return cmd;
 		}
 
