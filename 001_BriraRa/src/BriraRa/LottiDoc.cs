@@ -246,9 +246,9 @@ namespace BriraRa
                     {
                         bool isAdded = dr1.RowState == DataRowState.Added;
                         // Rows still Added have never been persisted, so they are just removed;
-                        // other rows are first marked Deleted.
+                        // other rows are marked Deleted and kept, so the save deletes them.
                         if (!isAdded) dr1.Delete();
-                        dtLotti.Rows.Remove(dr1);
+                        else dtLotti.Rows.Remove(dr1);
                         continue;
                     }
                     DataRow dr2 = foundRows[0];
@@ -350,7 +350,7 @@ namespace BriraRa
         }
         /// <summary>
         /// Removes every lot of this line from the document table; rows never persisted are dropped
-        /// outright, the rest are first marked Deleted.
+        /// outright, the rest are marked Deleted and kept, so the save deletes them.
         /// </summary>
         public void DeleteLotti(DataTable dtLotti)
         {
@@ -359,7 +359,7 @@ namespace BriraRa
             {
                 bool isAdded = dr1.RowState == DataRowState.Added;
                 if (!isAdded) dr1.Delete();
-                dtLotti.Rows.Remove(dr1);
+                else dtLotti.Rows.Remove(dr1);
             }
             return;
         }
@@ -595,9 +595,10 @@ namespace BriraRa
 
         public void Dispose()
         {
-            // Assumes the binding manager was set; the handler is detached so that the manager no
+            // When a binding manager was set, the handler is detached so that the manager no
             // longer keeps this object alive.
-            this.bm.CurrentChanged -= new EventHandler(bm_CurrentChanged);
+            if (this.bm != null)
+                this.bm.CurrentChanged -= new EventHandler(bm_CurrentChanged);
         }
         #endregion
     }
