@@ -8,7 +8,7 @@ namespace BriraRa {
 		/// the current company.
 		/// </summary>
 		public static bool CheckEsiCliente(OneData data, string codMatr, string anaTipo, int anaCod) {
-			string sql = "SELECT CodArt FROM Matricole";
+			string sql = "SELECT CodMatr FROM Matricole";
 			sql = sql + " WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA);
 			sql = sql + " AND CodMatr = " + Conversions.ToSql(codMatr);
 			
