@@ -252,6 +252,8 @@ public class ProfileGrid
     {
         StringBuilder result = new StringBuilder();
 
+        if (this.AllFields == null) return string.Empty;
+
         foreach (GridField field in this.AllFields)
         {
             // A field is kept when it has every requested flag; search fields are always kept
@@ -379,7 +381,7 @@ public class ProfileGrid
                 // A null header falls back to the field name.
                 if (value == null)
                 {
-                    this.HeaderText = this.Name;
+                    this.headerText = (this.Name == null) ? null : this.Name.Replace(';', ' ');
                     return;
                 }
                 // Semicolons separate parts in the serialized {name;header;width} form, so they
