@@ -68,8 +68,8 @@ namespace BriraRa
                 return;
             // Only BV and FV amounts count toward TotBVDaFat; TotEsp grows for every type.
             bool isFat = docTipo == "BV" || docTipo == "FV";
-            // Destination "0" is stored as an empty code in the update filter, while the insert
-            // below writes codDest as given.
+            // Destination "0" is stored as an empty code, both in the update filter and in the
+            // insert below.
             string dest = codDest == "0" ? "" : codDest;
             string sql = "UPDATE ProgrAnagTmp SET TotBVDaFat = (coalesce(TotBVDaFat, 0) + " + LorleTec.Core.Conversions.ToSql(isFat ? totDocDaPag : 0) + ")," +
                                                 " TotBVImpPag = (coalesce(TotBVImpPag, 0) + " + LorleTec.Core.Conversions.ToSql(impPag) + ")," +
@@ -88,7 +88,7 @@ namespace BriraRa
                 sql += " VALUES(" + LorleTec.Core.Conversions.ToSql(Shared.AZIENDA) + ", ";
                 sql += LorleTec.Core.Conversions.ToSql(anaTipo) + ", ";
                 sql += LorleTec.Core.Conversions.ToSql(anaCod) + ", ";
-                sql += LorleTec.Core.Conversions.ToSql(codDest) + ", ";
+                sql += LorleTec.Core.Conversions.ToSql(dest) + ", ";
                 sql += LorleTec.Core.Conversions.ToSql(isFat ? totDocDaPag : 0) + ", ";
                 sql += LorleTec.Core.Conversions.ToSql(impPag) + ", ";
                 sql += LorleTec.Core.Conversions.ToSql(totDocDaPag) + ", ";
@@ -103,6 +103,8 @@ namespace BriraRa
             // Only documents with a nonzero amount affect the monthly return figures.
             if (totImp == 0)
                 return;
+            // Destination "0" is stored as an empty code, as in UpdateMobTot.
+            if (codDest == "0") codDest = "";
             bool isBV = docTipo == "BV";
             bool isFV = docTipo == "FV";
             int mese = dataDoc.Month;
@@ -118,7 +120,7 @@ namespace BriraRa
 
             // A newer month, or January after December, rolls the current figures into the
             // previous-month columns and restarts the current ones from this document.
-            if (mese > meseRif || (mese == 1 && meseRif == 12))
+            if ((mese > meseRif && !(mese == 12 && meseRif == 1)) || (mese == 1 && meseRif == 12))
             {
                 sql = "UPDATE ProgrAnagTmp SET";
                 sql += " ResMeseRif = " + LorleTec.Core.Conversions.ToSql(mese) + ",";
