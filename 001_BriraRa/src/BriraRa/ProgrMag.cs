@@ -51,10 +51,10 @@ namespace BriraRa
             // Adds warehouses that have local movements for the article but no head office row,
             // which the first join cannot return.
             optFilter += " UNION ALL";
-            optFilter += " SELECT CodMag, 0 as Esis, t2.Esis as EsisMob, t2.Esis as EsisTot,  0 As TotOrdVen, 0 As TotOrdAcq";
+            optFilter += " SELECT CodMag, 0 as Esis, t2.Esis as EsisMob, t2.Esis as EsisTot,  COALESCE(t2.TotOrdVen, 0) As TotOrdVen, 0 As TotOrdAcq";
             optFilter += " FROM ProgrMagTmp t2";
-            optFilter += " where CodArt = " + codart + " AND CodMag NOT IN";
-            optFilter += " (SELECT CodMag FROM ProgrSta WHERE CodArt = " + codart + ")";
+            optFilter += " where Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND CodArt = " + codart + " AND CodMag NOT IN";
+            optFilter += " (SELECT CodMag FROM ProgrSta WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND CodArt = " + codart + ")";
 
             ProfileGrid grd = new ProfileGrid("ProgrSta");
             grd.AddField("CodMag", "Magazzino", ProfileGrid.FieldOptions.Visible);
