@@ -645,7 +645,7 @@ namespace BriraRa
                                 {
                                     case "1":
                                     {
-                                        if (sWhat != "2")
+                                        if (sWhat != "2" && sWhat != "9")
                                             vediSia = "";
                                         else if (sWhat == "9")
                                             vediSia = "2";
@@ -1406,8 +1406,8 @@ namespace BriraRa
         // Per la validazione dei dati dell'articolo
         public Documenti.FlagValidate CheckArticolo()
         {
-            // Both checks can fire, each with its own message. The result is NonValido in either
-            // case.
+            // Both checks can fire, each with its own message. The result is NonValido for an
+            // item running out and Bloccante for a blocked item.
             Documenti.FlagValidate valid = Documenti.FlagValidate.Valido;
 
             // Validazione dell'esaurimento
@@ -1425,7 +1425,7 @@ namespace BriraRa
                 if (UserMessage != null)   
                     UserMessage(string.Format("Articolo '{0}' bloccato", codart));
 
-                valid = Documenti.FlagValidate.NonValido;
+                valid = Documenti.FlagValidate.Bloccante;
             }
 
             return valid;
