@@ -42,16 +42,16 @@ namespace BriraRa
         }
 
         /// <summary>
-        /// The key column is selected as Num here while the WHERE condition built by GetSQLString
-        /// filters on Nr.
+        /// The key column is selected as Nr here, matching the WHERE condition built by GetSQLString
+        /// which filters on Nr.
         /// </summary>
         public DataTable GetDT()
         {
             string fields = "";
-            fields += "Az, Anno, CodAge, Num, Riga, ";
+            fields += "Az, Anno, CodAge, Nr, Riga, ";
             fields += "Guid, StaRec, DataIns, DataMod, UidIns, UidMod, ";
             fields += "AnaTipo, AnaCod, CodDest, ";
-            fields += "Segno, DataPag, Imp, ImpAbb, Saldo, CodRisPag, PagDaCont, ";
+            fields += "Segno, DataPag, ImpPag, ImpAbb, Saldo, PagDaCont, ";
             fields += "ScaAnno, ScaSerie, ScaNum, ScaRata ";
 
 			string sql = "SELECT " + fields + " FROM ScadenPag WHERE " + GetSQLString();
@@ -122,7 +122,7 @@ namespace BriraRa
             try
             {
                 string cmd = "DELETE FROM ScadenPag WHERE ";
-                cmd += "Az=? AND Anno=? AND CodAge=? AND Num=? AND Riga=? ";
+                cmd += "Az=? AND Anno=? AND CodAge=? AND Nr=? AND Riga=? ";
                 DbCommand command = OneData.Data.GetCommand();
                 command.AddParameter("@p1", System.Data.DbType.Int16);
                 command.AddParameter("@p2", System.Data.DbType.Int16);
