@@ -54,13 +54,13 @@ namespace BriraRa
             pg.ShowData = true;
             string sql = "SELECT " + pg.GetFieldListForSqlSelect() + " FROM Sconti WHERE";
             sql += " Az = " + Conversions.ToSql(Shared.AZIENDA) + " "; 
-            sql += "AND (AnaTipo = " + Conversions.ToSql(anatipo) + " AND AnaCod = " + Conversions.ToSql(anacod);
+            sql += "AND ((AnaTipo = " + Conversions.ToSql(anatipo) + " AND AnaCod = " + Conversions.ToSql(anacod);
             sql += " AND CodArt = " + Conversions.ToSql(codart) + ")";
             sql += " OR (AnaTipo = '' AND AnaCod = 0 AND CodArt <> ''";
             sql += " AND CodArt = " + Conversions.ToSql(codart) + ")";
             sql += " OR (AnaTipo <> '' AND AnaCod <> 0 ";
             sql += "AND AnaTipo = " + Conversions.ToSql(anatipo) + " AND AnaCod = " + Conversions.ToSql(anacod);
-            sql += " AND CodArt = '')";
+            sql += " AND CodArt = ''))";
 
             frmZoom f = (frmZoom)Shared.fs.PushForm(typeof(frmZoom), pg, sql);
             f.saveFunctionName = "Sconti";
