@@ -91,9 +91,14 @@ namespace BriraRa
                 }
                 else
                 {
-                    // The pattern has a leading wildcard only, so it matches any stored user name
-                    // that ends with the given one, and only the first row returned is read.
-                    sqlSelect += "WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND UserName LIKE '%" + Conversions.ToSql(this.UserName, true)+"'";
+                    if (this.UserName == null || this.UserName == string.Empty)
+                    {
+                        this.Azzera();
+                        return this.Exists;
+                    }
+                    // The stored user name must equal the given one, and only the first row
+                    // returned is read.
+                    sqlSelect += "WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND UserName = " + Conversions.ToSql(this.UserName);
                 }
                 using (DbDataReader dr = OneData.Data.ExecuteReader(sqlSelect))
                 {
