@@ -125,6 +125,8 @@ namespace BriraRa
             strsql += " WHERE Az = " + Conversions.ToSql(Shared.AZIENDA);
             strsql += " AND Tipo = " + Conversions.ToSql((byte)tipo);
             strsql += " AND CodAge = " + Conversions.ToSql(codage);
+            if (anaTipo != "" && anaCod != 0)
+                strsql += " AND AnaTipo = " + Conversions.ToSql(anaTipo) + " AND AnaCod = " + Conversions.ToSql(anaCod);
 
 
             if (OneData.Data.ExecuteScalarInt(strsql) > 0)
