@@ -438,6 +438,8 @@ namespace BriraRa.controls
                         // selectionLine is edited.
                         textLines = Text.Split('\r');
                         countFinalString = textLines.GetUpperBound(0) + 1;
+                        if (selectionLine >= countFinalString)
+                            selectionLine = countFinalString - 1;
                         for (int i = 0; i < countFinalString; i++)
                             textLines[i] = textLines[i].TrimStart('\n');
 
@@ -723,12 +725,22 @@ namespace BriraRa.controls
                         {
                             string temp = "";
 
+                            string caretLineText = stringEditBoxText;
+                            if (multiLine)
+                            {
+                                string[] caretLines = Text.Split('\r');
+                                if (selectionLine < caretLines.Length)
+                                    caretLineText = caretLines[selectionLine].TrimStart('\n');
+                                if (passwordChar != char.MinValue)
+                                    caretLineText = new string(passwordChar, caretLineText.Length);
+                            }
+
                             // The caret is placed after the selected text, measured in pixels plus
                             // a 3 pixel offset.
-                            if (selectionStart > stringEditBoxText.Length)
-                                temp = stringEditBoxText;
+                            if (selectionStart > caretLineText.Length)
+                                temp = caretLineText;
                             else
-                                temp = SafeSubstring(stringEditBoxText, 0, selectionStart + selectionLength > stringEditBoxText.Length ? stringEditBoxText.Length : selectionStart + selectionLength);
+                                temp = SafeSubstring(caretLineText, 0, selectionStart + selectionLength > caretLineText.Length ? caretLineText.Length : selectionStart + selectionLength);
 
                             SizeF stringSize = g.MeasureString(temp, this.Font);
 
