@@ -404,6 +404,7 @@ namespace BriraRa
             try
             {
                 WaitCursor.Show(true);
+                dataGridEx.DataSource = null;
                 selectedValues = new Hashtable();
                 codCatalogo = cod;
                 catpath = System.IO.Path.Combine(imgpath, codCatalogo);
