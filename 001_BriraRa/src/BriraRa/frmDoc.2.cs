@@ -671,8 +671,7 @@ namespace BriraRa
 					{
 						doc.SaveDoc();
 						// Payments are saved only after SaveDoc returns. A lock exception from
-						// SaveDoc skips them, but the code still goes on to the print prompt and
-						// closes the form.
+						// SaveDoc skips them and leaves the form open without the print prompt.
 						DoSavePagamenti(DateTime.Now);
 					}
 					catch (Documenti.LockDocException e)
@@ -680,6 +679,7 @@ namespace BriraRa
 						WaitCursor.Show(false);
 						MessageBox.Show(e.Message, "Business Mobile", 
 							MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+						return;
 						
 					}
 					catch (Exception ex)
