@@ -631,11 +631,11 @@ namespace BriraRa
                     }
                 }
 
-                // These two calls sit inside the loop, so the wait cursor is cleared after the
-                // first article even while later ones are still being added.
-                dataGridEx.AutoSizeColumns();
-                WaitCursor.Show(false);
             }
+
+            // These two calls run once, after all articles have been handled.
+            dataGridEx.AutoSizeColumns();
+            WaitCursor.Show(false);
         }
 
         private void AddRowsFromZoomArt(DataRow[] rowart)
@@ -707,7 +707,7 @@ namespace BriraRa
                 if (OptionGlobal.UsaUMPricipaleVendita)
                 {
                     riga.QtaMag = riga.QtaMag + Qta;
-                    int Decimals = GetUMDecimals(riga.CodUmMag);
+                    int Decimals = GetUMDecimals(riga.CodUm);
                     if (Decimals >= 0)
                     {
                         decimal fixedQta = Math.Round(riga.Qta, Decimals);
