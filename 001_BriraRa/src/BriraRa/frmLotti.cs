@@ -588,7 +588,9 @@ namespace BriraRa
                 }
                 else
                 {
-                    lotti.CodAlt = codAlt;
+                    // An ordinary code keeps the alternative code the lot already has.
+                    if (codAlt != "")
+                        lotti.CodAlt = codAlt;
 
                     // Modifico Qta lotto
                     if (addQta)
@@ -652,6 +654,8 @@ namespace BriraRa
             try
             {
                 string codLotto = txtLotto.Text;
+                if (codLotto != lotti.CodLotto)
+                    this.codAlt = "";
                 bool check = true;
                 if (codAltLotti == 1)
                 {
