@@ -275,8 +275,8 @@ namespace BriraRa
             // exist.
             base.InitUI();
             this.txtTipo.ShowKeyboard = Shared.ShowKeyboardAlpha;
-            this.txtAnno.ShowKeyboard = Shared.ShowKeyboardAlpha;
-            this.txtSerie.ShowKeyboard = Shared.ShowKeyboardNumeric;
+            this.txtAnno.ShowKeyboard = Shared.ShowKeyboardNumeric;
+            this.txtSerie.ShowKeyboard = Shared.ShowKeyboardAlpha;
             this.txtNr.ShowKeyboard = Shared.ShowKeyboardNumeric;
             this.txtAnno.Numeric = true;
             this.txtNr.Numeric = true;
@@ -424,6 +424,7 @@ namespace BriraRa
                 if (value != string.Empty)
                 {
                     this.txtTipo.Text = value;
+                    this.txtSerie.Text = Documenti.PropSerie(data, this.txtTipo.Text);
                     this.txtNr.Text = this.GetMaxNr(this.txtTipo.Text, Conversions.ToShort(this.txtAnno.Text), this.txtSerie.Text).ToString();
                     return;
                 }
