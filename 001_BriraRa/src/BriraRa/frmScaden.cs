@@ -954,6 +954,9 @@ namespace BriraRa
 			Aut = DecodOptAut();
 			this.RetrieveDt();
 			this.dataGridEx.DataSource = dataTable;
+			this.BindingContext[dataGridEx.DataSource].CurrentChanged += new EventHandler(frmScaden_CurrentChanged);
+			AggiornaTotali();
+			RefreshDetail();
 			WaitCursor.Show(false);
 		}
 
@@ -1249,6 +1252,7 @@ namespace BriraRa
 						impPag = val;
 						row["ImpPag"] = impPag;
 						totPag += impPag;
+						totRes = tot - totPag;
 						ReadValues(row);
 						// Saldo is set after ReadValues, because it depends on the impRes just
 						// recalculated from the new ImpPag.
