@@ -780,7 +780,7 @@ namespace BriraRa
 		private void EnaDisBtnCon(bool val)
 		{
 			this.cmdConnNew.Enabled = val;
-			this.cmdConnDel.Enabled = val;
+			this.cmdConnDel.Enabled = val && !paramaz.IsDemo;
 		}
 
 		
@@ -1039,15 +1039,23 @@ namespace BriraRa
 
 				// ValueMember is set before DataSource so the SelectedValueChanged raised by
 				// binding already sees the code as value.
+				string codA = paramaz.Cod.ToString();
 				this.cmbProfiles.ValueMember = "Cod";
 				this.cmbProfiles.DataSource = elenco;
 				this.cmbProfiles.DisplayMember = "Des";
 
 				if(cmbProfiles.Items.Count>0)
 				{
-					// Selecting the first item loads that company through
-					// cmbProfiles_SelectedValueChanged.
-					this.cmbProfiles.SelectedIndex = 0;
+					// Selecting the current company, or the first item when it is not found,
+					// loads that company through cmbProfiles_SelectedValueChanged.
+					int sel = 0;
+					for(int index = 0; index < elenco.Count; index++)
+					{
+						Shared.ComboBoxClass item = elenco[index] as Shared.ComboBoxClass;
+						if(item != null && item.Cod == codA)
+							sel = index;
+					}
+					this.cmbProfiles.SelectedIndex = sel;
 					EnaDisBtn(true);
 					WaitCursor.Show(false);
 					return true;
@@ -1215,9 +1223,8 @@ namespace BriraRa
 			chkDefConn.Checked = paramaz.DefCon;
 
 
-			// Demo connections cannot be renamed, repointed or deleted, but new and delete are
-			// re-enabled for the connection pair, after which cmdConnDel is still set enabled by
-			// EnaDisBtnCon.
+			// Demo connections cannot be renamed, repointed or deleted; new is re-enabled for
+			// the connection pair, and EnaDisBtnCon keeps delete off for a demo connection.
 			txtDesConn.Enabled = !paramaz.IsDemo;
 			txtServerURL.Enabled = !paramaz.IsDemo;
 			cmdConnDel.Enabled = !paramaz.IsDemo;
