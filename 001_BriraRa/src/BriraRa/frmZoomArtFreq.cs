@@ -517,7 +517,7 @@ namespace BriraRa
 		{
             WaitCursor.Show(true);
             this.filtro = this.txtFiltro.Text.Trim();
-            this.anaCod = int.Parse(this.txtAnaCod.Text);
+            this.anaCod = Conversions.ToInt(this.txtAnaCod.Text);
             this.codDest = this.txtCodDest.Text;
             this.codGru = string.Empty;
             this.codSgru = string.Empty;
