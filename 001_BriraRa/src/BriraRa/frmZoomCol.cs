@@ -91,8 +91,11 @@ namespace BriraRa
                     if (MessageBox.Show("Ripristinare il layout di default?", "Business Mobile", MessageBoxButtons.YesNo,
                         MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
-                        // Only the profile is reset. The list view is not repopulated here.
+                        // Only the stored layout is deleted; the built-in one is not kept in
+                        // memory, so the dialog closes without saving and the list shows the
+                        // built-in layout the next time it opens.
                         profgrid.DefaultTemplate();
+                        DialogResult = DialogResult.Cancel;
                     }
                     break;
             }
