@@ -72,6 +72,7 @@ namespace BriraRa
 		private OneData data;
 		private string sql = string.Empty;
 		private string sqlArt = string.Empty;
+		private string codraggr2 = string.Empty;
 
 		public frmZoomRiass() : base()
 		{
@@ -488,6 +489,7 @@ namespace BriraRa
 			string codgru = string.Empty;
 			string codsgru = string.Empty;
 			string codraggr = (string)this.cmbRaggr1.SelectedValue;
+			codraggr2 = (string)this.cmbRaggr2.SelectedValue;
 			// The assignee combo is bound to CodInt, so its value is an int; the grouping combos
 			// are bound to the string Cod.
 			int codCes = (int)this.cmbCes.SelectedValue;
@@ -569,6 +571,12 @@ namespace BriraRa
 				if (t.ToUpper().IndexOf("WHERE") == -1) t += " WHERE ";
 				else t += " AND ";
 				t = t + "CodRagr1 = " + Conversions.ToSql(codraggr);
+			}
+			if (!string.IsNullOrEmpty(codraggr2))
+			{
+				if (t.ToUpper().IndexOf("WHERE") == -1) t += " WHERE ";
+				else t += " AND ";
+				t = t + "CodRagr2 = " + Conversions.ToSql(codraggr2);
 			}
 			// The frequent-items condition is added only to the non-direct query; direct mode also
 			// clears the check box.
