@@ -23,9 +23,10 @@ namespace LorleTec.Core.Config
       get { return username; }
       set 
       {
-        if (username != value)
+        string lower = value == null ? null : value.ToLower();
+        if (username != lower)
         {
-          username = value;
+          username = lower;
           storage.ClearCache();
         } 
       }
@@ -36,9 +37,10 @@ namespace LorleTec.Core.Config
       get { return area; }
       set
       {
-        if (area != value)
+        string lower = value == null ? null : value.ToLower();
+        if (area != lower)
         {
-          area = value;
+          area = lower;
           storage.ClearCache();
         }
       }
@@ -223,7 +225,12 @@ namespace LorleTec.Core.Config
                 }
                 else
                 {
-                  comp = string.Compare(a.Username, b.Username, true);
+                  if (!string.IsNullOrEmpty(a.Username) && string.IsNullOrEmpty(b.Username))
+                    comp = -1;
+                  else if (string.IsNullOrEmpty(a.Username) && !string.IsNullOrEmpty(b.Username))
+                    comp = 1;
+                  else
+                    comp = string.Compare(a.Username, b.Username, true);
                   if (comp == 0)
                   {
                     comp = string.Compare(a.Area, b.Area, true);
