@@ -454,8 +454,8 @@ namespace LorleTec.Core.Modules
         /// <summary>
         /// Matches characters that XML does not allow; built once, on first use.
         /// </summary>
-        private static Lazy<Regex> xmlCleanRegEx = new Lazy<Regex>(() => new Regex("[^\\x09\\x0A\\x0D\\x20-\\xD7FF\\xE000-\\xFFFD\\x10000-x10FFFF]", RegexOptions.Compiled));
+        private static Lazy<Regex> xmlCleanRegEx = new Lazy<Regex>(() => new Regex("[^\\x09\\x0A\\x0D\\x20-\\uD7FF\\uE000-\\uFFFD\\uD800-\\uDFFF]", RegexOptions.Compiled));
 
-        public static readonly Parameters Empty;
+        public static readonly Parameters Empty = new Parameters();
     }
 }
