@@ -66,7 +66,7 @@ namespace LorleTec.Core.Net.SocketServer
 
             try
             {
-                // Sending is shut first and remaining incoming data drained until the peer closes,
+                // Sending is shut first and incoming data already available drained,
                 // for a graceful close; each step ignores failures so the rest still run.
                 Socket.Shutdown(SocketShutdown.Send);
             }
@@ -74,7 +74,7 @@ namespace LorleTec.Core.Net.SocketServer
             try
             {
                 byte[] buffer = new byte[1024];
-                while (Socket.Receive(buffer) > 0) ;
+                while (Socket.Available > 0 && Socket.Receive(buffer) > 0) ;
             }
             catch { }
             try
