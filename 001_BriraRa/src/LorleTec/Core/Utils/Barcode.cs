@@ -132,17 +132,21 @@ namespace LorleTec.Core.Utils
                     {
                         if (tagStartFound)
                         {
-                            // ReadInnerXml moves past the element, so the attributes read next may
-                            // not belong to this barcode.
-                            string code = xmlReader.ReadInnerXml();
+                            // Attributes are read while the reader is still on the element; the content
+                            // is read through a subtree so the reader stops on this barcode's end tag.
                             BarcodeDefinitionTypes tipo = BarcodeDefinitionTypes.FixedLength;
                             string sType = xmlReader.GetAttribute("type") ?? "fixed";
+                            string sep = xmlReader.GetAttribute("separator") ?? ".";
+                            string code;
+                            using (XmlReader inner = xmlReader.ReadSubtree())
+                            {
+                                inner.MoveToContent();
+                                code = inner.ReadInnerXml();
+                            }
                             if (string.Compare(sType, "variable", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 tipo = BarcodeDefinitionTypes.VariableLength;
                             }
-
-                            string sep = xmlReader.GetAttribute("separator") ?? ".";
 
                             if (!string.IsNullOrEmpty(code) && !string.IsNullOrEmpty(sep))
                             {
