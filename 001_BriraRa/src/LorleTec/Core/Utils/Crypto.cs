@@ -25,8 +25,8 @@ namespace LorleTec.Core.Utils
 
         #region Scramble key and IV
 
-        private readonly static string scrambleIV = "AAAAAAAAAAA=";
-        private readonly static string scrambleKey = "AAAAAAAAAAAAAAAAAAAAAA==";
+        private const string scrambleIV = "AAAAAAAAAAA=";
+        private const string scrambleKey = "AAAAAAAAAAAAAAAAAAAAAA==";
 
         #endregion
 
