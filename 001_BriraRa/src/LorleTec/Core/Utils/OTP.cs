@@ -58,7 +58,7 @@ namespace LorleTec.Core.Utils
             if (password == 0)
                 throw new System.ArgumentException("Password deve essere diversa da 0", "password");
 
-            tolleranceInSeconds /= 20;
+            tolleranceInSeconds /= 10;
 
             for (int i = -tolleranceInSeconds; i <= tolleranceInSeconds; i++)
             {
