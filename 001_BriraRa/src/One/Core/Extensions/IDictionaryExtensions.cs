@@ -37,9 +37,9 @@ namespace One.Core.Extensions
             document.LoadXml(xml);
             foreach (var key in keyToExtract)
             {
-                // Each key is an XPath relative to the document's first child; the inner XML is
+                // Each key is an XPath relative to the document's root element; the inner XML is
                 // kept as is.
-                var node = document.FirstChild.SelectSingleNode(key);
+                var node = document.DocumentElement.SelectSingleNode(key);
                 if (node == null)
                     throw new ArgumentException(string.Format("Formattazione xml non corretta: chiave '{0}' mancante", key));
 
