@@ -131,7 +131,7 @@ namespace BriraRa
                                 bool lastPage =
                                     ((dettaglioRiga == 0 && !rifAnag && !existLotti && docRowIdx >= rowDataTable.Rows.Count-1)
                                      || (dettaglioRiga == 1 && rifAnag && !existLotti && docRowIdx >= rowDataTable.Rows.Count-1)
-                                     || (dettaglioRiga == 2 && existLotti && docRowIdx >= rowDataTable.Rows.Count-1 && subRowIdx >= subRows.Length-1));
+                                     || (dettaglioRiga == 2 && existLotti && docRowIdx >= rowDataTable.Rows.Count-1 && subRowIdx >= subRows.Length));
 
                                 Piede(lastPage, docRow, ds);
                                 AvanzaPag();
