@@ -58,6 +58,8 @@ namespace BriraRa{
 		}
 		
 		base.OnClosing(e);
+		if((!EnableCache) && (StandardToolBar != null) && e.Cancel)
+			StandardToolBar.ImageList = Shared.ToolbarImageList;
 
 		// A form closed with a dialog result is treated as a modal dialog: it is never kept cached
 		// and listeners are not notified.
