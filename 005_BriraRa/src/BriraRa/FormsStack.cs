@@ -213,8 +213,9 @@ namespace BriraRa
                 }
                 else
                 {
-                    // Close may raise FormClosed, whose handler calls Pop again.
+                    // The FormClosed handler is detached first, so Close does not call Pop again.
                     form.OnPop();
+                    form.FormClosed -= new FormClose(form_FormClosed);
                     form.Close();
                 }
                 form = null;
