@@ -144,7 +144,7 @@ namespace BriraRa
             if (this.rectapp.Equals(this.rect))
                 this.Invalidate(this);
 
-            if (this.rectapp.Contains(e.X / Shared.DisplayScaleRatio, e.Y / Shared.DisplayScaleRatio))
+            if (this.enabled && this.rectapp.Contains(e.X / Shared.DisplayScaleRatio, e.Y / Shared.DisplayScaleRatio))
             {
                 this.inClick = true;
                 this.Click(this);
@@ -251,7 +251,8 @@ namespace BriraRa
                 this.isclicked = false;
                 this.Invalidate(this);
                 // A key press clicks without the inClick guard used for the mouse.
-                this.Click(this);
+                if (this.enabled)
+                    this.Click(this);
             }
         }
 
