@@ -217,7 +217,7 @@ namespace BriraRa
         {
             string nomefile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.FileName), System.IO.Path.GetFileNameWithoutExtension(this.FileName));
             // "\Db\x.db" gives "\Db\x_yyyyMMddHHmmss.db". Overwrite is off, so a second backup
-            // within the same second fails inside the silent copy.
+            // within the same second fails and the copy error is thrown.
             nomefile = nomefile + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + System.IO.Path.GetExtension(this.FileName);
             this.Backup(nomefile, false);
         }
@@ -238,14 +238,8 @@ namespace BriraRa
                 // Closed first so the file is not in use while it is copied. The connection stays
                 // closed until the next query reopens it.
                 this.Close();
-                try
-                {
-                    // Any copy error is swallowed, and the method returns normally either way.
-                    File.Copy(this.FileName, toFileName, allowOverwrite);
-                }
-                catch (Exception)
-                {
-                }
+                // Any copy error is passed on to the caller.
+                File.Copy(this.FileName, toFileName, allowOverwrite);
             }
         }
 
@@ -254,15 +248,9 @@ namespace BriraRa
             if (this.ExistsBackup)
             {
                 this.Close();
-                try
-                {
-                    // Overwrites the live file with the .bak copy. Errors are swallowed, as in
-                    // Backup.
-                    File.Copy(this.BackupFileName, this.fileName, true);
-                }
-                catch (Exception)
-                {
-                }
+                // Overwrites the live file with the .bak copy. Errors are passed on, as in
+                // Backup.
+                File.Copy(this.BackupFileName, this.fileName, true);
             }
         }
 
@@ -604,12 +592,9 @@ namespace BriraRa
             }
             cmd.Parameters.Clear();
             cmd.CommandText = string.Empty;
-            // A null trans does not clear a transaction that an earlier call attached to the
-            // shared command.
-            if (trans != null)
-            {
-                cmd.Transaction = trans;
-            }
+            // A null trans clears any transaction that an earlier call attached to the shared
+            // command.
+            cmd.Transaction = trans;
             return cmd;
         }
 
