@@ -350,7 +350,7 @@ namespace BriraRa
 
 			if (txtInput.SelectionLength > 0)
 			{
-				txtInput.Text = txtInput.Text.Replace(txtInput.SelectedText, a.Text);
+				txtInput.Text = txtInput.Text.Remove(ns, txtInput.SelectionLength).Insert(ns, a.Text);
 				txtInput.SelectionStart = ns + 1;
 				return;
 			}
@@ -454,8 +454,8 @@ namespace BriraRa
 				// When masked, one PasswordChar is shown per character of the formatted value, so
 				// 12.5 shows four.
 				if (PasswordChar != '\0')
-					txtInput.Text = new string(PasswordChar, value.ToString().Length);
-				else txtInput.Text = value.ToString();
+					txtInput.PasswordChar = PasswordChar;
+				txtInput.Text = value.ToString();
 				txtInput.SelectAll();
 			}
 		}
