@@ -50,6 +50,7 @@ namespace BriraRa
         public void DefaultTemplate()
         {
             Shared.ProfilesData.DefaultTemplate(Shared.GetCurrentParamAz.Cod, ProcID );
+            Cod = 0;
         }
 
         public bool FieldsContains(string columnName)

@@ -373,9 +373,9 @@ namespace BriraRa
             {
                 string sql;
                 DbCommand cmd = GetCommand();
-                // Cod 0 marks a profile that was never loaded from the table, because
-                // LoadGridTemplate sets Cod only when a row exists. That case inserts, and any
-                // other value updates.
+                // Cod 0 marks a profile with no stored row, because LoadGridTemplate sets Cod
+                // only when a row exists and a successful insert sets it here. That case
+                // inserts, and any other value updates.
                 if (profgrid.Cod == 0)
                 {
                     sql = "INSERT INTO GridTemplate";
@@ -428,6 +428,8 @@ namespace BriraRa
 
                 cmd.CommandText = sql;
                 cmd.ExecuteNonQuery();
+                if (profgrid.Cod == 0)
+                    profgrid.Cod = cod;
             }
             catch (Exception ex)
             {
