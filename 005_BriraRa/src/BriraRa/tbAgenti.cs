@@ -60,8 +60,8 @@ namespace BriraRa {
         }
 
         /// <summary>
-        /// Looks up by Cod when one is set, otherwise by UserName with a leading wildcard, so any
-        /// stored name ending in the given text matches. Only the first row read is used. Errors go
+        /// Looks up by Cod when one is set, otherwise by an exact, non-empty UserName match.
+        /// Only the first row read is used. Errors go
         /// to Shared.HandleError and the result is false unless the row was already read.
         /// </summary>
         private bool Leggi() {
@@ -79,7 +79,7 @@ namespace BriraRa {
                 if (cod != null && cod != String.Empty)
                     query += "WHERE Az = " + ((int)Shared.AZIENDA).ToSql() + " AND Cod = " + cod.ToSql();
                 else
-                    query += "WHERE Az = " + ((int)Shared.AZIENDA).ToSql() + " AND UserName LIKE '%" + UserName.ToSql(true) + "'";
+                    query += "WHERE Az = " + ((int)Shared.AZIENDA).ToSql() + " AND UserName = " + UserName.ToSql() + " AND UserName <> ''";
                 using (DbDataReader dr = OneData.Data.ExecuteReader(query))
                 {
                     Exists = dr.Read();
