@@ -131,7 +131,7 @@ namespace LorleTec.Core.Config
                         // Full key is category.key1.key2.name; with category "A", keys {"B"} and
                         // name "C" it is "A.B.C". Empty keys still add a dot: "A..C".
                         string fullKeyName = category + "." + string.Join(".", keys) + "." + name;
-						string sql = "SELECT Id, Nome, Tipo, Val FROM Opzioni WHERE (Fam = 'One' OR Fam is null)";
+						string sql = "SELECT Id, Nome, Tipo, Val, Username, Area FROM Opzioni WHERE (Fam = 'One' OR Fam is null)";
 						// Only rows with no device are read; NULL and empty device are treated
 						// alike.
 						sql += " AND " + storage.FunctionIsNull( "Dispositivo",  "''" ) + " = ''";
@@ -184,8 +184,10 @@ namespace LorleTec.Core.Config
         /// <returns>array di opzioni e loro nome</returns>
         public StorageOptionValue[] ReadValue(string name, string username, string area, string category, params string[] keys)
         {
-			// This open result is discarded, so this call never closes the connection itself.
-			storage.OpenConnection(ref cn);
+			// This open result decides whether this call closes the connection itself.
+			bool connClose = storage.OpenConnection(ref cn);
+			try
+			{
 			// Username and area are concatenated into the name part of the signature, so
 			// ("ab","c") and ("a","bc") produce the same cache key.
 			string cacheName = cache.GenerateSignature( name + username + area, category, keys );
@@ -200,6 +202,11 @@ namespace LorleTec.Core.Config
                 }
             }
 			return values;
+			}
+			finally
+			{
+				storage.CloseConnection(connClose, cn);
+			}
         }
 
         /// <summary>
@@ -387,8 +394,10 @@ namespace LorleTec.Core.Config
         /// <returns>array di opzioni e loro nome</returns>
         public StorageOptionValue ReadValuePrivileged(string name, string username, string area, string category, params string[] keys)
         {
-			// This open result is discarded, so this call never closes the connection itself.
-			storage.OpenConnection(ref cn);
+			// This open result decides whether this call closes the connection itself.
+			bool connClose = storage.OpenConnection(ref cn);
+			try
+			{
 			string cacheName = cache.GenerateSignature( name + username + area, category, keys );
             // Values are cached as single objects here, but as arrays by the read methods; a name
             // that collides in the cache comes back null through the other cast.
@@ -403,6 +412,11 @@ namespace LorleTec.Core.Config
                 }
             }
             return value;
+			}
+			finally
+			{
+				storage.CloseConnection(connClose, cn);
+			}
         }
 
         /// <summary>
@@ -418,7 +432,7 @@ namespace LorleTec.Core.Config
             {
                 string nome = "";
 				string sql;
-                // Builds category.keys.name, without a leading dot when category is empty. When
+                // Builds category.keys.name, with a leading dot when category is empty. When
                 // keys is null the name part is omitted and nome is just the category.
                 if ( !string.IsNullOrEmpty( category ) )
                 {
@@ -426,10 +440,7 @@ namespace LorleTec.Core.Config
 				}
                 if ( keys != null )
                 {
-					if ( !string.IsNullOrEmpty( nome ) ) 
-					{
-						nome += ".";
-					}
+					nome += ".";
 					nome += string.Join( ".", keys ) + "." + value.Name;
 				}
 				// trova
@@ -571,23 +582,26 @@ namespace LorleTec.Core.Config
 						// produce no key node.
 						if ( replaceStrings.Length > 1 ) {
 							StorageOptionKey current = null;
-							string pName = GetParentFullKeyName(GetKeyFullName(optionName));
+							string pName = GetParentFullKeyName(optionName);
 							// Rows are sorted by Nome, so consecutive rows with the same parent
 							// reuse the last-built branch instead of creating it again.
 							if ( parentName == null || parentName != pName ) {
 								for ( int i = 0; i < replaceStrings.Length - 1; i++ ) {
+                                    current = FindKeyNode( i == 0 ? rootChilds : keysCount[parent], replaceStrings[i], keysCount );
+                                    if ( current == null ) {
                                     current = new StorageOptionKey();
                                     current.Name = replaceStrings[i];
                                     if ( i == 0 ) {
                                         rootChilds.Add( current );
                                     } else {
-                                        // Intermediate segments are created fresh on every parent
-                                        // change, so siblings already seen are not merged.
+                                        // Intermediate segments not yet seen under this parent
+                                        // are added; existing ones are reused.
                                         keysCount[parent].Add( current );
                                     }
 									// Nodes are dictionary keys by reference; Childs is filled
 									// only after the reader finishes.
 									keysCount.Add( current, new List<StorageOptionKey>() );
+                                    }
 									parent = current;
 								}
 								parentName = pName;
@@ -615,9 +629,20 @@ namespace LorleTec.Core.Config
 			}
         }
 
+		private StorageOptionKey FindKeyNode( List<StorageOptionKey> nodes, string name, Dictionary<StorageOptionKey, List<StorageOptionKey>> keysCount )
+		{
+			foreach ( StorageOptionKey node in nodes )
+			{
+				if ( node.Name == name && keysCount.ContainsKey( node ) )
+				{
+					return node;
+				}
+			}
+			return null;
+		}
+
 		/// <summary>
-		/// Returns the text before the last dot, but the end index ind - 1 also drops one character
-		/// before the dot.
+		/// Returns the text before the last dot.
 		/// </summary>
 		private string GetKeyFullName(string optionName) {
 			if (string.IsNullOrEmpty(optionName)) {
@@ -625,7 +650,7 @@ namespace LorleTec.Core.Config
 			} else {
 				int ind = optionName.LastIndexOf('.');
 				if (ind != -1) {
-                    return optionName.Substring(0, ind - 1);
+                    return optionName.Substring(0, ind);
                 } else {
                     return optionName;
                 }
@@ -657,8 +682,7 @@ namespace LorleTec.Core.Config
 		}
 
 		/// <summary>
-		/// Returns null when there is no dot; the substring also drops the character before the
-		/// dot.
+		/// Returns null when there is no dot, otherwise the text before the last dot.
 		/// </summary>
 		private string GetParentFullKeyName( string keyName )
 		{
@@ -671,7 +695,7 @@ namespace LorleTec.Core.Config
 				int ind = keyName.LastIndexOf('.');
 				if (ind != -1)
 				{
-					return keyName.Substring(0, ind-1);
+					return keyName.Substring(0, ind);
 				}
 				else
 				{
@@ -733,7 +757,7 @@ namespace LorleTec.Core.Config
 
 		/// <summary>
 		/// Deletes the key and everything below it; "A" also deletes "A.x" but not "AB". The cache
-		/// is not cleared here.
+		/// is cleared afterwards.
 		/// </summary>
 		public void DeleteKey(string category, params string[] keys)
 		{
@@ -747,6 +771,7 @@ namespace LorleTec.Core.Config
 			sql += "(Fam = 'One' OR Fam is null) AND ";
 			sql += "(Nome = " + Conversions.ToSql(key) + " OR Nome LIKE " + Conversions.ToSql(key + ".%") + ")";
 			ExecuteCommand(sql);
+			cache.Clear();
 		}
 
         private void ExecuteCommand(string sql)
