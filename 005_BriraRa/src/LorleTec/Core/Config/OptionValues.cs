@@ -133,8 +133,8 @@ namespace LorleTec.Core.Config
         }
 
         /// <summary>
-        /// Riordina le opzioni della chiave: quelle con area precedono quelle senza area;
-        /// a parità, l'ordine è per username e area, ascendente.
+        /// Riordina le opzioni della chiave: quelle con area precedono quelle senza area, ordinate per area;
+        /// a parità, quelle con username precedono quelle senza, poi l'ordine è per username, ascendente.
         /// </summary>
         /// <param name="key"></param>
         private void Sort(string key)
@@ -146,17 +146,18 @@ namespace LorleTec.Core.Config
             values[key].Sort(delegate(OptionValue a, OptionValue b)
             {
                 int cmp = 0;
-                // Both entries have user and area: order by username, then area, ignoring case.
+                // Both entries have user and area: order by area, then username, ignoring case.
                 if (!String.IsNullOrEmpty(a.Username) && !String.IsNullOrEmpty(b.Username)
                     && !String.IsNullOrEmpty(a.Area) && !String.IsNullOrEmpty(b.Area))
                 {
-                    cmp = String.Compare(a.Username, b.Username, true);
-                    if (cmp == 0) cmp = String.Compare(a.Area, b.Area, true);
+                    cmp = String.Compare(a.Area, b.Area, true);
+                    if (cmp == 0) cmp = String.Compare(a.Username, b.Username, true);
                     return cmp;
                 }
                 else if (!String.IsNullOrEmpty(a.Area) && !String.IsNullOrEmpty(b.Area))
                 {
                     cmp = String.Compare(a.Area, b.Area, true);
+                    if (cmp == 0) cmp = String.IsNullOrEmpty(a.Username).CompareTo(String.IsNullOrEmpty(b.Username));
                     return cmp;
                 }
                 else if (!String.IsNullOrEmpty(a.Area) && String.IsNullOrEmpty(b.Area))
@@ -171,9 +172,10 @@ namespace LorleTec.Core.Config
                 }
                 else
                 {
-                    // Neither has an area: order by username, and an empty username sorts before a
-                    // non-empty one.
-                    cmp = String.Compare(a.Username, b.Username, true);
+                    // Neither has an area: a non-empty username sorts before an empty one, then
+                    // order by username.
+                    cmp = String.IsNullOrEmpty(a.Username).CompareTo(String.IsNullOrEmpty(b.Username));
+                    if (cmp == 0) cmp = String.Compare(a.Username, b.Username, true);
                     if (cmp == 0) cmp = String.Compare(a.Area, b.Area, true);
                     return cmp;
                 }
@@ -304,12 +306,10 @@ namespace LorleTec.Core.Config
                         if (defaultValue == null && o.Schema != null)
                             defaultValue = o.Schema.Default;
 
-                        // Unlike ContainsScoped, area and username are not turned from null into
-                        // empty here. A null argument never equals the entries' "" through
-                        // String.Compare, so only the fully generic branch can then match.
-                        if ((String.Compare(o.Area ?? "", area, true) == 0
-                            && String.Compare(o.Username ?? "", username, true) == 0)
-                            || (String.IsNullOrEmpty(o.Username) && String.Compare(o.Area ?? "", area, true) == 0)
+                        // As in ContainsScoped, a null area or username is compared as empty.
+                        if ((String.Compare(o.Area ?? "", area ?? "", true) == 0
+                            && String.Compare(o.Username ?? "", username ?? "", true) == 0)
+                            || (String.IsNullOrEmpty(o.Username) && String.Compare(o.Area ?? "", area ?? "", true) == 0)
                             || ((String.IsNullOrEmpty(o.Username)) && (String.IsNullOrEmpty(o.Area))))
                         {
                             ret = o;
@@ -400,9 +400,8 @@ namespace LorleTec.Core.Config
                 deleted = list.Remove(value);
             }
 
-            // Sort indexes values[key] directly, so removing a value whose name has no list throws
-            // KeyNotFoundException outside an edit block.
-            if (!inEdit) Sort(value.Name);
+            // Sort indexes values[key] directly, so it runs only when a list exists for the name.
+            if (!inEdit && list != null) Sort(value.Name);
             return deleted;
         }
     }
