@@ -133,7 +133,7 @@ namespace LorleTec.Core.Config
 						string compareUsername = (string.IsNullOrEmpty(currValue.Username) ? "" : currValue.Username.ToLower());
 						string compareArea = (string.IsNullOrEmpty(currValue.Area) ? "" : currValue.Area.ToLower());
 
-						if( compareUsername ==  username && compareArea == area )
+						if( string.Compare(compareUsername, username, true ) == 0 && string.Compare(compareArea, area, true ) == 0 )
 							{
 							//	# 1 : username e area specificati	
 							value = currValue;
@@ -225,7 +225,7 @@ namespace LorleTec.Core.Config
 
 
 				// solo se trovata eseguo la conversione
-				List<OptionValue> valori = new List<OptionValue>( values.Length );
+				List<OptionValue> valori = new List<OptionValue>( values == null ? 0 : values.Length );
 				bool defaultValueFound = false;
 
 				if( values != null && values.Length > 0 )
