@@ -329,7 +329,7 @@ namespace LorleTec.Core.Modules
 							throw new ArgumentException(string.Format("Formattazione xml non corretta: chiave '{0}' mancante", key));
 						
 						if (node != null)
-							value = node.InnerXml;
+							value = node.InnerText;
 
 						pars.Add(key, value);
 					}
@@ -385,9 +385,9 @@ namespace LorleTec.Core.Modules
 					string tmp = it.Value.ToString();
 
 					if (!string.IsNullOrEmpty(tmp))
-						_node.InnerXml = xmlCleanRegEx.Value.Replace(tmp, "");
+						_node.InnerText = xmlCleanRegEx.Value.Replace(tmp, "");
 					else
-						_node.InnerXml = tmp;
+						_node.InnerText = tmp;
 				}
 			}
 		}
