@@ -321,7 +321,7 @@ namespace LorleTec.Core.Net.SocketServer
                         readedBytes = 0;
                     }
 
-                    readedBytes = ReadData(state, readedBytes, state.Header == null ? -1 : state.Header.DataLength, responseTimeout);
+                    readedBytes += ReadData(state, readedBytes, state.Header == null ? -1 : state.Header.DataLength, responseTimeout);
 
                     if (readedBytes != state.Response.Length)
                     {
@@ -398,7 +398,7 @@ namespace LorleTec.Core.Net.SocketServer
             long readedBytes = 0;
             long responseBufferExpansion = responseState.Response.Length - startIndex;
             int resposeStep = responseTimeout / 10;
-            while (readedBytes < lenght)
+            while (lenght < 0 || readedBytes < lenght)
             {
                 if (socket.Available > 0)
                 {
@@ -447,6 +447,8 @@ namespace LorleTec.Core.Net.SocketServer
                 {
                     if (!IsSocketConnected(this.socket))
                     {
+                        if (lenght < 0)
+                            break;
                         throw new TimeoutException("Socket disconnected");
                     }
                     resposeStep--;
@@ -483,6 +485,10 @@ namespace LorleTec.Core.Net.SocketServer
                 byte[] sendBuf = new byte[sendBufSize];
                 int length = System.Math.Min(count, sendBufSize);
                 length = data.Read(sendBuf, 0, length);
+                if (length <= 0)
+                {
+                    break;
+                }
                 destination.Write(sendBuf, 0, length);
                 count -= length;
             }
