@@ -111,7 +111,7 @@ namespace LorleTec.Core.Utils
 
         public static XmlAttribute EnsureAttributeExists(XmlDocument document, string attributeName)
         {
-            return EnsureAttributeExists(document, null, attributeName);
+            return EnsureAttributeExists(document, document.DocumentElement, attributeName);
         }
 
         public static XmlAttribute EnsureAttributeExists(XmlDocument document, XmlNode node, string attributeName)
@@ -119,7 +119,7 @@ namespace LorleTec.Core.Utils
             XmlAttribute attr = null;
 
             // With node null this reads the XmlDocument's own Attributes, which is null for a
-            // document, so that overload throws.
+            // document, so a null node throws.
             if (node == null)
                 attr = document.Attributes[attributeName];
             else
