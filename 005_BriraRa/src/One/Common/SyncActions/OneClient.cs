@@ -506,7 +506,7 @@ namespace One.Common.SyncActions
             }
             else
             {
-                parVal = parValue.ToString();
+                parVal = Xml.EscapeString(parValue.ToString());
                 parType = parValue.GetType().Name;
             }
             result = string.Format("<{0} type=\"{1}\">{2}</{0}>", name, parType, parVal);
@@ -706,7 +706,7 @@ namespace One.Common.SyncActions
 
 
         /// <summary>
-        /// The query is placed without CDATA, unlike in GetData. Query parameters are added only
+        /// The query is wrapped in CDATA, as in GetData. Query parameters are added only
         /// when given.
         /// </summary>
         public T GetScalar<T>(LorleTec.Core.Net.SocketServer.MessageClient client, string credentials, string dataSource, string query, IEnumerable<KeyValuePair<string, object>> parameters,  int timeout)
@@ -715,7 +715,7 @@ namespace One.Common.SyncActions
             if (parameters != null)
                 sparameters = "<query-parameters>" + SerializeParameters(parameters) + "</query-parameters>";
 
-            string sparameters2 = string.Format("<parameters>{0}<sql-query>{1}</sql-query>{2}</parameters>", SerializeStandardParamenters(credentials, dataSource), query, sparameters);
+            string sparameters2 = string.Format("<parameters>{0}<sql-query><![CDATA[{1}]]></sql-query>{2}</parameters>", SerializeStandardParamenters(credentials, dataSource), query, sparameters);
 
             return GetScalar<T>(client, sparameters2, timeout);
         }
