@@ -47,9 +47,9 @@ namespace One.Core.Extensions
             doc.LoadXml(xml);
             foreach (var k in keyToExtract)
             {
-                // Each key is an XPath taken relative to the first child node. If that first node
-                // is an XML declaration, nothing will match.
-                XmlNode node = doc.FirstChild.SelectSingleNode(k);
+                // Each key is an XPath taken relative to the root element, so a leading XML
+                // declaration does not affect the lookup.
+                XmlNode node = doc.DocumentElement.SelectSingleNode(k);
                 if (node == null)
                     throw new ArgumentException(String.Format("Formattazione xml non corretta: chiave '{0}' mancante", k));
                 // Add throws if the key is already in the dictionary, so each call expects keys
