@@ -114,7 +114,8 @@ namespace LorleTec.Reports
 			{
 				return false;
 			}
-			idx--;
+			// After NextRecord has failed, one step back is the last row however often it failed.
+			idx = Math.Min(idx, dt.Rows.Count + 1) - 1;
 			dr = dt.Rows[CurrentRecordIndex];
 			return true;
 		}
