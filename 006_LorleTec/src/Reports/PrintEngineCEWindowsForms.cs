@@ -143,8 +143,8 @@ namespace LorleTec.Reports
 							// B5
 							case "b5":
 								paperSize = PrinterCE.PAPER_SELECTION.B5;
-								report.PageHeight = 210;
-								report.PageWidth = 148;
+								report.PageHeight = 257;
+								report.PageWidth = 182;
 								break;
 							// Legal
 							case "legal":
