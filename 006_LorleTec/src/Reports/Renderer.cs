@@ -36,18 +36,20 @@ namespace LorleTec.Reports
 			// The font size is cut to whole points, so 10.5 becomes 10.
 			context.FontSize = (int)font.Size;
 
+			int x = rect.X;
 			switch (alignment)
 			{
 				case StringAlignment.Center:
 					context.JustifyHoriz = PrinterCE.JUSTIFY_HORIZ.JUSTIFY_HORIZ_CENTER;
+					// PrinterCE centres the text on x, so x is the middle of the field.
+					x = rect.X + rect.Width / 2;
 					break;
 				default:
 					context.JustifyHoriz = PrinterCE.JUSTIFY_HORIZ.JUSTIFY_HORIZ_LEFT;
 					break;
 			}
-			context.JustifyHoriz = PrinterCE.JUSTIFY_HORIZ.JUSTIFY_HORIZ_LEFT;
 
-			context.DrawText(s, rect.X, rect.Y);
+			context.DrawText(s, x, rect.Y);
 		}
 
 		public void DrawLine(float width, Color color, Point pt1, Point pt2)
