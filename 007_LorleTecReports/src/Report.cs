@@ -511,12 +511,14 @@ namespace LorleTec.Reports
             //Continuo a stampare il campo "Page_Footer"!
             int heightPageFooterPrinted = 0;            
             int pageBottomY = maxBottomY;
+            // Page footer space was already reserved above, so it is not subtracted again.
+            int reservedPageFooterHeight = 0;
             heightPageFooterPrinted += RenderSectionsDownToTop(
                 sections.Where(section => section.Type == SectionType.Page_Footer).Reverse(),
                 engine,
                 storage,
                 ref maxBottomY,
-                ref availableHeight);
+                ref reservedPageFooterHeight);
 
             // Data ended earlier than the estimate predicted. The report footer is added only if
             // it still fits; otherwise another page is needed.
