@@ -16,6 +16,7 @@ namespace LorleTec.Reports
 
     private Function parsedDataFunction;
     private string errorDes = "";
+    private bool noValueYet = true;
 
     public Total(Report report)
     {
@@ -25,6 +26,7 @@ namespace LorleTec.Reports
     public virtual void Reset()
     {
       Value = 0;
+      noValueYet = true;
     }
     //Routine di calcolo in base all'operazione
     public virtual void Evaluate(IStorage storage)
@@ -42,18 +44,18 @@ namespace LorleTec.Reports
           this.Value++;
           break;
         case TotalOperations.Max:
-          // Max and Min compare with the current Value, which Reset sets to 0, so Max never drops
-          // below 0 and Min never rises above 0.
-          if (newValue > this.Value)
+          // Max and Min take the first value after Reset, then compare with the current Value.
+          if (noValueYet || newValue > this.Value)
             this.Value = newValue;
           break;
         case TotalOperations.Min:
           {
-            if (newValue < this.Value)
+            if (noValueYet || newValue < this.Value)
               this.Value = newValue;
           }
           break;
       }
+      noValueYet = false;
 
     }
     #endregion
