@@ -127,19 +127,21 @@ namespace LorleTec.Internal.Core.Data.Serializer
         }
 
         /// <summary>
-        /// Builds one row line from the given columns only. The comma test counts against all
-        /// schema columns, so a filtered line gets no comma after its last value only when every
-        /// column is kept.
+        /// Builds one row line from the given columns only. The comma test counts against the
+        /// kept columns, so no comma follows the last value.
         /// </summary>
         internal static string SerializaData(TableSchema schema, Row row, params string[] filterColumns)
         {
             StringBuilder buff = new StringBuilder();
 
             int i = 0;
+            int count = schema.Columns.Count;
             IEnumerable<Column> filteredColumns = schema.Columns;
             if (filterColumns.Length > 0)
             {
-                filteredColumns = FilterColumns(filteredColumns, filterColumns);
+                List<Column> kept = FilterColumns(filteredColumns, filterColumns);
+                filteredColumns = kept;
+                count = kept.Count;
             }
             foreach (Column col in filteredColumns)
             {
@@ -148,7 +150,7 @@ namespace LorleTec.Internal.Core.Data.Serializer
                 i++;
 
                 // Comma goes between values, not after the last, giving count - 1 separators.
-                if (i < schema.Columns.Count)
+                if (i < count)
                     buff.Append(',');
 
             }
