@@ -375,6 +375,10 @@ namespace LorleTec.Internal.Core.Data.Virtual
 		private string ReadKeyword(StreamReader reader, ref int row, ref int col)
 		{
 			char foundTerminator;
+			if (reader.Peek() == -1)
+			{
+				return null; // fine del file
+			}
 			return ReadToken(reader, ref row, ref col, '\"', false, out foundTerminator, new char[] { ':', '\n' });
 		}
 
