@@ -40,21 +40,21 @@ namespace LorleTec.Internal.Core.Data.Virtual
     }
 
     /// <summary>
-    /// The descriptor header ends at the first empty line; the stream position after it is kept so
-    /// Reset can return to the first data row.
+    /// The descriptor header ends at the first empty line; the stream position before it is kept so
+    /// Reset can return there and skip the header again.
     /// </summary>
     private void Initialize(RowCollection rowCollection, StreamReader reader)
     {
       this.reader = reader;
       this.rowCollection = rowCollection;
 
+      // Position at the start of the descriptor, used by Reset to skip it again.
+      this.dataPosition = this.reader.BaseStream.Position;
+
       // Fast foward per il descrittore
       string line;
       while ((line = this.reader.ReadLine()) != null && line != "")
         ;
-
-      // StreamReader reads ahead in blocks, so this position can lie past the end of the header.
-      this.dataPosition = this.reader.BaseStream.Position;
     }
 
     /// <summary>
@@ -79,8 +79,9 @@ namespace LorleTec.Internal.Core.Data.Virtual
       {
         string value;
         // The returned count includes the comma, so the next column starts just after it; a value
-        // running to the end of the record returns 0.
-        columnPosition += ReadColumnValue(record, out value, columnPosition);
+        // running to the end of the record returns 0 and moves the position to the end.
+        int read = ReadColumnValue(record, out value, columnPosition);
+        columnPosition = read == 0 ? record.Length : columnPosition + read;
         if (value == null)
           currentRow.Values[i] = null;
         else
@@ -155,10 +156,13 @@ namespace LorleTec.Internal.Core.Data.Virtual
         throw new ObjectDisposedException(typeof(TextReaderEnumerator).Name);
 
       this.rowCount = 0;
-      // Only the underlying stream is moved; characters already buffered by the reader are not
-      // discarded.
+      // The underlying stream is moved, buffered characters are discarded and the header is skipped again.
       this.reader.BaseStream.Seek(this.dataPosition, SeekOrigin.Begin);
       this.reader.BaseStream.Position = this.dataPosition;
+      this.reader.DiscardBufferedData();
+      string line;
+      while ((line = this.reader.ReadLine()) != null && line != "")
+        ;
       this.currentRow = null;
     }
 
@@ -248,9 +252,9 @@ namespace LorleTec.Internal.Core.Data.Virtual
       }
 
       record = buffer.ToString();
-      // False only when end of file ends the read, so a last line without a trailing newline still
-      // returns false.
-      return !isEof;
+      // False only when end of file is reached with nothing read, so a last line without a trailing
+      // newline still returns true.
+      return !isEof || buffer.Length > 0;
     }
   }
 }
