@@ -53,9 +53,9 @@ namespace LorleTec.Sync.Common.Commands
 
                     using (IDbCommand command = session.CreateCommand(sqlUpdate))
                     {
-                        // The id is derived from Nome alone because null is passed for the scope,
-                        // so it depends only on the option name's hash.
-                        command.AddParameter("@Id", DbType.Int64).Value = CalculateNewId(null, Nome);
+                        // The id is derived from the family and company together with Nome, so the
+                        // same option of another company or family gets another id.
+                        command.AddParameter("@Id", DbType.Int64).Value = CalculateNewId(Fam + session.Az, Nome);
                         command.AddParameter("@Guid", DbType.Guid).Value = Guid.NewGuid();
                         command.AddParameter("@DataIns", DbType.DateTime).Value = DateTime.Now;
                         command.AddParameter("@DataMod", DbType.DateTime).Value = DateTime.Now;
