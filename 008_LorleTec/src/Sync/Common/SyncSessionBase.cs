@@ -491,7 +491,18 @@ namespace LorleTec.Sync.Common
     {
       if (!disposed)
       {
-        // Only the flag is set, so repeated calls and the finalizer path have no further effect.
+        // The flag makes repeated calls have no further effect, and the finalizer path touches no
+        // managed objects.
+        if (disposing)
+        {
+          if (this.dbTransaction != null)
+          {
+            try { this.dbTransaction.Dispose(); }
+            catch { }
+            this.dbTransaction = null;
+          }
+          this.CloseConnection();
+        }
         disposed = true;
       }
     }
