@@ -45,34 +45,39 @@ namespace LorleTec.Core
                 // verifica preventiva stringa per evitare invalidcast
                 if (value != null && value != System.DBNull.Value && value.GetType() == typeof(string) && typeof(T) != typeof(string))
                 {
-                    if (typeof(T) == typeof(DateTime))
+                    Type st = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+
+                    if (st == typeof(DateTime))
                         return (T)(object)Conversions.ToDate(value.ToString());
 
                     // ToBool returns false for "1", so the numeric test is needed for "1" or "-1"
                     // to mean true. "true" and "False" go through bool.Parse.
-                    if (typeof(T) == typeof(bool))
+                    if (st == typeof(bool))
                         return (T)(object)(Conversions.ToBool(value.ToString()) || Conversions.ToInt(value.ToString()) != 0);
 
-                    if (typeof(T) == typeof(decimal))
+                    if (st == typeof(decimal))
                         return (T)(object)Conversions.ToDecimal(value.ToString());
 
-                    if (typeof(T) == typeof(byte))
+                    if (st == typeof(byte))
                         return (T)(object)Conversions.ToByte(value.ToString());
 
-                    if (typeof(T) == typeof(short))
+                    if (st == typeof(short))
                         return (T)(object)Conversions.ToShort(value.ToString());
 
-                    if (typeof(T) == typeof(int))
+                    if (st == typeof(int))
                         return (T)(object)Conversions.ToInt(value.ToString());
 
-                    if (typeof(T) == typeof(long))
+                    if (st == typeof(long))
                         return (T)(object)Conversions.ToLong(value.ToString());
 
-                    if (typeof(T) == typeof(float))
+                    if (st == typeof(float))
                         return (T)(object)Conversions.ToFloat(value.ToString());
 
-                    if (typeof(T) == typeof(double))
+                    if (st == typeof(double))
                         return (T)(object)Conversions.ToDouble(value.ToString());
+
+                    if (st == typeof(Guid))
+                        return (T)(object)new Guid(value.ToString());
 
                     return (T)value;
                 }
@@ -549,7 +554,7 @@ namespace LorleTec.Core
 
                 int minuteAsCent = 0;
                 if (tokenized.Length == 2)
-                    minuteAsCent = (int.Parse(tokenized[1]) * 60) / 100;
+                    minuteAsCent = (int.Parse(tokenized[1].PadRight(2, '0').Substring(0, 2)) * 60) / 100;
 
                 // An integer-valued float prints with no separator, so tokenized has one element
                 // and the minutes stay 0.
@@ -857,7 +862,7 @@ namespace LorleTec.Core
             {
                 if (j % 2 == 0)
                 {
-                    result[count] = System.Convert.ToByte(data[j - 1] + data[j]);
+                    result[count++] = System.Convert.ToByte(data.Substring(j, 2), 16);
                 }
             }
             return result;
