@@ -72,10 +72,13 @@ CONSTRAINT PK_AnagAbb PRIMARY KEY(
         /// customer are sent.
         /// </summary>
         protected override void InitDataHolder(SyncSessionBase session) {
+            // One Anag row per pair, so a pair is never sent twice: AnaCod1 when it is a customer
+            // passing the Anag filter, otherwise AnaCod2.
+            string anagCod = "Anag.Cod = (case when exists (select 1 from Anag A2 where A2.Az = <TABLENAME>.Az and A2.Tipo = 'C' and A2.Cod = <TABLENAME>.AnaCod1 and " + Anag.GetSqlWhereInit(session).Replace("Anag.", "A2.") + ") then <TABLENAME>.AnaCod1 else <TABLENAME>.AnaCod2 end)";
             // sysSyncData insert/update/delete
-            string sSqlSelectSys = "from SysSyncData left join <TABLENAME> on SysSyncData.PubId = <TABLENAME>.Az and SysSyncData.GuidRec = <TABLENAME>.Guid left join Anag on Anag.Az = <TABLENAME>.Az and Anag.Tipo = 'C' and (Anag.Cod = <TABLENAME>.AnaCod1 or Anag.Cod = <TABLENAME>.AnaCod2) where SysSyncData.PubId = <FILTER_PUBID> and SysSyncData.Tabella = '<TABLENAME>' and SysSyncData.Id > <FILTER_PRECSYNCDATAID> and SysSyncData.Id <= <FILTER_MAXSYNCDATAID> order by SysSyncData.id";
+            string sSqlSelectSys = "from SysSyncData left join <TABLENAME> on SysSyncData.PubId = <TABLENAME>.Az and SysSyncData.GuidRec = <TABLENAME>.Guid left join Anag on Anag.Az = <TABLENAME>.Az and Anag.Tipo = 'C' and " + anagCod + " where SysSyncData.PubId = <FILTER_PUBID> and SysSyncData.Tabella = '<TABLENAME>' and SysSyncData.Id > <FILTER_PRECSYNCDATAID> and SysSyncData.Id <= <FILTER_MAXSYNCDATAID> order by SysSyncData.id";
             // rows
-            string sSqlSelectRow = "from <TABLENAME> inner join Anag on Anag.Az = <TABLENAME>.Az and Anag.Tipo = 'C' and (Anag.Cod = <TABLENAME>.AnaCod1 or Anag.Cod = <TABLENAME>.AnaCod2) where <TABLENAME>.Az = <FILTER_PUBID>";
+            string sSqlSelectRow = "from <TABLENAME> inner join Anag on Anag.Az = <TABLENAME>.Az and Anag.Tipo = 'C' and " + anagCod + " where <TABLENAME>.Az = <FILTER_PUBID>";
             // Rows reach the device only when the pair is tied to a customer in Anag, matched on
             // either AnaCod1 or AnaCod2. The Anag initial filter is reused so the same customers
             // pass as for Anag.
