@@ -149,7 +149,7 @@ CONSTRAINT PK_Scaden PRIMARY KEY(
 			byte tipo;
 
 			// Saldo is compared in upper case, so 's' also counts as paid.
-			saldo = dataRow.Field<string>("Saldo").ToUpper();
+			saldo = dataRow.Field<string>("Saldo")?.ToUpper();
 
 			// Ins is read only when the row carries it. Otherwise it is treated as false.
 			if (dataRow.HasColumn("Ins"))
@@ -161,7 +161,7 @@ CONSTRAINT PK_Scaden PRIMARY KEY(
 				if (dataRow.Field<bool>("SyncDis"))
 					return false;
 
-				if (saldo != "S")
+				if (saldo != null && saldo != "S")
 					return true;
 				else if (saldo == "S")
 				{
