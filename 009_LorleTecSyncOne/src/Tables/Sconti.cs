@@ -26,7 +26,7 @@ namespace LorleTec.Sync.One.Tables
             // today on. For example, with today as 10 March, a discount running 1 March to 15
             // March is kept, and so is one starting 20 April. One that ended 9 March is dropped.
             string sqlWhereAll =                 
-                string.Format(@"((<TABLENAME>.AData >= {0} and <TABLENAME>.DaData <= {1}) or (<TABLENAME>.DaData >= {0}))",
+                string.Format(@"((<TABLENAME>.AData >= {0} and <TABLENAME>.DaData <= {1}) or (<TABLENAME>.DaData >= {0})) and (<TABLENAME>.Sco1 <> 0 or <TABLENAME>.Sco2 <> 0 or <TABLENAME>.Sco3 <> 0 or <TABLENAME>.Sco4 <> 0 or <TABLENAME>.Sco5 <> 0 or <TABLENAME>.Sco6 <> 0)",
                     today.ToSql(), today.AddDays(30).ToSql());
             
             DataColumns publishedColumns = this.GetPublishedColumns("Sconti");
