@@ -71,7 +71,7 @@ CONSTRAINT PK_TbAgentiRel PRIMARY KEY(
 			string sqlWhereText = "(<TABLENAME>.CodPadre = <FILTER_PARTID> OR <TABLENAME>.CodFiglio = <FILTER_PARTID>)";
 			DataColumns publishedColumns = GetPublishedColumns("TbAgentiRel");
 			this.dataHolder.AddDataSelect(new DataSelectOne(this.name, sqlWhereText){ PublishedColumns=publishedColumns,
-                FilterColumns = publishedColumns.GetColumns(new string[] { "CodPadre" })});
+                FilterColumns = publishedColumns.GetColumns(new string[] { "CodPadre", "CodFiglio" })});
 		}
 
 		/// <summary>
