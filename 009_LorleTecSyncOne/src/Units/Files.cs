@@ -93,7 +93,7 @@ namespace LorleTec.Sync.One.Units
                 // Cod is compared without regard to case, in line with the NOCASE collation on the
                 // local Cod columns.
                 return base.InPartitionData(dataSelectName, dataRow, session)
-                    && (string.Compare(dataRow.Field<string>("Cod"), COD_FILES, true) == 0 && dataRow.Field<byte>("Tipo") == TIPO_FILES && dataRow.Field<string>("CodArt") != "");
+                    && (string.Compare(dataRow.Field<string>("Cod"), COD_FILES, true) == 0 && dataRow.Field<byte>("Tipo") == TIPO_FILES && !string.IsNullOrEmpty(dataRow.Field<string>("CodArt")));
             }
         }
 
