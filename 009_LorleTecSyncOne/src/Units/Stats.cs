@@ -72,7 +72,7 @@ namespace LorleTec.Sync.One.Units
                 });
 
             //StatVal
-            string sqlPartFilterAgentsVal = sqlPartFilterAgents + @" and (coalesce(Stat.StaRec, 0) = 0 and (Stat.codage in <TBAGENTIREL_CODFIGLIO_LIST> or coalesce(Stat.codage, '') = ''))";
+            string sqlPartFilterAgentsVal = sqlPartFilterAgents + @" and (coalesce(StatVal.StaRec, 0) = 0 and (StatVal.codage in <TBAGENTIREL_CODFIGLIO_LIST> or coalesce(StatVal.codage, '') = ''))";
             publishedColumns = GetPublishedColumns("StatVal");
             dataHolder.AddDataSelect(
                 new DataSelectOne("StatVal", sqlTableTracking, sqlTableTrackingPartition, sqlPartFilterAgentsVal)
