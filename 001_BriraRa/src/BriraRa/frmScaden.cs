@@ -941,9 +941,9 @@ namespace BriraRa
 		private void RefresData()
 		{
 			WaitCursor.Show(true);
-			// Int32.Parse throws on text that is empty or not a number.
-			daanacod = Int32.Parse(txtAnaCodDa.Text);
-			aanacod = Int32.Parse(txtAnaCodA.Text);
+			// An empty or non-numeric bound reads as 0, an open bound, as at the start.
+			daanacod = Conversions.ToInt(txtAnaCodDa.Text);
+			aanacod = Conversions.ToInt(txtAnaCodA.Text);
 			TipoTratta = this.chkTipoTratta.Checked;
 			TipoRB = this.chkTipoRB.Checked;
 			TipoRD = this.chkTipoRD.Checked;

@@ -65,6 +65,7 @@ namespace BriraRa
         private string codGru;
         private string codSgru;
         private string codRaggr;
+        private string codRaggr2;
         private string sql = string.Empty;
 
         #region classe Raggr
@@ -523,6 +524,7 @@ namespace BriraRa
             this.codSgru = string.Empty;
             // The "<TUTTI>" entry carries an empty Cod, so choosing it adds no grouping filter.
             this.codRaggr = (string)this.cmbRaggr1.SelectedValue;
+            this.codRaggr2 = (string)this.cmbRaggr2.SelectedValue;
             // The tree has two levels. A child node sets both group and subgroup, taking the group
             // from its parent. A root node sets only the group. "<TUTTI>" has no Tag, so it
             // filters nothing.
@@ -629,6 +631,14 @@ namespace BriraRa
                 else
                     nsql += " AND ";
                 nsql += "CodRagr1 = " + this.codRaggr.ToSql();
+            }
+            if (!string.IsNullOrEmpty(this.codRaggr2))
+            {
+                if (nsql.ToUpper().IndexOf("WHERE") == -1)
+                    nsql += " WHERE ";
+                else
+                    nsql += " AND ";
+                nsql += "CodRagr2 = " + this.codRaggr2.ToSql();
             }
             #endregion
 			
