@@ -43,6 +43,7 @@ namespace BriraRa {
 			}
 			
 			base.OnClosing(e);
+			if (!EnableCache && e.Cancel && StandardToolBar != null) StandardToolBar.ImageList = Shared.ToolbarImageList;
 			// With a cached form and no dialog result, the close is cancelled so the instance can
 			// be reused; the handler still fires as if the form closed.
 			if (DialogResult == DialogResult.None && !e.Cancel) {
