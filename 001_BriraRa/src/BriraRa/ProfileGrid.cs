@@ -79,6 +79,7 @@ public class ProfileGrid
     {
         Shared.ProfilesData.DefaultTemplate(
             Shared.GetCurrentParamAz.Cod, this.ProcID);
+        this.Cod = 0;
     }
 
     public bool FieldsContains(String columnName)

@@ -387,6 +387,8 @@ namespace BriraRa
 				}
 				dbcmd.CommandText = sql;
 				dbcmd.ExecuteNonQuery();
+				if (profgrid.Cod == 0)
+					profgrid.Cod = cod;
 			}
 			catch (Exception ex) {
 				Shared.HandleError(this, ex);
