@@ -132,7 +132,7 @@ namespace BriraRa
                     throw new Exception ("TableName not found in SelectCommand");
 
                 startIdx += srch.Length;
-                endIdx = selectSql.IndexOf (" ", startIdx);
+                endIdx = selectSql.IndexOfAny (new[] { ' ', '\t', '\r', '\n' }, startIdx);
                 if (endIdx == -1)
                     endIdx = selectSql.Length;
 
@@ -147,10 +147,10 @@ namespace BriraRa
             StringBuilder where = new StringBuilder();
             foreach (String c in PrimaryKey)
             {
-                where.AppendFormat(String.Format("AND {0} = @Where{0} ", c));
                 DataColumn dc = Columns.FirstOrDefault(a => String.Compare(a.ColumnName, c, true) == 0);
                 if (dc == null)
                     throw new Exception("PrimaryKey column not found in Columns list");
+                where.AppendFormat("AND {0} = @Where{1} ", c, dc.ColumnName);
                 command.AddParameter ("@Where" + dc.ColumnName, GetTypeMap(dc.DataType), 0, ParameterDirection.Input, dc.ColumnName, DataRowVersion.Original, false);
             }
             return where.ToString().Substring(4);

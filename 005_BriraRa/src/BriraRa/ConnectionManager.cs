@@ -9,7 +9,7 @@ namespace BriraRa {
 
         /// <summary>
         /// Strips any ":port" suffix, resolves the name and tests the first IPv4 address by text
-        /// prefix. "172." excludes every 172.x address. Null input throws.
+        /// prefix; of 172.x only the private 172.16-172.31 range is excluded. Null input throws.
         /// </summary>
         public static bool IsPublicAddress(string address) {
             if (address == null)
@@ -50,8 +50,15 @@ namespace BriraRa {
                     && !host.StartsWith("10.")
                     && !host.StartsWith("127.")
                     && !host.StartsWith("169.254")
-                    && !host.StartsWith("172.")
+                    && !IsPrivate172(host)
                     && !host.StartsWith("224."));
+        }
+
+        private static bool IsPrivate172(string address) {
+            string[] parts = address.Split('.');
+            int second;
+            return parts.Length > 1 && parts[0] == "172"
+                && int.TryParse(parts[1], out second) && second >= 16 && second <= 31;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace BriraRa
     public class KeyScadenPag
     {
         /// <summary>
-        /// Together these fields form the key of one payment row. Nr maps to the Num column.
+        /// Together these fields form the key of one payment row. Nr maps to the Nr column.
         /// </summary>
         public short Az;
         public short Anno;
@@ -42,7 +42,7 @@ namespace BriraRa
             string sql = "Az = " + Conversions.ToSql(Az) + " and ";
             sql += "Anno = " + Conversions.ToSql(Anno) + " and ";
             sql += "CodAge = " + Conversions.ToSql(CodAge) + " and ";
-            sql += "Num = " + Conversions.ToSql(Nr) + " and ";
+            sql += "Nr = " + Conversions.ToSql(Nr) + " and ";
             sql += "Riga = " + Conversions.ToSql(Riga);
             return sql;
         }
@@ -53,10 +53,10 @@ namespace BriraRa
         public DataTable GetDT()
         {
             string fields = "";
-            fields += "Az, Anno, CodAge, Num, Riga, ";
+            fields += "Az, Anno, CodAge, Nr, Riga, ";
             fields += "Guid, StaRec, DataIns, DataMod, UidIns, UidMod, ";
             fields += "AnaTipo, AnaCod, CodDest, ";
-            fields += "Segno, DataPag, Imp, ImpAbb, Saldo, CodRisPag, PagDaCont, ";
+            fields += "Segno, DataPag, ImpPag, ImpAbb, Saldo, PagDaCont, ";
             fields += "ScaAnno, ScaSerie, ScaNum, ScaRata ";
 
             string sql = "SELECT " + fields + " FROM ScadenPag";
@@ -95,7 +95,7 @@ namespace BriraRa
                         CodDest = Conversions.ToString(dr, "CodDest"),
                         Segno = Conversions.ToString(dr, "Segno"),
                         DataPag = Conversions.ToDate(dr, "DataPag"),
-                        ImpPag = Conversions.ToDecimal(dr, "Imp"),
+                        ImpPag = Conversions.ToDecimal(dr, "ImpPag"),
                         ImpAbb = Conversions.ToDecimal(dr, "ImpAbb"),
                         Saldo = Conversions.ToString(dr, "Saldo"),
                         PagDaCont = Conversions.ToString(dr, "PagDaCont"),
@@ -123,7 +123,7 @@ namespace BriraRa
             {
                 // Elimina
                 string sql = "DELETE FROM ScadenPag WHERE ";
-                sql += "Az=? AND Anno=? AND CodAge=? AND Num=? AND Riga=? ";
+                sql += "Az=? AND Anno=? AND CodAge=? AND Nr=? AND Riga=? ";
                 DbCommand cmd = OneData.Data.GetCommand();
                 cmd.AddParameter("@p1", DbType.Int16);
                 cmd.AddParameter("@p2", DbType.Int16);

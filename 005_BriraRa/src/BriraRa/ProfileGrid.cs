@@ -157,11 +157,12 @@ namespace BriraRa
 
         /// <summary>
         /// With a specific option set, a field is listed if it has all those flags or is a search
-        /// field. Throws if no field was ever added, since AllFields is then null.
+        /// field. With no field ever added (AllFields null) the list is empty.
         /// </summary>
         public string GetFieldListForSqlSelect(FieldOptions options)
         {
             StringBuilder fieldList = new StringBuilder();
+            if (AllFields == null) return string.Empty;
             foreach (GridField field in AllFields)
             {
                 if (options == FieldOptions.All || (field.Options & options) == options || ArrayListContains(field.Name, SearchFields))
@@ -268,7 +269,7 @@ namespace BriraRa
                     // Null resets to the field name; ';' is replaced because it separates parts of
                     // the serialized field entry.
                     if (value == null)
-                        HeaderText = Name;
+                        headerText = (Name == null) ? null : Name.Replace(';', ' ');
                     else
                         headerText = value.Replace(';', ' ');
                 }

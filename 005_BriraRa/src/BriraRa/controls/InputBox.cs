@@ -496,6 +496,8 @@ namespace BriraRa.controls
                         // holds one line without its line break.
                         lines = this.Text.Split('\r');
                         linesCount = lines.GetUpperBound(0) + 1;
+                        if (this.selectionLine >= linesCount)
+                            this.selectionLine = linesCount - 1;
                         for (int i = 0; i < linesCount; i++)
                             lines[i] = lines[i].TrimStart('\n');
                         inputText = lines[this.selectionLine];
@@ -804,13 +806,23 @@ namespace BriraRa.controls
                         if (this.selectionStart > 0)
                         {
                             string drawSegment = "";
-                            if (this.selectionStart > drawText.Length)
+                            string lineText = drawText;
+                            if (this.multiLine)
                             {
-                                drawSegment = drawText;
+                                // selectionStart counts from the start of the caret's line.
+                                string[] caretLines = this.Text.Split('\r');
+                                if (this.selectionLine < caretLines.Length)
+                                    lineText = caretLines[this.selectionLine].TrimStart('\n');
+                                if (this.passwordChar != '\0')
+                                    lineText = new string(this.passwordChar, lineText.Length);
+                            }
+                            if (this.selectionStart > lineText.Length)
+                            {
+                                drawSegment = lineText;
                             }
                             else
                             {
-                                drawSegment = this.SafeSubstring(drawText, 0, (this.selectionStart + this.selectionLength > drawText.Length ? drawText.Length : this.selectionStart + this.selectionLength));
+                                drawSegment = this.SafeSubstring(lineText, 0, (this.selectionStart + this.selectionLength > lineText.Length ? lineText.Length : this.selectionStart + this.selectionLength));
                             }
                             SizeF segmentSize = graphics.MeasureString(drawSegment, this.Font);
                             caretX = (int)segmentSize.Width + 3;

@@ -75,17 +75,14 @@ namespace LorleTec.Core.Net.SocketServer
                 try { stream.Dispose(); }
                 catch { }
             }
-            // The send side is shut down first, and incoming data is read until the peer closes.
+            // The send side is shut down first, and incoming data already available is drained.
             // This aims at a graceful close rather than a reset.
             try { Socket.Shutdown(SocketShutdown.Send); }
             catch { }
             try
             {
                 Byte[] buffer = new Byte[1024];
-                // Receive blocks until the peer ends the connection, because no timeout is set
-                // here.
-                do
-                { } while (Socket.Receive(buffer) > 0);
+                while (Socket.Available > 0 && Socket.Receive(buffer) > 0) ;
             }
             catch { }
             try { Socket.Shutdown(SocketShutdown.Both); }
