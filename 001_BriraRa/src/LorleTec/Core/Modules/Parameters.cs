@@ -356,7 +356,7 @@ namespace LorleTec.Core.Modules
                         
                         if (xmlItm != null)
                         {
-                            oValue = xmlItm.InnerXml;
+                            oValue = xmlItm.InnerText;
                         }
 
                         // A missing element is still added, with a null value, when not throwing.
@@ -420,13 +420,12 @@ namespace LorleTec.Core.Modules
 
                     if (!string.IsNullOrEmpty(sValue))
                     {
-                        // Assigned as InnerXml, so the text is parsed as markup: characters
-                        // outside the XML range are stripped first, but a bare "<" or "&" throws.
-                        nodeChild.InnerXml = xmlCleanRegEx.Value.Replace(sValue, "");
+                        // Characters outside the XML range are stripped; the rest is written as text.
+                        nodeChild.InnerText = xmlCleanRegEx.Value.Replace(sValue, "");
                     }
                     else
                     {
-                        nodeChild.InnerXml = sValue;
+                        nodeChild.InnerText = sValue;
                     }
                 }
             }

@@ -290,7 +290,8 @@ namespace LorleTec.Core.Config
 											//  (b) Non c'è nulla su DB per le TbOpzioni SE stiamo cercando qualcosa elativo all'area,
 											//			a stà punctata bisogna farci una pezza...
 											// Effettuo far il sort per Username o sulla sbirulina qualunque...
-											int comp = string.Compare( a.Username, b.Username, true );
+											int comp = string.IsNullOrEmpty( a.Username ).CompareTo( string.IsNullOrEmpty( b.Username ) );
+											if( comp == 0 ) comp = string.Compare( a.Username, b.Username, true );
 											if( comp == 0 ) comp = string.Compare( a.Area, b.Area, true );
 											return comp;
 											}
