@@ -63,7 +63,7 @@ namespace BriraRa
             sql += " LEFT JOIN Articoli a ON a.az = r.az and a.cod = r.codart";
             sql += " LEFT JOIN ProgrSta p ON a.Az = p.Az AND a.Cod = p.CodArt AND p.CodMag = " + Conversions.ToSql(codmag);
             sql += " LEFT JOIN ProgrMagTmp t ON a.Az = t.Az AND a.Cod = t.CodArt AND t.CodMag = " + Conversions.ToSql(codmag);
-            sql += " LEFT JOIN anag ces ON r.az = ces.az and ces.tipo = 'c' and r.AnaCodCes = ces.cod";
+            sql += " LEFT JOIN anag ces ON r.az = ces.az and ces.tipo = 'C' and r.AnaCodCes = ces.cod";
 
             //Aggiungiamo il filtro Azienda
             sql += " WHERE a.Az = " + Conversions.ToSql(Shared.AZIENDA);

@@ -55,7 +55,7 @@ namespace BriraRa
 
         public static string Decodifica(string cod)
         {
-            return OneData.Decodifica(OneData.Data, cod);
+            return Decodifica(OneData.Data, cod);
         }
     }
 }
