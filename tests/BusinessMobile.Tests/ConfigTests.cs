@@ -197,6 +197,30 @@ namespace BusinessMobile.Tests
         }
 
         [Fact]
+        public void AColumnLayoutSavedTwiceKeepsTheSecondChange()
+        {
+            using (new Device())
+            {
+                ProfileGrid grid = ProfileGrid.SimpleTable("TbTest");
+                grid.SortField = "Cod";
+                Assert.Null(Answering(() => ProfileGrid.Save(grid)));
+                grid.SortField = "Starec";
+                Assert.Null(Answering(() => ProfileGrid.Save(grid)));
+                ProfileGrid again = ProfileGrid.SimpleTable("TbTest");
+                ProfileGrid.Load(again);
+                Assert.Equal("Starec", again.SortField);
+
+                // back to the default layout, then a change saved again
+                grid.DefaultTemplate();
+                grid.SortField = "Cod";
+                Assert.Null(Answering(() => ProfileGrid.Save(grid)));
+                again = ProfileGrid.SimpleTable("TbTest");
+                ProfileGrid.Load(again);
+                Assert.Equal("Cod", again.SortField);
+            }
+        }
+
+        [Fact]
         public void LicenseStatusFromTheServerIsNotActive()
         {
             using (new Device())

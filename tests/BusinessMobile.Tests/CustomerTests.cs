@@ -270,6 +270,13 @@ namespace BusinessMobile.Tests
                 }
                 // the customer's frequent item from the seed, then the assortment of its group and its own
                 Assert.Equal(new[] { "ART002", "ART003", "ART004" }, rows);
+
+                // the customer code cleared: the search runs over every customer's frequent items
+                rows.Clear();
+                Shared.Options.WriteValue(new OptionValue(OptionGlobal.CATEGORY, "Abilita Riass.", 0), OptionGlobal.CHIAVE_GLOBALE);
+                using (new User().On<frmZoomArtFreq>(f => { ((Control)F(f, "txtAnaCod")).Text = ""; look(f); }))
+                    Press(main, "FREQUENTI");
+                Assert.Equal(new[] { "ART001", "ART002", "ART003" }, rows);
                 main.Dispose();
             }
         }

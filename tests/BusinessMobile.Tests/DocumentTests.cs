@@ -159,6 +159,13 @@ namespace BusinessMobile.Tests
             // an article ticked in the search (its row starts with Sel) shows its code in the grid
             Call(reopened, "AddRowsFromZoomArt", (object)OneData.Data.Execute("SELECT 'SI' AS Sel, Cod, 1 AS Qta FROM Articoli WHERE Cod = 'ART004'").Select());
             Assert.Equal("ART004", ((DataGrid)Field(reopened, "dataGridEx"))[2, 0]);
+
+            // Elimina with an unsaved row and new totals takes back only what was saved
+            Row(reopened, "ART001", "6");
+            read.RicalcolaTotali();
+            read.DeleteDoc();
+            Assert.Equal(0, OneData.Data.ExecuteScalarInt("SELECT count(*) FROM DocTes"));
+            Assert.Equal(0m, OneData.Data.ExecuteScalarDecimal("SELECT coalesce(sum(TotEsp), 0) FROM ProgrAnagTmp"));
             Assert.Empty(Dialogs("frmError"));
         }
 
@@ -211,6 +218,14 @@ namespace BusinessMobile.Tests
             Call(f, "ToolbarManager", 0);
             Assert.Equal(4m, OneData.Data.ExecuteScalarDecimal("SELECT Qta FROM DocRig WHERE CodArt = 'ART003'"));
             Assert.Equal("L001=3,L002=1", OneData.Data.ExecuteScalarString("SELECT group_concat(CodLotto || '=' || Qta) FROM (SELECT CodLotto, Qta FROM DocRigDet ORDER BY SubRiga)"));
+
+            // deleting the saved row and saving again deletes its stored lots
+            doc.RowMoveFirst();
+            doc.DeleteRow();
+            Row(f, "ART001", "6");
+            Call(f, "ToolbarManager", 0);
+            Assert.Equal("ART001", OneData.Data.ExecuteScalarString("SELECT group_concat(CodArt) FROM DocRig"));
+            Assert.Equal(0, OneData.Data.ExecuteScalarInt("SELECT count(*) FROM DocRigDet"));
             // saving and closing leave the lots alone
             Assert.Empty(Dialogs("frmLotti"));
             Assert.Empty(Dialogs("frmError"));
@@ -226,6 +241,8 @@ namespace BusinessMobile.Tests
             Assert.Single(Dialogs("frmPassword"));
             Assert.Equal(0, Doc(f).AnaCod);
             Assert.Equal(forms, Shared.fs.Count);
+            // a code given twenty minutes ago is still within the half hour it is valid for
+            Assert.True(LorleTec.Core.Utils.OTP.CheckPassword(LorleTec.Core.Utils.OTP.GeneratePassword(DateTime.Now.AddMinutes(-20))));
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace BusinessMobile.Tests
     </section>
     <group group-key=""field(Cat)"">
       <running-total name=""TotCat"" operation=""sum"" data=""field(Qta)""/>
+      <running-total name=""MinCat"" operation=""min"" data=""field(Qta)""/>
       <section name=""gh"" type=""group_header"" height=""5"">
         <field name=""Cat"" type=""data""><format value=""Cat {0}""/><font name=""Arial"" size=""8""/><location x=""0"" y=""0""/></field>
       </section>
@@ -34,6 +35,7 @@ namespace BusinessMobile.Tests
       </section>
       <section name=""gf"" type=""group_footer"" height=""5"">
         <field name=""TotCat"" type=""total""><format value=""Tot {0}""/><font name=""Arial"" size=""8""/><location x=""30"" y=""0""/></field>
+        <field name=""MinCat"" type=""total""><format value=""Min {0}""/><font name=""Arial"" size=""8""/><location x=""60"" y=""0""/></field>
       </section>
     </group>
     <section name=""pf"" type=""page_footer"" height=""5"">
@@ -97,6 +99,7 @@ namespace BusinessMobile.Tests
             List<string> texts = pages.SelectMany(page => page).ToList();
             Assert.Equal(new[] { "Cat A", "Cat B", "Cat C" }, texts.Where(t => t.StartsWith("Cat ")));
             Assert.Equal(new[] { "Tot 10", "Tot 21", "Tot 16" }, texts.Where(t => t.StartsWith("Tot ")));
+            Assert.Equal(new[] { "Min 1", "Min 1", "Min 1" }, texts.Where(t => t.StartsWith("Min ")));
             Assert.Equal(new[] { "Imp 10", "Imp 20", "Imp 30", "Imp 40", "Imp 10", "Imp 10", "Imp 10", "Imp 10", "Imp 2", "Imp 21", "Imp 24", "Imp 3" },
                 texts.Where(t => t.StartsWith("Imp ")));
             // UNO is omitted where Qta is not 1: it follows a1, b5 and c3 only.
