@@ -2,7 +2,7 @@
  * Stand-in for the Windows CE coredll on Linux/Mono.
  *
  * It exports only the functions that the [DllImport("coredll")] declarations in the code name
- * (005_BriraRa/src/BriraRa/Shared.cs, 005_BriraRa/src/BriraRa/util/MemoryInfo.cs), with the
+ * (projects/BriraRa/BriraRa/Shared.cs, projects/BriraRa/BriraRa/util/MemoryInfo.cs), with the
  * argument types those declarations marshal: bool is a 32-bit BOOL, int and DWORD are 32 bits,
  * long is 64 bits, IntPtr is pointer sized. Windows error codes are left in errno, where Mono
  * picks them up for Marshal.GetLastWin32Error when the declaration has SetLastError = true.
