@@ -171,8 +171,8 @@ namespace BriraRa {
 
     public void ImgButton_Click(ImgButton btn) {
       switch(btn.Key) {
-      // Page-load buttons only switch the page. They never reach Click subscribers, even when the
-      // panel is disabled.
+      // Page-load buttons only switch the page and never reach Click subscribers. The buttons of a
+      // disabled panel raise no Click, so they switch no page either.
       case TASTO_LOADPAGE:
         prepage = curpage;
         curpage = btn.PageToLoad;

@@ -42,9 +42,8 @@ namespace LorleTec.Sync.One.Tables
         }
         protected override bool InPartitionData(string dataSelectName, IKeyValuePair dataRow, SyncSessionBase session)
         {
-            // Row-level version of the SQL filter. Field<byte> and Field<bool> are used without a
-            // null check, so a null StaRec or SyncDis in the row is not treated as 0 the way
-            // coalesce treats it in SQL.
+            // Row-level version of the SQL filter. Field<T> reads a null StaRec or SyncDis as 0 or
+            // false, the way coalesce treats it in SQL.
             return base.InPartitionData(dataSelectName, dataRow, session) && (dataRow.Field<byte>("StaRec") == 0 && !dataRow.Field<bool>("SyncDis"));
         }
 

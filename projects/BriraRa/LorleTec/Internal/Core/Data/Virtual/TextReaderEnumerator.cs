@@ -208,7 +208,7 @@ namespace LorleTec.Internal.Core.Data.Virtual
     /// <summary>
     /// Lettura del record
     /// </summary>
-    /// <returns><b>False</b> se è l'ultimo</returns>
+    /// <returns><b>False</b> a fine file, se non ha letto nulla</returns>
     private static bool ReadRecord(StreamReader reader, out string record)
     {
       bool done = false;
