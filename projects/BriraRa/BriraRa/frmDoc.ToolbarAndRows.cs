@@ -300,7 +300,6 @@ namespace BriraRa
             this.lnkCodAge.Enabled = Convert.ToBoolean(Shared.Agenti.PrivAge);
             this.txtCodAge.Enabled = Convert.ToBoolean(Shared.Agenti.PrivAge);
 
-            //AG20320
             this.txtTesSco1.Enabled = Convert.ToBoolean(Shared.Agenti.PrivSco);
             // The header discounts, the row discounts and the gift amount all depend on the single
             // PrivSco flag.
@@ -490,9 +489,7 @@ namespace BriraRa
                 txtRigSco5.Text = riga.Sco5.ToString(FormatToVideo.FORMAT_PERC);
                 txtCodIva.Text = riga.CodIva;
                 RefreshLabelCodGConsRig();
-                // AG01010
                 txtAnaCodCes.Text = riga.AnaCodCes.ToString();
-                // AG27380
                 dtpDataCons.Value = riga.DataCons == DateTime.MinValue ? SqlLiterals.SqlDateMin : riga.DataCons;
 
             }
@@ -554,10 +551,8 @@ namespace BriraRa
                     if (string.Compare(riga.CodUm.Trim(), riga.CodUmMag.Trim(), true) == 0)
                         _qtaMag = _qta;
                     else
-                        //AG20130 ottimizzazione come da bdp versione 17
                         _qtaMag = ArticoliUm.ConvertToDoc(data, riga.CodArt, riga.CodUm, _qta, _qta);
 
-                    // AG26490
                     if (OptionGlobal.PropBarcodeColli && riga.ClsArticoli.QtaMinOrd == 1)
                         _qtaMag = 1;
 
@@ -653,7 +648,6 @@ namespace BriraRa
                     // If the new quantity is below the gift quantity, the gift quantity is reset
                     // to 0 after a message.
                     riga.Qta = VO1Converter.ToDecimal(txtQta.Text);
-                    //AG00670
                     if (riga.QtaOmag != 0 && riga.Qta < riga.QtaOmag)
                     {
                         System.Windows.Forms.MessageBox.Show("Attenzione la quantità omaggio non può superare la quantità riga.\r\nOmaggio non impostato.", "Business Mobile", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
@@ -667,7 +661,6 @@ namespace BriraRa
                     // With kit handling on, a kit item must have price 0. A non-zero price is
                     // refused and the field shows the row's price again.
                     decimal prz = VO1Converter.ToDecimal(txtPrz.Text);
-                    // AZ00200
                     if (Documenti.GesKit == 1 && riga.ClsArticoli.GesKit == 1 && prz != 0)
                     {
                         System.Windows.Forms.MessageBox.Show("Un articolo kit analitico deve avere il prezzo a 0.", "Business Mobile", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
