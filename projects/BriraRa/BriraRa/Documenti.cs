@@ -53,7 +53,7 @@ namespace BriraRa
         public delegate void OnResoChanged();
         public delegate void OnFieldChanged(string name, Object value);
         public delegate void OnUserMessage(string message);
-        public delegate void OnUserQuestion(string message, out bool cancel);
+        public delegate void OnUserQuestion(string message, out bool proceed);
         public delegate void OnUserPassword(string message, out bool valid);
         public delegate void OnHeaderChanged();
         public delegate void OnVisNoteCliente(OptionGlobal.OpzVisNoteCli tipo, string nota, string anatipo, int anacod);

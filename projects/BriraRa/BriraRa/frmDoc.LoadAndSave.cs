@@ -415,10 +415,9 @@ namespace BriraRa
 			Shared.fs.Pop();
 		}
 
-		private void doc_UserQuestion(string message, out bool cancel)
+		private void doc_UserQuestion(string message, out bool proceed)
 		{
-			// The out parameter is true when the user answers Yes, despite its name.
-			cancel = MessageBox.Show(message, "Business Mobile", MessageBoxButtons.YesNo, MessageBoxIcon.Question, 
+			proceed = MessageBox.Show(message, "Business Mobile", MessageBoxButtons.YesNo, MessageBoxIcon.Question, 
 				MessageBoxDefaultButton.Button1) == DialogResult.Yes;
 		}
 

@@ -6,7 +6,7 @@ using BriraRa.controls;
 using LorleTec.Core.Data;
 using LorleTec.Core.Config;
 using static LorleTec.Core.Utils.Barcode;
-using VO1Converter = LorleTec.Core.Conversions;
+using Conversions = LorleTec.Core.Conversions;
 
 namespace BriraRa
 {
@@ -647,7 +647,7 @@ namespace BriraRa
                 {
                     // If the new quantity is below the gift quantity, the gift quantity is reset
                     // to 0 after a message.
-                    riga.Qta = VO1Converter.ToDecimal(txtQta.Text);
+                    riga.Qta = Conversions.ToDecimal(txtQta.Text);
                     if (riga.QtaOmag != 0 && riga.Qta < riga.QtaOmag)
                     {
                         System.Windows.Forms.MessageBox.Show("Attenzione la quantità omaggio non può superare la quantità riga.\r\nOmaggio non impostato.", "Business Mobile", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
@@ -655,12 +655,12 @@ namespace BriraRa
                     }
                 }
                 else if (obj.Equals(txtQtaMag))
-                    riga.QtaMag = VO1Converter.ToDecimal(txtQtaMag.Text);
+                    riga.QtaMag = Conversions.ToDecimal(txtQtaMag.Text);
                 else if (obj.Equals(txtPrz))
                 {
                     // With kit handling on, a kit item must have price 0. A non-zero price is
                     // refused and the field shows the row's price again.
-                    decimal prz = VO1Converter.ToDecimal(txtPrz.Text);
+                    decimal prz = Conversions.ToDecimal(txtPrz.Text);
                     if (Documenti.GesKit == 1 && riga.ClsArticoli.GesKit == 1 && prz != 0)
                     {
                         System.Windows.Forms.MessageBox.Show("Un articolo kit analitico deve avere il prezzo a 0.", "Business Mobile", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
@@ -670,33 +670,33 @@ namespace BriraRa
                         riga.Prz = prz;
                 }
                 else if (obj.Equals(txtRigSco1))
-                    riga.Sco1 = VO1Converter.ToDecimal(txtRigSco1.Text);
+                    riga.Sco1 = Conversions.ToDecimal(txtRigSco1.Text);
                 else if (obj.Equals(txtRigSco2))
-                    riga.Sco2 = VO1Converter.ToDecimal(txtRigSco2.Text);
+                    riga.Sco2 = Conversions.ToDecimal(txtRigSco2.Text);
                 else if (obj.Equals(txtRigSco3))
-                    riga.Sco3 = VO1Converter.ToDecimal(txtRigSco3.Text);
+                    riga.Sco3 = Conversions.ToDecimal(txtRigSco3.Text);
                 else if (obj.Equals(cmbTipoOmag))
                     riga.TipoOmag = (byte)cmbTipoOmag.SelectedIndex;
                 else if (obj.Equals(txtCodCau))
                     riga.CodCau = txtCodCau.Text;
                 else if (obj.Equals(txtCodMag))
-                    riga.CodMag = (int)VO1Converter.ToInt(txtCodMag.Text);
+                    riga.CodMag = (int)Conversions.ToInt(txtCodMag.Text);
                 else if (obj.Equals(txtCodCauContr))
                     riga.CodCauContr = txtCodCauContr.Text;
                 else if (obj.Equals(txtCodMagContr))
-                    riga.CodMagContr = (int)VO1Converter.ToInt(txtCodMagContr.Text);
+                    riga.CodMagContr = (int)Conversions.ToInt(txtCodMagContr.Text);
                 else if (obj.Equals(cmbCaus))
                     riga.CodCau = (string)cmbCaus.SelectedValue;
                 else if (obj.Equals(txtRigSco4))
-                    riga.Sco4 = VO1Converter.ToDecimal(txtRigSco4.Text);
+                    riga.Sco4 = Conversions.ToDecimal(txtRigSco4.Text);
                 else if (obj.Equals(txtRigSco5))
-                    riga.Sco5 = VO1Converter.ToDecimal(txtRigSco5.Text);
+                    riga.Sco5 = Conversions.ToDecimal(txtRigSco5.Text);
                 else if (obj.Equals(txtCodIva))
                     riga.CodIva = txtCodIva.Text;
                 else if (obj.Equals(dtpDataCons))
                     riga.DataCons = dtpDataCons.Value.Date;
                 else if (obj.Equals(txtAnaCodCes))
-                    riga.AnaCodCes = (int)VO1Converter.ToInt(txtAnaCodCes.Text);
+                    riga.AnaCodCes = (int)Conversions.ToInt(txtAnaCodCes.Text);
 
             }
             catch (Exception ex)

@@ -9,7 +9,6 @@ using LorleTec.Core.Config;
 using One.Core.Exceptions;
 using One.Sync;
 
-using VODbAccess = BriraRa;
 
 namespace BriraRa {
     public class frmSync : FormStack {
@@ -365,7 +364,7 @@ namespace BriraRa {
         }
 
         public override void Populate() {
-            VODbAccess.WaitCursor.Show(true);
+            WaitCursor.Show(true);
             try {
 
                 this.optSync.Checked = true;
@@ -393,7 +392,7 @@ namespace BriraRa {
                 Shared.HandleError(this, e);
             }
             finally {
-                VODbAccess.WaitCursor.Show(false);
+                WaitCursor.Show(false);
             }
         }
 
@@ -581,7 +580,7 @@ namespace BriraRa {
 
         private void TestConnection(string connection) {
             if (MessageBox.Show(string.Format("Eseguo il test per la connessione '{0}'?", connection), "Business Mobile", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
-                VODbAccess.WaitCursor.Show(true);
+                WaitCursor.Show(true);
                 try {
                     string[] parts = connection.Split( '-' );
                     // The menu text is "Des - Cod" once the prefix is stripped, so the last '-'
@@ -607,7 +606,7 @@ namespace BriraRa {
                     MessageBox.Show(string.Format("Test fallito: {0}", e.Message), "Business Mobile", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 }
                 finally {
-                    VODbAccess.WaitCursor.Show(false);
+                    WaitCursor.Show(false);
                 }
             }
         }

@@ -8,14 +8,13 @@ namespace LorleTec.Sync.One
     using LorleTec.Internal.Core.Data.Virtual;
     using LorleTec.Sync.Common;
 
-    using TableFileTordeTo = LorleTec.Sync.Common.TableFile;
     
     /// <summary>
     /// Base for the Brirara table files. It builds a schema from SqlSchema, puts the tracking
     /// triggers on every schema it registers, and decides partition membership by company and
     /// record status.
     /// </summary>
-    public abstract class TableFileOne : TableFileTordeTo
+    public abstract class TableFileOne : TableFile
     {
         public TableFileOne(SyncSessionBase session, TableFilesGroup parentGroup, string name)
             : base(session, parentGroup, name)
