@@ -2594,7 +2594,7 @@ namespace BriraRa
 		}
 		#endregion Property
 
-		#region Localstoraage methods
+		#region LocalStorage methods
 		public static string Decodifica(string sql)
 		{
 			return Decodifica(Data, sql);
@@ -2735,7 +2735,7 @@ namespace BriraRa
 		{
 			return localstorage.GetAdapter(sql) ;
 		}
-		#endregion Localstoraage methods
+		#endregion LocalStorage methods
 		#region Database Function
 
 		/// <summary>

@@ -293,7 +293,7 @@ namespace BriraRa
             }
         }
         #endregion
-        #region FlagSCarec
+        #region FlagStarec
         public class FlagStarec
         {
             public static readonly byte Normale = 0;

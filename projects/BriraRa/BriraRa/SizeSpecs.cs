@@ -135,9 +135,9 @@ namespace BriraRa
             return codart;
         }
 
-        public static string GetCodArt(string barccode)
+        public static string GetCodArt(string barcode)
         {
-            return GetCodArt(OneData.Data, barccode);
+            return GetCodArt(OneData.Data, barcode);
         }
 
         public Articoli() : this(OneData.Data) { }

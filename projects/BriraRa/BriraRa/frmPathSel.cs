@@ -163,10 +163,10 @@ namespace BriraRa
 					// "Business Mobile" subfolder under it.
 					string filepath = (di.Parent == null) ? Shared.ApplicationPath : System.IO.Path.Combine(di.FullName, "Business Mobile");
 					// Bytes to megabytes, e.g. 257372160 bytes / 1048576 = 245.45 MB.
-					float totspase = fds.TotalBytes / (1024f * 1024f);
+					float totSpace = fds.TotalBytes / (1024f * 1024f);
 					float libero = fds.FreeBytesAvailable / (1024f * 1024f);
-					float uso = totspase - libero;
-					this.Db2Msk(totspase, uso, libero, filepath);
+					float uso = totSpace - libero;
+					this.Db2Msk(totSpace, uso, libero, filepath);
 					// On an exception this line is skipped and the wait cursor is not hidden here.
 					WaitCursor.Show(false);
 				}

@@ -938,7 +938,7 @@ namespace BriraRa
                 this.lnkAnaCodDa.Enabled = (!locked || this.daanacod == 0);
             }
         }
-		private void RefresData()
+		private void RefreshData()
 		{
 			WaitCursor.Show(true);
 			// An empty or non-numeric bound reads as 0, an open bound, as at the start.
@@ -1368,7 +1368,7 @@ namespace BriraRa
 			if (MessageBox.Show("Annullare le modifiche apportate alle scadenze", "Business Mobile", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
 			{
 				tabMain.SelectedIndex = 0;
-				RefresData();
+				RefreshData();
 			}
 		}
 

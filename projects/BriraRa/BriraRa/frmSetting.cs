@@ -1272,7 +1272,7 @@ namespace BriraRa
 
 		private void mnuRepair_Click(object sender, EventArgs e)
 		{
-			ReapairDB();
+			RepairDB();
 		}
 
 		private void mnuDelConfig_Click(object sender, EventArgs e)
@@ -1409,7 +1409,7 @@ namespace BriraRa
 			}
 		}
 
-		private void ReapairDB()
+		private void RepairDB()
 		{
 			try
 			{

@@ -234,7 +234,7 @@ namespace BriraRa
                         throw new ArgumentException(string.Format("Tabella righe {0} inesistente nel dataset", rowDatatableName));
 
                     //Testata
-                    string data = GetIntestastazionePagamento(ds);
+                    string data = GetIntestazionePagamento(ds);
 
                     //Intestazione DOC
                     data += "\n";
@@ -466,7 +466,7 @@ namespace BriraRa
         }
 
 
-        private string GetIntestastazionePagamento(DataSet ds)
+        private string GetIntestazionePagamento(DataSet ds)
         {
             string data = "";
             int colIntest = 23;

@@ -65,7 +65,7 @@ namespace BriraRa.controls
         public void SelectAll()
         {
             // The drag points are set to cover the whole client area so the next paint, with
-            // computeCartePosition set, selects everything.
+            // computeCaretPosition set, selects everything.
             dragStartPoint.X = rectangleClientArea.X;
             dragStartPoint.Y = rectangleClientArea.Y;
             dragEndPoint.X = rectangleClientArea.Width;
@@ -79,7 +79,7 @@ namespace BriraRa.controls
                 // The caret sits at the end of the text while the whole text is selected.
                 selectionStart = Text.Length;
             }
-            computeCartePosition = true;
+            computeCaretPosition = true;
             InvalidateClientArea();
             Refresh();
         }
@@ -193,7 +193,7 @@ namespace BriraRa.controls
         private bool blockOnPaint;
 
         bool inDrag;
-        bool computeCartePosition;
+        bool computeCaretPosition;
         Point dragStartPoint = Point.Empty;
         Point dragEndPoint = Point.Empty;
 
@@ -293,7 +293,7 @@ namespace BriraRa.controls
                     y1 = dragEndPoint.Y;
                 }
 
-                computeCartePosition = true;
+                computeCaretPosition = true;
                 // Only the strip between the drag points, full client height, is repainted; the
                 // selection itself is computed in OnPaint.
                 InvalidateClientArea(new Rectangle(x1, y1, w, rectangleClientArea.Height));
@@ -305,7 +305,7 @@ namespace BriraRa.controls
         {
             if (e.Button == MouseButtons.Left)
             {
-                computeCartePosition = true;
+                computeCaretPosition = true;
                 this.caretVisible = true;
             }
             inDrag = false;
@@ -571,7 +571,7 @@ namespace BriraRa.controls
 
         }
 
-        int charHeigth;
+        int charHeight;
         protected override void OnPaint(PaintEventArgs e)
         {
             #region "Gestione degli eventi di paint"
@@ -588,8 +588,8 @@ namespace BriraRa.controls
 
                 // Line height is measured once from "Mj", a tall and a descending glyph, and
                 // reused for the caret.
-                if (charHeigth == 0)
-                    charHeigth = (int)g.MeasureString("Mj", Font).Height;
+                if (charHeight == 0)
+                    charHeight = (int)g.MeasureString("Mj", Font).Height;
 
                 #region "disegno dei bordi"
                 int borderWidth = 1;
@@ -635,10 +635,10 @@ namespace BriraRa.controls
                 if (stringEditBoxText != null && Font != null)
                 {
                     Point start = new Point(aggiunta.Width + 2, aggiunta.Height + 2);
-                    if (computeCartePosition)
+                    if (computeCaretPosition)
                     {
                         #region  Mouse selection calculate
-                        computeCartePosition = false;
+                        computeCaretPosition = false;
                         int index = stringEditBoxText.Length - 1;
                         int indexFinal = index;
                         int lenght = (int)g.MeasureString(stringEditBoxText, Font).Width;
@@ -713,7 +713,7 @@ namespace BriraRa.controls
                     {
                         int caretXPos = aggiunta.Width + 1;
                         int caretYPos = 2;
-                        int caretHeight = charHeigth;
+                        int caretHeight = charHeight;
 
                         if (multiLine && selectionLine > 0)
                         {

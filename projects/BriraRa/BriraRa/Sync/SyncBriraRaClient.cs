@@ -402,7 +402,7 @@ namespace BriraRa.Sync
                                     // transactions.
                                     subscriberWorker.CreateSchema(downloadGroup, fileGroup, new StatisticsGroup(session), new ProgrGroup(session));
                                     subscriberWorker.CreateSchema(new DocStor(session));
-                                    CreateSytemTables(syncOptions.Storage);
+                                    CreateSystemTables(syncOptions.Storage);
                                     this.OnSyncSysTableCreated(new SyncSessionEventArgs(client, session));
                                 }
 

@@ -283,7 +283,7 @@ namespace BriraRa.Sync
         /// Plain CREATE TABLE without IF NOT EXISTS, so this may only run on a database that lacks
         /// these tables; a second call throws on the first table.
         /// </summary>
-        protected virtual void CreateSytemTables(LocalStorage storage)
+        protected virtual void CreateSystemTables(LocalStorage storage)
         {
             string createTableSql;
 

@@ -62,7 +62,7 @@ namespace BriraRa.controls
         /// Set by mouse input and SelectAll; the next OnPaint turns the drag points into
         /// selectionStart and selectionLength and then clears it.
         /// </summary>
-        private bool computeCartePosition = false;
+        private bool computeCaretPosition = false;
         private Point dragStartPoint;
         private Point dragEndPoint;
         /// <summary>
@@ -73,7 +73,7 @@ namespace BriraRa.controls
         /// Measured once on the first paint and then cached, so a later Font change does not update
         /// the caret height.
         /// </summary>
-        private int charHeigth = 0;
+        private int charHeight = 0;
         private bool showKeyboard;
         private object tag;
         #endregion
@@ -234,10 +234,10 @@ namespace BriraRa.controls
             {
                 this.selectionLength = this.Text.Length;
                 // selectionStart is set to the length here, but OnPaint recomputes both values
-                // from the drag points because computeCartePosition is set.
+                // from the drag points because computeCaretPosition is set.
                 this.selectionStart = this.Text.Length;
             }
-            this.computeCartePosition = true;
+            this.computeCaretPosition = true;
             this.InvalidateClientArea();
             this.Refresh();
         }
@@ -349,7 +349,7 @@ namespace BriraRa.controls
                     {
                         y = this.dragEndPoint.Y;
                     }
-                    this.computeCartePosition = true;
+                    this.computeCaretPosition = true;
                     // Only the dragged horizontal band is invalidated, using the full client-area
                     // height.
                     this.InvalidateClientArea(new Rectangle(x, y, width, this.rectangleClientArea.Height));
@@ -362,7 +362,7 @@ namespace BriraRa.controls
         {
             if (e.Button == MouseButtons.Left)
             {
-                this.computeCartePosition = true;
+                this.computeCaretPosition = true;
                 caretVisible = true;
             }
             this.inDrag = false;
@@ -652,11 +652,11 @@ namespace BriraRa.controls
                 base.OnPaint(e);
 
                 Graphics graphics = e.Graphics;
-                if (charHeigth == 0)
+                if (charHeight == 0)
                 {
                     // "Mj" covers both a tall letter and a descender, so one measurement gives a
                     // full line height.
-                    charHeigth = (int)graphics.MeasureString("Mj", this.Font).Height;
+                    charHeight = (int)graphics.MeasureString("Mj", this.Font).Height;
                 }
 
                 int borderWidth = 1;
@@ -710,9 +710,9 @@ namespace BriraRa.controls
                 if (drawText != null && this.Font != null)
                 {
                     Point startPoint = new Point(backgroundInset.Width + 2, backgroundInset.Height + 2);
-                    if (this.computeCartePosition == true)
+                    if (this.computeCaretPosition == true)
                     {
-                        computeCartePosition = false;
+                        computeCaretPosition = false;
                         int firstSelected = drawText.Length - 1;
                         int lastSelected = firstSelected;
                         int breadth = (int)graphics.MeasureString(drawText, Font).Width;
@@ -793,14 +793,14 @@ namespace BriraRa.controls
                         // selection.
                         int caretX = backgroundInset.Width + (2 - 1);
                         int caretY = 2;
-                        int caretHeigth = this.charHeigth;
+                        int caretHeight = this.charHeight;
                         if (this.multiLine && this.selectionLine > 0)
                         {
                             // The caret moves down one measured line height for each line above
                             // selectionLine.
                             for (int i = 0; i < this.selectionLine; i++)
                             {
-                                caretY += caretHeigth;
+                                caretY += caretHeight;
                             }
                         }
                         if (this.selectionStart > 0)
@@ -827,7 +827,7 @@ namespace BriraRa.controls
                             SizeF segmentSize = graphics.MeasureString(drawSegment, this.Font);
                             caretX = (int)segmentSize.Width + 3;
                         }
-                        this.rectCaret = new Rectangle(caretX, backgroundInset.Height + caretY, 2, caretHeigth);
+                        this.rectCaret = new Rectangle(caretX, backgroundInset.Height + caretY, 2, caretHeight);
                         SolidBrush solidBrush = new SolidBrush(this.ActiveForeColor);
                         graphics.FillRectangle(solidBrush, this.rectCaret);
                         solidBrush.Dispose();

@@ -1342,7 +1342,7 @@ namespace LorleTec.Core
             if (prefixLen >= 0 && prefixLen <= 5)
                 strName = strName.Substring(prefixLen + 1);
             strName = strName.Replace("_", " ");
-            bool prevClaseIsLower = false;
+            bool prevCharNotUpper = false;
             StringBuilder sb = new StringBuilder(strName.Length);
             foreach (Char ch in strName)
             {
@@ -1351,11 +1351,11 @@ namespace LorleTec.Core
                 {
                     // A space goes before an uppercase letter that follows any non-uppercase
                     // character, digits and spaces included. Runs of capitals stay together.
-                    if (prevClaseIsLower)
+                    if (prevCharNotUpper)
                         sb.Append(' ');
                 }
                 sb.Append(ch);
-                prevClaseIsLower = !isUpper;
+                prevCharNotUpper = !isUpper;
             }
             strName = sb.ToString();
             return strName;

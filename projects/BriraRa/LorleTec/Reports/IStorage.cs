@@ -6,7 +6,7 @@ namespace LorleTec.Reports {
         /// <summary>
         /// The flag tells the first initialization apart from a later rewind.
         /// </summary>
-        void Reset(bool firstInitilization);
+        void Reset(bool firstInitialization);
 
         /// <summary>
         /// The return value reports whether the move succeeded; callers test it to stop iterating.

@@ -220,9 +220,9 @@ namespace LorleTec.Core.Config {
   public class OptionCache {
     #region Cache Utility Class
     public class CacheStatistics {
-      public int Hit,Miss,Scavered;
+      public int Hit,Miss,Evicted;
       public void Reset() {
-        Hit = 0; Miss = 0; Scavered = 0;
+        Hit = 0; Miss = 0; Evicted = 0;
       }
       public CacheStatistics() {
         Reset();
@@ -288,7 +288,7 @@ namespace LorleTec.Core.Config {
             System.Collections.IEnumerator enumerator = cache.Keys.GetEnumerator();
             if (enumerator.MoveNext()) {
               cache.Remove((String)enumerator.Current);
-              if (Statistics != null) Statistics.Scavered++;
+              if (Statistics != null) Statistics.Evicted++;
             }
           }
           cache.Add(key, value);

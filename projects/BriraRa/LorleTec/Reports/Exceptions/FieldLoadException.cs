@@ -10,7 +10,7 @@ namespace LorleTec.Reports.Exceptions
   {
     private string message = "";
 
-    public FieldLoadException (string message, Field field, Exception innerExcpetion) : base(innerExcpetion.Message, innerExcpetion)
+    public FieldLoadException (string message, Field field, Exception innerException) : base(innerException.Message, innerException)
     {
       this.message = String.Format("Errore nel caricamento di '{0}' in '{1}': {2}", field.Name, field.ParentSection.Name, message);
     }

@@ -148,7 +148,7 @@ namespace LorleTec.Internal.Core.Data.Virtual
       return result;
     }
 
-    #region IDenumerator members
+    #region IEnumerator members
 
     public void Reset()
     {
