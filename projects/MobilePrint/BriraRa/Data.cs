@@ -4,8 +4,6 @@ namespace BriraRa
 	using System.Data;
 	using System.Data.Common;
 	using LorleTec.Core;
-	using SqlCommand = System.Data.SQLite.SQLiteCommand;
-	using SqlConnection = System.Data.SQLite.SQLiteConnection;
   using System.Windows.Forms;
 
 	/// <summary>

@@ -33,10 +33,10 @@ namespace BriraRa.util
         #region PInvoke
 
         /// <summary>
-        /// CoreDll.dll exists only on Windows CE; on other platforms the call fails and
-        /// GetMemoryStatus returns false.
+        /// coredll.dll is the Windows CE library (here the stubs/coredll stand-in); where it cannot
+        /// be loaded the call fails and GetMemoryStatus returns false.
         /// </summary>
-        [DllImport("CoreDll.dll")]
+        [DllImport("coredll.dll")]
 		private static extern void GlobalMemoryStatus(
 			ref MEMORYSTATUS lpBuffer);
 
