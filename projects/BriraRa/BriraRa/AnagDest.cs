@@ -76,7 +76,7 @@ namespace BriraRa
             string query = "SELECT " + grid.GetFieldListForSqlSelect() + " FROM " + nameof(AnagDest);
             // Lists every destination of one customer or supplier in the current company. Cod is
             // not filtered here, because the user picks it from the grid.
-            query += " WHERE " + nameof(Az) + " = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) + " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod);
+            query += " WHERE " + nameof(Az) + " = " + Conversions.ToSql(Shared.AZIENDA) + " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) + " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod);
 
             frmZoom zoom = (frmZoom)Shared.fs.PushForm(typeof(frmZoom), grid, query);
             zoom.saveFunctionName = nameof(AnagDest);
@@ -102,7 +102,7 @@ namespace BriraRa
         public static bool HasDestinazioni(OneData data, string anatipo, int anacod)
         {
             string query = "SELECT count(*) FROM " + nameof(AnagDest);
-            query += " WHERE " + nameof(Az) + " = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) + " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod);
+            query += " WHERE " + nameof(Az) + " = " + Conversions.ToSql(Shared.AZIENDA) + " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) + " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod);
 
             // True when at least one destination exists for the pair, whatever its Starec.
             return data.ExecuteScalarInt(query) != 0;
@@ -116,7 +116,7 @@ namespace BriraRa
                 return "<INESISTENTE>";
 
             string query = "SELECT " + nameof(RagSoc) + " FROM " + nameof(AnagDest);
-            query += " WHERE " + nameof(Az) + " = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) + " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod) + " AND " + nameof(Cod) + " = " + Conversions.ToSql(cod);
+            query += " WHERE " + nameof(Az) + " = " + Conversions.ToSql(Shared.AZIENDA) + " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) + " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod) + " AND " + nameof(Cod) + " = " + Conversions.ToSql(cod);
 
             return OneData.Decodifica(data, query);
         }
@@ -129,7 +129,7 @@ namespace BriraRa
         public static decimal GetPercValReso(OneData data, string anatipo, int anacod, string cod)
         {
             // COALESCE turns a NULL percentage into 0.
-            return data.ExecuteScalarDecimal("SELECT COALESCE(" + nameof(PercValReso) + ", 0) FROM " + nameof(AnagDest) + " WHERE " + nameof(Az) + " = " + Conversions.ToSql((int)Shared.AZIENDA) +
+            return data.ExecuteScalarDecimal("SELECT COALESCE(" + nameof(PercValReso) + ", 0) FROM " + nameof(AnagDest) + " WHERE " + nameof(Az) + " = " + Conversions.ToSql(Shared.AZIENDA) +
                                   " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anatipo) +
                                   " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anacod) +
                                   " AND " + nameof(Cod) + " = " + Conversions.ToSql(cod));
@@ -208,7 +208,7 @@ namespace BriraRa
             // Unlike Decodifica and Leggi, there is no guard for AnaCod 0 or an empty Cod. The
             // query runs as given.
             string sql = "SELECT " + nameof(CodAge) + " FROM " + nameof(AnagDest);
-            sql += " WHERE " + nameof(Az) + " = " + Conversions.ToSql((int)Shared.AZIENDA);
+            sql += " WHERE " + nameof(Az) + " = " + Conversions.ToSql(Shared.AZIENDA);
             sql += " AND " + nameof(AnaTipo) + " = " + Conversions.ToSql(anaTipo);
             sql += " AND " + nameof(AnaCod) + " = " + Conversions.ToSql(anaCod);
             sql += " AND " + nameof(Cod) + " = " + Conversions.ToSql(cod);

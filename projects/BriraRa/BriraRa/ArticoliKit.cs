@@ -16,7 +16,7 @@ namespace BriraRa
 
             sql = "select * " +
             "from Articolikit " +
-            "where Az = " + Conversions.ToSql((int)Shared.AZIENDA);
+            "where Az = " + Conversions.ToSql(Shared.AZIENDA);
             sql += " and CodPadre = " + Conversions.ToSql(codArt) + " order by CodExt";
 
             return data.Execute(sql);

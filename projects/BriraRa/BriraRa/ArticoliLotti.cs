@@ -64,7 +64,7 @@ namespace BriraRa
             sql += " a.codart = p.codart and";
             sql += " a.cod = p.codlotto and";
             sql += " p.codmag = " + Conversions.ToSql(codMag);
-            sql += " where a.az = " + Conversions.ToSql((int)Shared.AZIENDA);
+            sql += " where a.az = " + Conversions.ToSql(Shared.AZIENDA);
             sql += " and a.codart = " + Conversions.ToSql(codArt);
 
             frmZoom f = ((frmZoom)(Shared.fs.PushForm(typeof(frmZoom), gridDesign, sql)));

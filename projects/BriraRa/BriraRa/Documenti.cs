@@ -1724,7 +1724,7 @@ namespace BriraRa
             else
                 irow["Note"] = Note;
 
-            if (FlgInvio == 0)
+            if (FlgInvio == FlagInvio.Nessuno)
                 irow["FlgInvio"] = DBNull.Value;
             else
                 irow["FlgInvio"] = FlgInvio;

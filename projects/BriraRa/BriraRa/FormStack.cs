@@ -152,9 +152,9 @@ namespace BriraRa{
 
 	base.OnActivated(e);
 	if (StandardToolBar != null) {
-		// Message 1055 is sent with the image list's width and height packed into lParam. This
+		// TB_SETBUTTONSIZE is sent with the image list's width and height packed into lParam. This
 		// throws if a toolbar is returned without an ImageList.
-		Shared.NativeMethods.SendMessage(StandardToolBar.Handle, 1055, 0, Shared.NativeMethods.MakeLParam(StandardToolBar.ImageList.ImageSize.Width,StandardToolBar.ImageList.ImageSize.Height));
+		Shared.NativeMethods.SendMessage(StandardToolBar.Handle, Shared.NativeMethods.TB_SETBUTTONSIZE, 0, Shared.NativeMethods.MakeLParam(StandardToolBar.ImageList.ImageSize.Width,StandardToolBar.ImageList.ImageSize.Height));
 		}
 	}
 

@@ -40,7 +40,7 @@ namespace BriraRa
 			pg.ShowData = true;
 
 			string sql = "SELECT " + pg.GetFieldListForSqlSelect() + ",Netto FROM Listini WHERE";
-			sql = sql + " Az = " + LorleTec.Core.Conversions.ToSql((int)Shared.AZIENDA) + " AND ((AnaTipo = " + LorleTec.Core.Conversions.ToSql(anatipo) + " AND AnaCod = " + LorleTec.Core.Conversions.ToSql(anacod) + @" AND CodArt = " + LorleTec.Core.Conversions.ToSql(codart) + ")";
+			sql = sql + " Az = " + LorleTec.Core.Conversions.ToSql(Shared.AZIENDA) + " AND ((AnaTipo = " + LorleTec.Core.Conversions.ToSql(anatipo) + " AND AnaCod = " + LorleTec.Core.Conversions.ToSql(anacod) + @" AND CodArt = " + LorleTec.Core.Conversions.ToSql(codart) + ")";
 			// Also lists rows not tied to any customer for the same item. The OR sits inside the
 			// Az filter, so these rows are restricted to the current company.
 			sql = sql + @" OR (AnaTipo = '' AND AnaCod = 0 AND CodArt = " + LorleTec.Core.Conversions.ToSql(codart) + "))";

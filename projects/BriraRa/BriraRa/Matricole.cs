@@ -9,7 +9,7 @@ namespace BriraRa {
 		/// </summary>
 		public static bool CheckEsiCliente(OneData data, string codMatr, string anaTipo, int anaCod) {
 			string sql = "SELECT CodMatr FROM Matricole";
-			sql = sql + " WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA);
+			sql = sql + " WHERE Az = " + Conversions.ToSql(Shared.AZIENDA);
 			sql = sql + " AND CodMatr = " + Conversions.ToSql(codMatr);
 			
 			// Lo cerco nei documenti cliente

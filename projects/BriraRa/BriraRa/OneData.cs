@@ -36,8 +36,8 @@ namespace BriraRa
 			/// </summary>
 			public DataTable GetDocTes(string tipo, short anno, string serie, int nr)
 			{
-				string where = "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-				where += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
+				string where = "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+				where += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 				where += "nr = " + Conversions.ToSql(nr);
 
 				return GetDocTes(where, "");
@@ -59,8 +59,8 @@ namespace BriraRa
 			/// </summary>
 			public DataTable GetDocRig(string tipo, short anno, string serie, int nr)
 			{
-				string where = "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-				where += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
+				string where = "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+				where += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 				where += "nr = " + Conversions.ToSql(nr);
 		
 				return GetDocRig(where, "");
@@ -82,8 +82,8 @@ namespace BriraRa
 			/// </summary>
 			public DataTable GetDocRigDet(string tipo, short anno, string serie, int nr)
 			{
-				string where = "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-				where += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
+				string where = "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+				where += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 				where += "nr = " + Conversions.ToSql(nr);
 
 				return GetDocRigDet(where, "");
@@ -108,8 +108,8 @@ namespace BriraRa
 				// When the document has no rows MAX returns NULL; the caller gets whatever
 				// ExecuteScalarInt returns for that.
 				string where = "SELECT MAX(Riga) FROM DocRig WHERE ";
-				where += "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-				where += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
+				where += "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+				where += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 				where += "nr = " + Conversions.ToSql(nr); 
 
 				return localstorage.ExecuteScalarInt(where);
@@ -121,7 +121,7 @@ namespace BriraRa
 			public bool CheckDocument(string tipo, int anno, string serie, int nr)
 			{
 				string sql = "SELECT nr FROM DocTes WHERE ";
-				sql += "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+				sql += "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
 				sql += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 				sql += "nr = " + Conversions.ToSql(nr);
 
@@ -144,8 +144,8 @@ namespace BriraRa
 			public int GetDocTes_MaxNr(string tipo, short anno, string serie)
 			{
 				string where = "SELECT MAX(Nr) FROM DocTes WHERE ";
-				where += "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-				where += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie);
+				where += "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+				where += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie);
 
 				return localstorage.ExecuteScalarInt(where);
 			}
@@ -158,8 +158,8 @@ namespace BriraRa
 				try
 				{
 					string sql = "SELECT " + Documenti.FieldNames + " FROM DocTes WHERE ";
-					sql += "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-					sql += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
+					sql += "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+					sql += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 					sql += "nr = " + Conversions.ToSql(nr);
 
 					DbDataAdapter adtes = localstorage.GetAdapterCommand(sql, trans, dttes.Columns, Documenti.PrimaryKeyTes);
@@ -169,8 +169,8 @@ namespace BriraRa
 
 
 					sql = "SELECT " + RigaDoc.FieldNames + " FROM DocRig WHERE ";
-					sql += "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
-					sql += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
+					sql += "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and "; 
+					sql += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and "; 
 					sql += "nr = " + Conversions.ToSql(nr);
 
 					DbDataAdapter adrig = localstorage.GetAdapterCommand(sql, trans, dtrig.Columns, Documenti.PrimaryKeyRig);
@@ -181,8 +181,8 @@ namespace BriraRa
 					if (gestLotti != 0)
 					{
 						sql = "SELECT " + LottiDoc.FieldNames + " FROM DocRigDet WHERE ";
-						sql += "Az = " + Conversions.ToSql((int)Az) + " and tipo = " + Conversions.ToSql(tipo) + " and ";
-						sql += "anno = " + Conversions.ToSql((int)anno) + " and serie = " + Conversions.ToSql(serie) + " and ";
+						sql += "Az = " + Conversions.ToSql(Az) + " and tipo = " + Conversions.ToSql(tipo) + " and ";
+						sql += "anno = " + Conversions.ToSql(anno) + " and serie = " + Conversions.ToSql(serie) + " and ";
 						sql += "nr = " + Conversions.ToSql(nr);
 
 						DbDataAdapter adapterLotti = localstorage.GetAdapterCommand(sql, trans, dtLotti.Columns, Documenti.PrimaryKeyRigdet);
@@ -370,7 +370,7 @@ namespace BriraRa
 			public DataTable GetAnag(string tipo, int cod)
 			{
 				string sql = "SELECT Az, Tipo, Cod, Guid, DataIns, UidIns, RagSoc, Ind, Cap, Citta, Prov, CodFis, ParIva, Abi, Cab, MobAbiDes, MobCabDes, CodPag, Sco1, Sco2, CodList, CodPorto, CodVett, CodDest, CodCauTra, CodSped, CodIva, CodClsSco, CodAge, Tel, Fax, Cel, Contatto, Email, StaRap, TipoBlocco, Starec, TipoUm, AnaCodGrp, GiornoCons, Ces, CodDocTipo, CodDocPro, PercValReso, Note FROM Anag";
-				sql += " WHERE Az = " + Conversions.ToSql((int)Az) + " AND Tipo = " + Conversions.ToSql(tipo) + " AND Cod = " + Conversions.ToSql(cod);
+				sql += " WHERE Az = " + Conversions.ToSql(Az) + " AND Tipo = " + Conversions.ToSql(tipo) + " AND Cod = " + Conversions.ToSql(cod);
 				return localstorage.Execute(sql);
 			}
 		
@@ -383,7 +383,7 @@ namespace BriraRa
 			public void SaveAnag(string tipo, int cod, DataTable dt)
 			{
 				string sql = "SELECT Az, Tipo, Cod, Guid, DataIns, UidIns, RagSoc, Ind, Cap, Citta, Prov, CodFis, ParIva, Abi, Cab, MobAbiDes, MobCabDes, CodPag, Sco1, Sco2, CodList, CodPorto, CodVett, CodDest, CodCauTra, CodSped, CodIva, CodClsSco, CodAge, Tel, Fax, Cel, Contatto, Email, StaRap, TipoBlocco, Starec, TipoUm, AnaCodGrp, GiornoCons, Ces, CodDocTipo, CodDocPro, PercValReso, Note  FROM Anag";
-				sql += " WHERE Az = " + Conversions.ToSql((int)Az) + " AND Tipo = " + Conversions.ToSql(tipo) + " AND Cod = " + Conversions.ToSql(cod);
+				sql += " WHERE Az = " + Conversions.ToSql(Az) + " AND Tipo = " + Conversions.ToSql(tipo) + " AND Cod = " + Conversions.ToSql(cod);
 
 				DbDataAdapter adapter = localstorage.GetAdapterCommand(sql, dt.Columns, new string[] { "Az", "Tipo", "Cod" });
 				adapter.Update(dt);
@@ -399,7 +399,7 @@ namespace BriraRa
 			public DataTable GetAnagDest(string anatipo, int anacod, string cod)
 			{
 				string sql = "SELECT Az, AnaTipo, AnaCod, Cod, RagSoc, Ind, Cap, Citta, Prov, Starec, AnaTipoCol, AnaCodCol, PercValReso FROM AnagDest";
-				sql += " WHERE Az = " + Conversions.ToSql((int)Az) + " AND AnaTipo = " + Conversions.ToSql(anatipo) + " AND AnaCod = " + Conversions.ToSql(anacod) + " AND Cod = " + Conversions.ToSql(cod);
+				sql += " WHERE Az = " + Conversions.ToSql(Az) + " AND AnaTipo = " + Conversions.ToSql(anatipo) + " AND AnaCod = " + Conversions.ToSql(anacod) + " AND Cod = " + Conversions.ToSql(cod);
 				return localstorage.Execute(sql);
 			}
 
@@ -411,7 +411,7 @@ namespace BriraRa
 			public DataTable GetArticoli(string cod)
 			{
 				string sql = "SELECT Az, Cod, Des, CodUm, CodIva, CodClsSco, Esaur, Starec FROM Articoli";
-				sql += " WHERE Az = " + Conversions.ToSql((int)Az) + " AND Cod = " + Conversions.ToSql(cod);
+				sql += " WHERE Az = " + Conversions.ToSql(Az) + " AND Cod = " + Conversions.ToSql(cod);
 				return localstorage.Execute(sql);
 			}
 
@@ -424,7 +424,7 @@ namespace BriraRa
 			public DataTable GetArticoliLotti(string codArt, string cod)
 			{
 				string sql = "SELECT Az, CodArt, Cod, Des, DataPrep, DataScad, CodAlt, Starec FROM ArticoliLotti";
-				sql += " WHERE Az = " + Conversions.ToSql((int)Az);
+				sql += " WHERE Az = " + Conversions.ToSql(Az);
 				sql += " AND CodArt = " + Conversions.ToSql(codArt);
 				// A blank lot code returns every lot of the article.
 				if (cod.Trim() != "")
@@ -456,7 +456,7 @@ namespace BriraRa
 			// quindi aggiunta chiave articolo
 
 			string sql = "SELECT Cod FROM ArticoliLotti";
-			sql += " WHERE Az = " + Conversions.ToSql((int)Az);
+			sql += " WHERE Az = " + Conversions.ToSql(Az);
 			sql += " AND CodArt = " + Conversions.ToSql(codArt);
 			sql += " AND CodAlt = " + Conversions.ToSql(codAlt);
 
@@ -472,7 +472,7 @@ namespace BriraRa
 		public bool CheckArticoliLotti(string codArt, string codAlt)
 		{
 			string sql = "SELECT Cod FROM ArticoliLotti";
-			sql += " WHERE Az = " + Conversions.ToSql((int)Az);
+			sql += " WHERE Az = " + Conversions.ToSql(Az);
 			sql += " AND CodArt = " + Conversions.ToSql(codArt);
 			sql += " AND Cod = " + Conversions.ToSql(codAlt);
 			return localstorage.ExistRow(sql);
@@ -484,7 +484,7 @@ namespace BriraRa
 		public DataTable GetTbNume(string cod, short anno, string serie)
 		{
 			string sql = "SELECT Az, Cod, Anno, Serie, Starec, DataMod, UidMod, Nr, Data FROM TbNume";
-			sql += " WHERE Az = " + Conversions.ToSql((int)Az) + " AND Cod = " + Conversions.ToSql(cod) + " AND Anno = " + Conversions.ToSql((int)anno) + " AND serie = " + Conversions.ToSql(serie);
+			sql += " WHERE Az = " + Conversions.ToSql(Az) + " AND Cod = " + Conversions.ToSql(cod) + " AND Anno = " + Conversions.ToSql(anno) + " AND serie = " + Conversions.ToSql(serie);
 			return localstorage.Execute(sql);
 		}
 
@@ -1469,7 +1469,7 @@ namespace BriraRa
 		public bool GetArticoliRiassIsEnabled(int anaCodGrp, int anaCod)
 		{
 			string sql = "SELECT Az FROM ArticoliRiass WHERE ";
-			sql += string.Format("Az = {0} AND ", Conversions.ToSql((int)Az));
+			sql += string.Format("Az = {0} AND ", Conversions.ToSql(Az));
 			sql += string.Format("(AnaCodGrp = {0} OR ", Conversions.ToSql(anaCodGrp));
 			sql += string.Format("AnaCod = {0}) ", Conversions.ToSql(anaCod));
 			// True as soon as any row matches the group or the customer.
@@ -1764,9 +1764,9 @@ namespace BriraRa
 			try
 			{
 				string sql = "DELETE FROM TotInLinea ";
-				sql += " WHERE az = " + Conversions.ToSql((int)az) + " and";
+				sql += " WHERE az = " + Conversions.ToSql(az) + " and";
 				sql += " tipo = " + Conversions.ToSql(tipo) + " and";
-				sql += " anno = " + Conversions.ToSql((int)anno) + " and";
+				sql += " anno = " + Conversions.ToSql(anno) + " and";
 				sql += " serie = " + Conversions.ToSql(serie) + " and";
 				sql += " nr = " + Conversions.ToSql(nr);
 
@@ -1800,9 +1800,9 @@ namespace BriraRa
 			{
 				string sql = "";
 
-				sql += Conversions.ToSql((int)az) + ",";
+				sql += Conversions.ToSql(az) + ",";
 				sql += Conversions.ToSql(tipo) + ",";
-				sql += Conversions.ToSql((int)anno) + ",";
+				sql += Conversions.ToSql(anno) + ",";
 				sql += Conversions.ToSql(serie) + ",";
 				sql += Conversions.ToSql(nr) + ",";
 
@@ -1868,7 +1868,7 @@ namespace BriraRa
 				try
 				{
 					string sql = "SELECT Az FROM ArticoliFreq WHERE ";
-					sql += "Az = " + Conversions.ToSql((int)Az);
+					sql += "Az = " + Conversions.ToSql(Az);
 					sql += " and AnaTipo = " + Conversions.ToSql(anaTipo);
 					sql += " and AnaCod = " + Conversions.ToSql(anaCod);
 					sql += " and CodDest = " + Conversions.ToSql(codDest);
@@ -1890,7 +1890,7 @@ namespace BriraRa
 				try
 				{
 					string sql = "SELECT Qta FROM ArticoliFreq WHERE ";
-					sql += "Az = " + Conversions.ToSql((int)Az);
+					sql += "Az = " + Conversions.ToSql(Az);
 					sql += " and AnaTipo = " + Conversions.ToSql(anaTipo);
 					sql += " and AnaCod = " + Conversions.ToSql(anaCod);
 					sql += " and CodDest = " + Conversions.ToSql(codDest);

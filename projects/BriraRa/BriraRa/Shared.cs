@@ -733,7 +733,7 @@ namespace BriraRa
             {
                 // This is integer division: a 240x320 screen gives 1x1 and 480x640 gives 2x2.
                 // Sizes between these truncate, so 320 wide still gives 1.
-                return new SizeF(Screen.PrimaryScreen.Bounds.Width / 240, (int)Screen.PrimaryScreen.Bounds.Height / 320);
+                return new SizeF(Screen.PrimaryScreen.Bounds.Width / 240, Screen.PrimaryScreen.Bounds.Height / 320);
             }
         }
 
@@ -825,8 +825,7 @@ namespace BriraRa
             {
                 if (!IsBigScreen)
                     return false;
-                bool tmp = LorleTec.Core.Config.OptionGlobal.ShowBigToolBar();
-                return tmp;
+                return LorleTec.Core.Config.OptionGlobal.ShowBigToolBar();
             }
         }
 

@@ -87,7 +87,7 @@ namespace BriraRa
                 // code is null or empty.
                 if (this.Cod != null && this.Cod != string.Empty)
                 {
-                    sqlSelect += "WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Cod = " + Conversions.ToSql(this.Cod);
+                    sqlSelect += "WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Cod = " + Conversions.ToSql(this.Cod);
                 }
                 else
                 {
@@ -98,7 +98,7 @@ namespace BriraRa
                     }
                     // The stored user name must equal the given one, and only the first row
                     // returned is read.
-                    sqlSelect += "WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND UserName = " + Conversions.ToSql(this.UserName);
+                    sqlSelect += "WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND UserName = " + Conversions.ToSql(this.UserName);
                 }
                 using (DbDataReader dr = OneData.Data.ExecuteReader(sqlSelect))
                 {
@@ -206,14 +206,14 @@ namespace BriraRa
         public static int GetCodMag(OneData data, string cod)
         {
             string sqlSelect = "SELECT CodMag FROM TbAgenti";
-            sqlSelect += " WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Cod = " + Conversions.ToSql(cod);
+            sqlSelect += " WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Cod = " + Conversions.ToSql(cod);
             return data.ExecuteScalarInt(sqlSelect);
         }
 
         public static int GetCodMag(string cod)
         {
             string sqlSelect = "SELECT CodMag FROM TbAgenti";
-            sqlSelect += " WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Cod = " + Conversions.ToSql(cod);
+            sqlSelect += " WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Cod = " + Conversions.ToSql(cod);
             return OneData.Data.ExecuteScalarInt(sqlSelect);
         }
         public static ArrayList GetList(OneData data)

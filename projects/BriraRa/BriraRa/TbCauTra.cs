@@ -24,7 +24,7 @@ namespace BriraRa
             // company's codes.
             ProfileGrid gridDesign = ProfileGrid.SimpleTable("TbCauTra");
             string sql = "SELECT " + gridDesign.GetFieldListForSqlSelect() + 
-                " FROM TbCauTra WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA);
+                " FROM TbCauTra WHERE Az = " + Conversions.ToSql(Shared.AZIENDA);
 
             frmZoom f = (frmZoom)Shared.fs.PushForm(typeof(frmZoom), gridDesign, sql);
 		    f.saveFunctionName = "TbCauTra";

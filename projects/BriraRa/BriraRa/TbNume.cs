@@ -64,7 +64,7 @@ namespace BriraRa
             src += " LEFT JOIN TbDocTipo d on n.Az = d.Az AND n.cod = d.codnume";
             // The LEFT JOIN acts as an inner join because the filter on d.cod drops counters with
             // no matching document type row.
-            src += " WHERE n.Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND d.cod = " + Conversions.ToSql(tipodoc);
+            src += " WHERE n.Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND d.cod = " + Conversions.ToSql(tipodoc);
             // Zero means any year and null means any series; an empty serie string still filters
             // on an empty series.
             if (anno != 0) src += " AND n.Anno = " + Conversions.ToSql((int)anno);

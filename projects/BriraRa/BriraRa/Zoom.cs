@@ -27,7 +27,7 @@ namespace BriraRa
 			profile.SortField = "Des";
 			// composizione della select da eseguire
 			string select = "SELECT " + profile.GetFieldListForSqlSelect() +
-				" FROM TbAgenti WHERE Az = " + Conversions.ToSql((int) Shared.AZIENDA);
+				" FROM TbAgenti WHERE Az = " + Conversions.ToSql(Shared.AZIENDA);
 			// richiama lo zoom e imposta il risultato
 			frmZoom zoom = (frmZoom) Shared.fs.PushForm(typeof(frmZoom), profile, select);
 			// Name under which the zoom dialog keys its saved layout.
@@ -64,7 +64,7 @@ namespace BriraRa
 			profile.SortField = "Des";
 			// composizione della select da eseguire
 			string select = "SELECT " + profile.GetFieldListForSqlSelect() +
-				" FROM TbMag WHERE Az = " + Conversions.ToSql((int) Shared.AZIENDA);
+				" FROM TbMag WHERE Az = " + Conversions.ToSql(Shared.AZIENDA);
 			// richiama lo zoom e imposta il risultato
 			frmZoom zoom = (frmZoom) Shared.fs.PushForm(typeof(frmZoom), profile, select);
 			zoom.saveFunctionName = "TbMag";

@@ -276,7 +276,7 @@ namespace BriraRa
                     int num = Shared.Options.ReadValue("COM Bluetooth/IrDa", 0, "BriraRa", "Globali").AsInt;
                     // The deposit counts as confirmed even without a report engine: the last print
                     // time is saved and the form closes whether or not anything was printed.
-                    if (OptionGlobal.ReadReportEngine() != 0)
+                    if (OptionGlobal.ReadReportEngine() != OptionGlobal.OpzReportEngine.Disable)
                     {
                         frmStampaDoc fsPushForm = (frmStampaDoc)Shared.fs.PushForm(typeof(frmStampaDoc), new object[] { num });
                         fsPushForm.Message = "Stampare la distinta di versamento?";

@@ -555,7 +555,7 @@ namespace BriraRa
 				}
 				else
 				{
-					if (doc.OPT_GestioneLotti == 1)
+					if (doc.OPT_GestioneLotti == Documenti.OPZ_LOTTI.Manuale)
 						cmdLotti.Enabled = riga.ClsArticoli.GesLotti;
 					else
 						cmdLotti.Enabled = true;
@@ -573,7 +573,7 @@ namespace BriraRa
 
 			// The quantity link is enabled only when kits, lots and free goods (TipoOmag) are all
 			// off.
-			lnkQta.Enabled = Documenti.GesKit == (short)0 && doc.OPT_GestioneLotti == (short)0 && riga.TipoOmag == (short)0;
+			lnkQta.Enabled = Documenti.GesKit == 0 && doc.OPT_GestioneLotti == 0 && riga.TipoOmag == 0;
 		}
 
 		private void doc_RowImpChanged()

@@ -680,11 +680,11 @@ namespace BriraRa
                 else if (obj.Equals(txtCodCau))
                     riga.CodCau = txtCodCau.Text;
                 else if (obj.Equals(txtCodMag))
-                    riga.CodMag = (int)Conversions.ToInt(txtCodMag.Text);
+                    riga.CodMag = Conversions.ToInt(txtCodMag.Text);
                 else if (obj.Equals(txtCodCauContr))
                     riga.CodCauContr = txtCodCauContr.Text;
                 else if (obj.Equals(txtCodMagContr))
-                    riga.CodMagContr = (int)Conversions.ToInt(txtCodMagContr.Text);
+                    riga.CodMagContr = Conversions.ToInt(txtCodMagContr.Text);
                 else if (obj.Equals(cmbCaus))
                     riga.CodCau = (string)cmbCaus.SelectedValue;
                 else if (obj.Equals(txtRigSco4))
@@ -696,7 +696,7 @@ namespace BriraRa
                 else if (obj.Equals(dtpDataCons))
                     riga.DataCons = dtpDataCons.Value.Date;
                 else if (obj.Equals(txtAnaCodCes))
-                    riga.AnaCodCes = (int)Conversions.ToInt(txtAnaCodCes.Text);
+                    riga.AnaCodCes = Conversions.ToInt(txtAnaCodCes.Text);
 
             }
             catch (Exception ex)

@@ -903,9 +903,9 @@ namespace BriraRa
             // ges lotti articolo = Si e modo di gestione = Libera
             // Gestione lotti articolo = Si, esiste almeno 1 lotto articolo e modo di gestione = Fissa
             // modo di gestione = Multipla
-            if (doc.OPT_GestioneLotti == 1 && doc.ClsRiga.ClsArticoli.GesLotti
+            if (doc.OPT_GestioneLotti == Documenti.OPZ_LOTTI.Manuale && doc.ClsRiga.ClsArticoli.GesLotti
                                 || (doc.OPT_GestioneLotti == 2 && doc.ClsRiga.ClsLotti.ExistRowLotti)
-                                || doc.OPT_GestioneLotti == 3)
+                                || doc.OPT_GestioneLotti == Documenti.OPZ_LOTTI.Automatica)
             {
                 ShowFormLotti();
             }
@@ -913,9 +913,9 @@ namespace BriraRa
 
         private void txtQtaMag_Click(object sender, System.EventArgs e)
         {
-            if (doc.OPT_GestioneLotti == 1 && doc.ClsRiga.ClsArticoli.GesLotti
+            if (doc.OPT_GestioneLotti == Documenti.OPZ_LOTTI.Manuale && doc.ClsRiga.ClsArticoli.GesLotti
                                 || (doc.OPT_GestioneLotti == 2 && doc.ClsRiga.ClsLotti.ExistRowLotti)
-                                || doc.OPT_GestioneLotti == 3)
+                                || doc.OPT_GestioneLotti == Documenti.OPZ_LOTTI.Automatica)
             {
                 ShowFormLotti();
             }

@@ -1121,19 +1121,19 @@ namespace BriraRa
             }
 			if (Insol == 0)
 			{
-				w += " AND Scaden.Ins = " + Conversions.ToSql((bool)true);
+				w += " AND Scaden.Ins = " + Conversions.ToSql(true);
 			}
 			else if (Insol == 1)
 			{
-				w += " AND (Scaden.Ins = " + Conversions.ToSql((bool)false) + " OR Scaden.Ins IS NULL)";
+				w += " AND (Scaden.Ins = " + Conversions.ToSql(false) + " OR Scaden.Ins IS NULL)";
 			}
 			if (Aut == 0)
 			{
-				w += " AND Scaden.Aut = " + Conversions.ToSql((bool)true);
+				w += " AND Scaden.Aut = " + Conversions.ToSql(true);
 			}
 			else if (Aut == 1)
 			{
-				w += " AND (Scaden.Aut = " + Conversions.ToSql((bool)false) + " OR Scaden.Aut IS NULL)";
+				w += " AND (Scaden.Aut = " + Conversions.ToSql(false) + " OR Scaden.Aut IS NULL)";
 			}
 			return w;
 		}

@@ -835,9 +835,9 @@ namespace BriraRa
 			{
 				if(ValidateForm())
 				{
-					// Paths longer than 262 characters are rejected here before anything is
-					// written.
-					if(txtPathCat.Text.Length > 262 || txtPathDb.Text.Length > 262)
+					// Paths longer than the profile columns hold are rejected here before anything
+					// is written.
+					if(txtPathCat.Text.Length > ProfilesData.MAX_PATH_LENGTH || txtPathDb.Text.Length > ProfilesData.MAX_PATH_LENGTH)
 					{
 						MessageBox.Show("Scegliere percorsi di file più corti", "Business Mobile", MessageBoxButtons.OK,MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
 					}

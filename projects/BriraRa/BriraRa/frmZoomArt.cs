@@ -292,7 +292,7 @@ namespace BriraRa
 			{
 				// la voce "<TUTTI>" ha codice vuoto, cioè nessun filtro
 				ArrayList lst = new ArrayList();
-				cmdT = "SELECT Cod, Des FROM TbRaggr WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Tipo = 1 ORDER BY Cod";
+				cmdT = "SELECT Cod, Des FROM TbRaggr WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Tipo = 1 ORDER BY Cod";
 				dr = data.ExecuteReader(cmdT);
 				lst.Add(new Raggr(string.Empty, "<TUTTI>"));
 				while (dr.Read())
@@ -307,7 +307,7 @@ namespace BriraRa
 				this.cmbRaggr1.DataSource = lst;
 
 				// gruppi merceologici e, sotto, i loro sottogruppi
-				cmdT = "SELECT Cod, Des FROM TbGMerc WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " ORDER BY Cod";
+				cmdT = "SELECT Cod, Des FROM TbGMerc WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " ORDER BY Cod";
 				dr = data.ExecuteReader(cmdT);
 				TreeNode n = new TreeNode("<TUTTI>");
 				this.trwFiltro.Nodes.Add(n);
@@ -325,7 +325,7 @@ namespace BriraRa
 					if (n1.Tag != null)
 					{
 						cmdT = "SELECT Cod, Des FROM TbSGMerc";
-						cmdT += " WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND CodGru = " + Conversions.ToSql((string)n1.Tag) + " ORDER BY Cod";
+						cmdT += " WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND CodGru = " + Conversions.ToSql((string)n1.Tag) + " ORDER BY Cod";
 						dr = data.ExecuteReader(cmdT);
 						while (dr.Read())
 						{

@@ -353,7 +353,7 @@ namespace BriraRa
 				ArrayList lstR = new ArrayList();
 				// Each list starts with a "<TUTTI>" entry whose code is 0 or empty. BuilSQL treats
 				// those values as "no filter", so the two must stay in step.
-				cmdT = "SELECT Cod, RagSoc FROM Anag WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Tipo = 'C' AND COALESCE(Ces, 0) = 1 ORDER BY RagSoc";
+				cmdT = "SELECT Cod, RagSoc FROM Anag WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Tipo = 'C' AND COALESCE(Ces, 0) = 1 ORDER BY RagSoc";
 				dr = data.ExecuteReader(cmdT);
 				lstR.Add(new Raggr(0, "<TUTTI>"));
 				while (dr.Read())
@@ -368,7 +368,7 @@ namespace BriraRa
 				this.cmbCes.DataSource = lstR;
 
 				ArrayList lst = new ArrayList();
-				cmdT = "SELECT Cod, Des FROM TbRaggr WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Tipo = 1 ORDER BY Cod";
+				cmdT = "SELECT Cod, Des FROM TbRaggr WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Tipo = 1 ORDER BY Cod";
 				dr = data.ExecuteReader(cmdT);
 				lst.Add(new Raggr(string.Empty, "<TUTTI>"));
 				while (dr.Read())
@@ -383,7 +383,7 @@ namespace BriraRa
 				this.cmbRaggr1.DataSource = lst;
 
 				ArrayList lst1 = new ArrayList();
-				cmdT = "SELECT Cod, Des FROM TbRaggr WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND Tipo = 2 ORDER BY Cod";
+				cmdT = "SELECT Cod, Des FROM TbRaggr WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND Tipo = 2 ORDER BY Cod";
 				dr = data.ExecuteReader(cmdT);
 				lst1.Add(new Raggr(string.Empty, "<TUTTI>"));
 				while (dr.Read())
@@ -397,7 +397,7 @@ namespace BriraRa
 				this.cmbRaggr2.ValueMember = "Cod";
 				this.cmbRaggr2.DataSource = lst1;
 
-				cmdT = "SELECT Cod, Des FROM TbGMerc WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " ORDER BY Cod";
+				cmdT = "SELECT Cod, Des FROM TbGMerc WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " ORDER BY Cod";
 				dr = data.ExecuteReader(cmdT);
 				TreeNode n = new TreeNode("<TUTTI>");
 				this.trwFiltro.Nodes.Add(n);
@@ -417,7 +417,7 @@ namespace BriraRa
 					if (n1.Tag != null)
 					{
 						cmdT = "SELECT Cod, Des FROM TbSGMerc";
-						cmdT += " WHERE Az = " + Conversions.ToSql((int)Shared.AZIENDA) + " AND CodGru = " + Conversions.ToSql((string)n1.Tag) + " ORDER BY Cod";
+						cmdT += " WHERE Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND CodGru = " + Conversions.ToSql((string)n1.Tag) + " ORDER BY Cod";
 						dr = data.ExecuteReader(cmdT);
 						while (dr.Read())
 						{
@@ -527,12 +527,12 @@ namespace BriraRa
 				if (t.ToUpper().IndexOf("WHERE") == -1) t += " WHERE ";
 				else t += " AND ";
 				ProfileGrid.GridField f;
-				int i = profgrid.AllFieldsIndexOf(((ProfileGrid.GridField)(Object)this.cmbFields.SelectedItem).Name);
+				int i = profgrid.AllFieldsIndexOf(((ProfileGrid.GridField)this.cmbFields.SelectedItem).Name);
 				if (i != -1)
 					f = (ProfileGrid.GridField)profgrid.AllFields[i];
 				else
 				{
-					i = profgrid.FieldsIndexOf(((ProfileGrid.GridField)(Object)this.cmbFields.SelectedItem).Name);
+					i = profgrid.FieldsIndexOf(((ProfileGrid.GridField)this.cmbFields.SelectedItem).Name);
 					f = (ProfileGrid.GridField)profgrid.SearchFields[i];
 				}
 				string name = f.Name;
@@ -675,7 +675,7 @@ namespace BriraRa
 					// Stores the current search field and any grid sort in the profile before
 					// showing the template. The combo is bound again afterwards because the search
 					// fields may have changed.
-					profgrid.DefaultSearchField = ((ProfileGrid.GridField)(Object)this.cmbFields.SelectedItem).Name;
+					profgrid.DefaultSearchField = ((ProfileGrid.GridField)this.cmbFields.SelectedItem).Name;
 					if (this.dataGridEx.DataSource != null)
 					{
 						string s = ((DataTable)this.dataGridEx.DataSource).DefaultView.Sort;

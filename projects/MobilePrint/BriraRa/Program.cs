@@ -50,7 +50,7 @@ namespace BriraRa
 		decimal diVersImpPagDoc;
 		decimal diVersImpPagSca;
 
-		int engineType = 0; // 0-ascii, 1-template.
+		int engineType = ENGINE_TYPE_FIXED_ASCII; // 0-ascii, 1-template.
 		bool useZplDriver = false; // true for manifold-x printer only, false for any other printer.
 		string pathRep = "";
 		IReports fixedReport = null;

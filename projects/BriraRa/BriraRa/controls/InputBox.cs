@@ -399,7 +399,7 @@ namespace BriraRa.controls
                 {
                     frmTastNum f = (frmTastNum)Shared.fs.PushForm(typeof(frmTastNum));
                     // The current text is turned into a number to seed the numeric keypad.
-                    f.NumInput = (decimal)LorleTec.Core.Conversions.ToDecimal(this.Text);
+                    f.NumInput = LorleTec.Core.Conversions.ToDecimal(this.Text);
                     if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         this.Text = f.NumInput.ToString();

@@ -126,8 +126,8 @@ namespace LorleTec.Reports
 							report.PaperName = "Custom";
 							// The "0" prefix makes an empty attribute parse as 0, but a missing
 							// attribute still throws from First().
-							report.PageHeight = (int)(int.Parse("0" + n.Attributes("height").First().Value));
-							report.PageWidth = (int)(int.Parse("0" + n.Attributes("width").First().Value));
+							report.PageHeight = int.Parse("0" + n.Attributes("height").First().Value);
+							report.PageWidth = int.Parse("0" + n.Attributes("width").First().Value);
 							break;
 						}
 
@@ -164,10 +164,10 @@ namespace LorleTec.Reports
 						}
 						break;
 					case "margin":
-						report.MarginTop = (int)(int.Parse("0" + n.Attributes("top").First().Value));
-						report.MarginBottom = (int)(int.Parse("0" + n.Attributes("bottom").First().Value));
-						report.MarginLeft = (int)(int.Parse("0" + n.Attributes("left").First().Value));
-						report.MarginRight = (int)(int.Parse("0" + n.Attributes("right").First().Value));
+						report.MarginTop = int.Parse("0" + n.Attributes("top").First().Value);
+						report.MarginBottom = int.Parse("0" + n.Attributes("bottom").First().Value);
+						report.MarginLeft = int.Parse("0" + n.Attributes("left").First().Value);
+						report.MarginRight = int.Parse("0" + n.Attributes("right").First().Value);
 						break;
 					case "landscape":
 						report.Landscape = bool.Parse(n.Attributes("value").First().Value);

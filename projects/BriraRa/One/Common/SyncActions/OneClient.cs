@@ -992,9 +992,7 @@ namespace One.Common.SyncActions
             // A 60 second timeout in quiet mode. Only the status text is returned. On anything
             // other than OK, SendTextAction has already thrown.
             ActionResponseText packet = SendTextAction(client, putDataCommandName, parameters2, 60000, true);
-            string response = packet.Status;
-
-            return response;
+            return packet.Status;
         }
     }
 }
