@@ -844,7 +844,7 @@ namespace LorleTec.Core
         /// <summary>
         /// Returns null for null or empty input. Odd lengths throw.
         /// </summary>
-        public static byte[] DencodeStringToByteArray(string data)
+        public static byte[] DecodeStringToByteArray(string data)
         {
             if (string.IsNullOrEmpty(data))
             {
@@ -870,7 +870,7 @@ namespace LorleTec.Core
 
         /// <summary>
         /// The inverse of EncodeData. For example "0AFF" gives {0x0A, 0xFF}. Null or empty throws,
-        /// unlike DencodeStringToByteArray. A non-hex pair throws FormatException.
+        /// unlike DecodeStringToByteArray. A non-hex pair throws FormatException.
         /// </summary>
         public static byte[] DecodeData(string data)
         {
