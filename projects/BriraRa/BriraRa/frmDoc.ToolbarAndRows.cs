@@ -514,8 +514,8 @@ namespace BriraRa
                 if (obj.Equals(txtCodArt))
                 {
                     string codArt = txtCodArt.Text;
-                    decimal _qta = 0;
-                    decimal _qtaMag = 0;
+                    decimal scanQtaMag = 0;
+                    decimal scanQta = 0;
                     // Se è un barcode e solleva output con codice articolo gestisco lotto e colli
                     if (Codes.ParseBarcode(txtCodArt.Text, doc.AnaTipo, doc.AnaCod, doc.Tipo, false))
                     {
@@ -533,7 +533,7 @@ namespace BriraRa
                         else if (!Equals(Codes.Barcode, ""))
                             codArt = doc.GetCodArt(Codes.Barcode);
 
-                        _qta = Codes.Qta;
+                        scanQtaMag = Codes.Qta;
                     }
                     else
                     {
@@ -545,16 +545,16 @@ namespace BriraRa
                     }
 
                     riga.CodArt = codArt;
-                    // If the document unit and the stock unit are the same (trimmed,
-                    // case-insensitive), the stock quantity equals the scanned quantity. Otherwise
-                    // it is converted through the item's units.
+                    // The scanned quantity is in the stock unit. If the document unit and the stock
+                    // unit are the same (trimmed, case-insensitive), the document quantity equals
+                    // it. Otherwise it is converted through the item's units.
                     if (string.Compare(riga.CodUm.Trim(), riga.CodUmMag.Trim(), true) == 0)
-                        _qtaMag = _qta;
+                        scanQta = scanQtaMag;
                     else
-                        _qtaMag = ArticoliUm.ConvertToDoc(data, riga.CodArt, riga.CodUm, _qta, _qta);
+                        scanQta = ArticoliUm.ConvertToDoc(data, riga.CodArt, riga.CodUm, scanQtaMag, scanQtaMag);
 
                     if (OptionGlobal.PropBarcodeColli && riga.ClsArticoli.QtaMinOrd == 1)
-                        _qtaMag = 1;
+                        scanQta = 1;
 
 
                     // Gestisco in nuovo campo anche i lotti
@@ -597,15 +597,13 @@ namespace BriraRa
                             else
                                 riga.ClsLotti.NewRow();
 
-                            // The lot's Qta is built from _qtaMag, and its QtaMag from _qta. This
-                            // crossing is the opposite of the field names, and ShowFormLotti
-                            // receives the values in the same crossed order. Each is added to any
-                            // quantity the lot already held, and a zero leaves that field
-                            // unchanged.
-                            if (_qtaMag != 0)
-                                riga.ClsLotti.Qta = qta + _qtaMag;
-                            if (_qta != 0)
-                                riga.ClsLotti.QtaMag = qtaMag + _qta;
+                            // The lot's Qta is built from scanQta, and its QtaMag from scanQtaMag.
+                            // Each is added to any quantity the lot already held, and a zero leaves
+                            // that field unchanged.
+                            if (scanQta != 0)
+                                riga.ClsLotti.Qta = qta + scanQta;
+                            if (scanQtaMag != 0)
+                                riga.ClsLotti.QtaMag = qtaMag + scanQtaMag;
 
                             riga.ClsLotti.SaveRow(false);
 
@@ -615,24 +613,24 @@ namespace BriraRa
                             riga.QtaMag = riga.ClsLotti.TotQtaMagLottiRiga;
                         }
                         else if (doc.OPT_GestioneLotti != Documenti.OPZ_LOTTI.Automatica)
-                            ShowFormLotti(Codes.Lotto, _qtaMag, _qta);
+                            ShowFormLotti(Codes.Lotto, scanQta, scanQtaMag);
                     }
                     else
                     {
                         // la qta mag deve essere assegnata prima del'assegnazione della quantita in doc!!!!
-                        if (_qta != 0)
+                        if (scanQtaMag != 0)
                         {
                             // The stock quantity is validated before the document quantity, as the
                             // comment above requires. Each value is written through ValidateRig
                             // with the guard cleared, then the guard is set again.
-                            txtQtaMag.Text = _qta.ToString(FormatToVideo.FORMAT_QTA);
+                            txtQtaMag.Text = scanQtaMag.ToString(FormatToVideo.FORMAT_QTA);
                             inValidateRig = false;
                             ValidateRig(txtQtaMag);
                             inValidateRig = true;
                         }
-                        if (_qtaMag != 0)
+                        if (scanQta != 0)
                         {
-                            txtQta.Text = _qtaMag.ToString(FormatToVideo.FORMAT_QTA);
+                            txtQta.Text = scanQta.ToString(FormatToVideo.FORMAT_QTA);
                             inValidateRig = false;
                             ValidateRig(txtQta);
                             inValidateRig = true;
