@@ -50,13 +50,13 @@ namespace BriraRa
         public String GetSQLString()
         {
             string Key = String.Empty;
-            Key += "Az = " + LorleTec.Core.Conversions.ToSql((int)this.Az) + " and ";
+            Key += "Az = " + LorleTec.Core.Conversions.ToSql(this.Az) + " and ";
             Key += "AnaTipo = " + LorleTec.Core.Conversions.ToSql(this.AnaTipo) + " and ";
             Key += "AnaCod = " + LorleTec.Core.Conversions.ToSql(this.AnaCod) + " and ";
-            Key += "Anno = " + LorleTec.Core.Conversions.ToSql((int)this.Anno) + " and ";
+            Key += "Anno = " + LorleTec.Core.Conversions.ToSql(this.Anno) + " and ";
             Key += "Serie= " + LorleTec.Core.Conversions.ToSql(this.Serie) + " and ";
             Key += "Num = " + LorleTec.Core.Conversions.ToSql(this.Num) + " and ";
-            Key += "Rata = " + LorleTec.Core.Conversions.ToSql((int)this.Rata);
+            Key += "Rata = " + LorleTec.Core.Conversions.ToSql(this.Rata);
             return Key;
         }
     }

@@ -67,7 +67,7 @@ namespace BriraRa
             src += " WHERE n.Az = " + Conversions.ToSql(Shared.AZIENDA) + " AND d.cod = " + Conversions.ToSql(tipodoc);
             // Zero means any year and null means any series; an empty serie string still filters
             // on an empty series.
-            if (anno != 0) src += " AND n.Anno = " + Conversions.ToSql((int)anno);
+            if (anno != 0) src += " AND n.Anno = " + Conversions.ToSql(anno);
             if (serie != null) src += " AND n.Serie = " + Conversions.ToSql(serie);
 
             ProfileGrid pg = new ProfileGrid("TbNume");

@@ -131,7 +131,7 @@ namespace LorleTec.Sync.Common
         protected string ReplaceSelectFilterTags(string sql, SyncSessionBase session)
         {
             return sql.Replace(TAG_TABLENAME, Name)
-                .Replace(TAG_FILTER_PUBID, Conversions.ToSql((int)session.Az))
+                .Replace(TAG_FILTER_PUBID, Conversions.ToSql(session.Az))
                 .Replace(TAG_FILTER_PARTID, Conversions.ToSql(session.DataPartId))
                 .Replace(TAG_PARTID, Conversions.ToSql(session.DataPartId, true))
                 .Replace(TAG_FILTER_PRECSYNCDATAID, Conversions.ToSql(session.PrecSyncDataId))
