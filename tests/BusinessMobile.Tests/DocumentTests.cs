@@ -243,6 +243,10 @@ namespace BusinessMobile.Tests
             Assert.Equal(forms, Shared.fs.Count);
             // a code given twenty minutes ago is still within the half hour it is valid for
             Assert.True(LorleTec.Core.Utils.OTP.CheckPassword(LorleTec.Core.Utils.OTP.GeneratePassword(DateTime.Now.AddMinutes(-20))));
+            // blocked after another customer: that customer and its payment terms stay
+            Type(f, "txtAnaCod", "1", "ValidateTes");
+            Type(f, "txtAnaCod", "4", "ValidateTes");
+            Assert.Equal(new object[] { 1, "RD" }, new object[] { Doc(f).AnaCod, Doc(f).CodPag });
         }
 
         [Fact]

@@ -2047,11 +2047,13 @@ namespace BriraRa
                             // so the block checks run again against this customer.
                             this.StaDoc = Documenti.FlagStatoDoc.Normale;
                             this.CodPag = this.anag.CodPag;
-                            // A hard block restores the previous customer code. PropDatiCliente
-                            // below still runs with the customer data already read.
+                            // A hard block restores the previous customer, so PropDatiCliente
+                            // below copies that customer's data again.
                             if (this.ValidateCliente() == FlagValidate.Bloccante)
                             {
                                 this.anaCod = precAnaCod;
+                                this.anag.Leggi(this.anaTipo, this.anaCod);
+                                this.RefreshDatiCliente();
                             }
                             if (precAnaCod != 0 && this.UserMessage != null)
                             {
