@@ -192,6 +192,10 @@ namespace BusinessMobile.Tests
             Documenti doc = Doc(f);
             doc.RowMoveFirst();
             Assert.Equal(new object[] { "ART001", 6m, 2.28m }, new object[] { doc.ClsRiga.CodArt, doc.ClsRiga.Qta, doc.ClsRiga.Imp });
+            // a GS1-128 code that begins with a shipping container code (AI 00)
+            LorleTec.Core.Utils.CodeDefinitions gs1 = new LorleTec.Core.Utils.CodeDefinitions();
+            Assert.True(gs1.ParseBarcode("00380123456789012345" + "10L001", "C", 0, "OV", false));
+            Assert.Equal("L001", gs1.Lotto);
         }
 
         [Fact]

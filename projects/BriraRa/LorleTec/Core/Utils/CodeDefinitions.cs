@@ -415,10 +415,9 @@ namespace LorleTec.Core.Utils
 
                     if (segPrefixCode.Length == 2 && segPrefixCode == sPrefixCode)
                     {
-                        // This branch sets nothing and leaves gs128CodeFound false, so a code with
-                        // AI 00 makes ParseBarcodeGS1_128 return false.
-                        if (segPrefixCode == "00") // SSCC: 2 + 18 digit (of which the first is 0)
+                        if (segPrefixCode == "00" && code.Length >= 20) // SSCC: 2 + 18 digit (of which the first is 0)
                         {
+                            gs128CodeFound = ParseBarcodeSSCC(code.Substring(2, 18), out string sscc);
                         }
                         else if (segPrefixCode == "01" && code.Length >= 16)
                         {
