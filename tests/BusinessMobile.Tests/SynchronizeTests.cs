@@ -157,6 +157,10 @@ namespace BusinessMobile.Tests
             using (Server server = new Server(dir))
             {
                 Assert.InRange(new SyncBriraRaClient(Device(dir, server.Port)).MessagePing(), 0, 5000);
+                // a keep-alive carries the session id
+                SyncBriraRaClient sync = new SyncBriraRaClient(Device(dir, server.Port));
+                using (MessageClient client = new MessageClient(sync.ServerAddress, sync.ServerPort))
+                    Assert.Equal("<data>S1T1 50%</data>", sync.KeepAlive(client, "S1", "T1 50%"));
             }
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();

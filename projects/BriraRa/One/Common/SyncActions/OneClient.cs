@@ -71,14 +71,14 @@ namespace One.Common.SyncActions
 
             if (!string.IsNullOrEmpty(message))
             {
-                parameters += string.Format("<message>{0}</message>", message);
+                parameters += string.Format("<message>{0}</message>", Xml.EscapeString(message));
             }
 
             parameters += "</parameters>";
 
             try
             {
-                return SendTextAction(client, "keep-alive", Xml.EscapeString(message), 15 * 1000, true).Data;
+                return SendTextAction(client, "keep-alive", parameters, 15 * 1000, true).Data;
             }
             catch (SyncServerException e){
                 // A SyncServerException from SendTextAction always carries an inner exception
