@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using LorleTec.Reports;
 using LorleTec.Reports.Engine;
 using Xunit;
@@ -44,11 +45,11 @@ namespace BusinessMobile.Tests
   </design>
 </report>";
 
-        static List<List<string>> PrintedPages(DataSet ds)
+        static List<List<string>> PrintedPages(DataSet ds, string design = Template)
         {
             string template = Path.GetTempFileName();
             string output = Path.Combine(Environment.CurrentDirectory, "COM9.prn");
-            File.WriteAllText(template, Template);
+            File.WriteAllText(template, design);
             File.Delete(output);
             try
             {
@@ -104,6 +105,10 @@ namespace BusinessMobile.Tests
                 texts.Where(t => t.StartsWith("Imp ")));
             // UNO is omitted where Qta is not 1: it follows a1, b5 and c3 only.
             Assert.Equal(new[] { "a1", "b5", "c3" }, texts.Where((t, i) => i + 2 < texts.Count && texts[i + 2] == "UNO"));
+
+            // without a detail section the records are not printed, and one page ends the report
+            List<List<string>> summary = PrintedPages(ds, Regex.Replace(Template, "<section name=\"det\".*?</section>", "", RegexOptions.Singleline));
+            Assert.Equal(new[] { "HEADER", "Pag. 1" }, summary.Single());
         }
 
         [Fact]

@@ -392,9 +392,10 @@ namespace LorleTec.Reports
 
 
             // Example: 1000 available, 200 fixed and 40 per detail gives 20 details. With 10
-            // records left from index 0, the page is marked as last.
+            // records left from index 0, the page is marked as last. Without a detail section no
+            // record is printed, so the first page is the last.
             int detailSectionsPerPage = (int)Math.Floor((double)(availableHeight - fixHeightSections) / (double)detailHeightSections);            
-            storage.IsLastPage = storage.CurrentRecordIndex + detailSectionsPerPage >= storage.RecordCount; 
+            storage.IsLastPage = detailHeightSections == 0 || storage.CurrentRecordIndex + detailSectionsPerPage >= storage.RecordCount; 
 
             if (detailsToRender.Count > 0)
             {
@@ -558,8 +559,8 @@ namespace LorleTec.Reports
                 contextState.EndY = pageBottomY;
             }
 
-            // True while another page must be rendered.
-            return storage.HasMoreRecords || !storage.IsLastPage;
+            // True while another page must be rendered. Records are only walked by a detail section.
+            return (storage.HasMoreRecords && detailsToRender.Count > 0) || !storage.IsLastPage;
         }
 
         private void EvaluateRunningTotals(IStorage storage)
