@@ -64,7 +64,7 @@ namespace BusinessMobile.Tests
             using (Session s = new Session(dir, "Data Source=" + Path.Combine(dir, "t.db"), SyncSessionBase.SQLTypeEnum.SQLite))
             {
                 Scalar(s, "CREATE TABLE T (Cod varchar(5), Des varchar(50), Qta decimal(18, 6), Data datetime, Guid uniqueidentifier, Vis bit)");
-                using (DbCommand cmd = s.CreateCommand("INSERT INTO T VALUES ('A,1', @des, 1.5, '2024-03-01 10:30:00', @g, 1), ('B', '', NULL, NULL, NULL, 0)"))
+                using (DbCommand cmd = s.CreateCommand("INSERT INTO T VALUES ('A,1', @des, 1.5, '2024-03-01 10:30:00.250', @g, 1), ('B', '', NULL, NULL, NULL, 0)"))
                 {
                     cmd.Parameters.Add(new SQLiteParameter("@des", "il \"grande\",\nsu due righe"));
                     cmd.Parameters.Add(new SQLiteParameter("@g", g));
@@ -96,7 +96,7 @@ namespace BusinessMobile.Tests
                 Assert.Equal("A,1", rows[0].Field<string>("Cod"));
                 Assert.Equal("il \"grande\",\nsu due righe", rows[0].Field<string>("Des"));
                 Assert.Equal(1.5m, rows[0].Field<decimal>("Qta"));
-                Assert.Equal(new DateTime(2024, 3, 1, 10, 30, 0), rows[0].Field<DateTime>("Data"));
+                Assert.Equal(new DateTime(2024, 3, 1, 10, 30, 0, 250), rows[0].Field<DateTime>("Data"));
                 Assert.Equal(g, rows[0].Field<Guid>("Guid"));
                 Assert.True(rows[0].Field<bool>("Vis"));
                 Assert.Equal("", rows[1].Field<string>("Des"));

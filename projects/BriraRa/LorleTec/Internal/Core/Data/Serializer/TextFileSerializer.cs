@@ -268,7 +268,7 @@ namespace LorleTec.Internal.Core.Data.Serializer
                     }
                     else if (col.StorageType == StorageType.DateTime)
                     {
-                        buffer.Append(Convert.ToDateTime(value).ToString(DateTimeFormatInfo.InvariantInfo));
+                        buffer.Append(Convert.ToDateTime(value).ToString("MM/dd/yyyy HH:mm:ss.FFFFFFF", DateTimeFormatInfo.InvariantInfo));
                     }
                     else if (col.StorageType == StorageType.Guid)
                     {
