@@ -70,6 +70,8 @@ namespace BusinessMobile.Tests
             Shared.Options.WriteValue(new LorleTec.Core.Config.OptionValue("BriraRa", "Blocco cliente", "B"), "Globali");
             Assert.Equal("B", Shared.Options.ReadValue("Blocco cliente", "", "BriraRa", "Globali").AsString);
             Assert.Equal(7, Shared.Options.ReadValue("Non scritta", 7, "BriraRa", "Globali").AsInt);
+            Shared.Options.WriteValue(new LorleTec.Core.Config.OptionValue("BriraRa", "Colore", System.Drawing.Color.Red), "Globali");
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), Shared.Options.ReadValue("Colore", System.Drawing.Color.Empty, "BriraRa", "Globali").AsColor.ToArgb());
         }
 
         [Fact]

@@ -868,9 +868,8 @@ namespace LorleTec.Core.Config
                     }
                 	break;
 				case ValueTypes.Color:
-					// Color is stored via Color.ToString and DecodeValue has no Color case, so it
-					// reads back as that text.
-					return data != null ? ((System.Drawing.Color) data).ToString() : System.Drawing.Color.Empty.ToString();				
+					// Color is stored as its ARGB value, which DecodeValue reads back.
+					return data != null ? ((System.Drawing.Color) data).ToArgb().ToString() : "";				
                 case ValueTypes.Unknown:
                     if (data != null)
                     {
@@ -928,6 +927,12 @@ namespace LorleTec.Core.Config
 						{
 							value = 0;
 						}
+					}
+					break;
+				case ValueTypes.Color:
+					if (data != null && data != "")
+					{
+						value = System.Drawing.Color.FromArgb(int.Parse(data));
 					}
 					break;
 				case ValueTypes.Unknown:
