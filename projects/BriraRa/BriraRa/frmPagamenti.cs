@@ -387,9 +387,9 @@ namespace BriraRa
 				try
 				{
 
-                    // The print prompt is shown only when a report engine is configured. It also
-                    // appears when the user answered No to saving.
-                    if(OptionGlobal.ReadReportEngine() != OptionGlobal.OpzReportEngine.Disable) 
+                    // The print prompt is shown only when the payment was saved and a report
+                    // engine is configured.
+                    if(nrDocPag != 0 && OptionGlobal.ReadReportEngine() != OptionGlobal.OpzReportEngine.Disable) 
                     {
                         DialogResult stampaPag;
                         frmStampaDoc f = (frmStampaDoc)Shared.fs.PushForm(typeof(frmStampaDoc), comStampa);
