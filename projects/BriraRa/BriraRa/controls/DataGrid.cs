@@ -21,6 +21,19 @@ namespace BriraRa.controls
 
         public delegate void CheckBoxClickEventHandler(HitTestInfo info, bool value);
 
+        /// <summary>
+        /// A text column for booleans: a bool is not IFormattable, so the column would show it
+        /// as True/False without asking its FormatInfo; here the value goes through it.
+        /// </summary>
+        private class BooleanTextBoxColumn : DataGridTextBoxColumn
+        {
+            protected override object GetColumnValueAtRow(CurrencyManager source, int rowNum)
+            {
+                object value = base.GetColumnValueAtRow(source, rowNum);
+                return value is bool ? ((ICustomFormatter)FormatInfo).Format(Format, value, FormatInfo) : value;
+            }
+        }
+
         public DataGrid()
             : base()
         {            
@@ -64,7 +77,7 @@ namespace BriraRa.controls
                         if(dc.DataType==typeof(bool))
                         {
                             //Bool
-                            DataGridTextBoxColumn colBool = new DataGridTextBoxColumn();
+                            DataGridTextBoxColumn colBool = new BooleanTextBoxColumn();
                             colBool.NullText = "";
                             colBool.Format = "yn";
                             colBool.FormatInfo = new BooleanFormatter();
