@@ -21,18 +21,18 @@ namespace LorleTec.Internal.Core.Data.DatabaseSchema
         }
 
         /// <summary>
-        /// Enums are reduced to their underlying integer type before the nullable check, so an enum
-        /// whose underlying type is int maps to Int32.
+        /// A nullable type is unwrapped first, then an enum is reduced to its underlying integer type,
+        /// so an enum or a nullable enum whose underlying type is int maps to Int32.
         /// </summary>
         public static StorageType FromNetType(Type type)
         {
-            //verifico che non sia un'enum
-            if (type.IsEnum)
-                type = Enum.GetUnderlyingType(type);
-
             //verifico se é un nullable
             if (Nullable.GetUnderlyingType(type) != null)
                 type = Nullable.GetUnderlyingType(type);
+
+            //verifico che non sia un'enum
+            if (type.IsEnum)
+                type = Enum.GetUnderlyingType(type);
 
             StorageType storageType;
             if (!StorageTypeExtensions.NetTypeToStorageTypeMap.TryGetValue(type,
