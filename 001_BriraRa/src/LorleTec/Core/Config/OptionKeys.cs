@@ -107,11 +107,11 @@ namespace LorleTec.Core.Config
     /// aggiunto alla collection
     /// </summary>
     /// <param name="key"></param>
-    public OptionKey this[string key]
+    public OptionCategory this[string key]
     {
       get
       {
-        return ((OptionKey)(base[key]));
+        return ((OptionCategory)(base[key]));
       }
       set
       {
@@ -119,7 +119,7 @@ namespace LorleTec.Core.Config
       }
     }
 
-    public void Add(string key, OptionKey value)
+    public void Add(string key, OptionCategory value)
     {
       base.Add(key, value);
     }

@@ -882,9 +882,9 @@ namespace LorleTec.Core.Config
 		/// <summary>
 		/// Ottiene la categoria identificata dal nome specificato
 		/// </summary>
-		public OptionKey this[string key]
+		public OptionCategory this[string key]
 			{
-			get { return (OptionKey)base[key]; }
+			get { return (OptionCategory)base[key]; }
 			set { base[key] = value; }
 			}
 		
@@ -893,7 +893,7 @@ namespace LorleTec.Core.Config
 		/// </summary>
 		/// <param name="key"></param>
 		/// <param name="value"></param>
-		public void Add(string key, OptionKey value)
+		public void Add(string key, OptionCategory value)
 			{
 			base.Add(key, value);
 			} // Add
