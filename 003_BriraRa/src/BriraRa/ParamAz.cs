@@ -181,7 +181,8 @@ namespace BriraRa
 		{
 			try
 			{ 
-				if (cod == -1)
+				DataTable dt = Shared.ProfilesData.GetParamCon(codaz, cod);
+				if (cod == -1 && dt.Rows.Count == 0)
 				{
 					this.CodCon = -1;
 					this.DesCon = "One Demo";
@@ -193,7 +194,7 @@ namespace BriraRa
 					return true;
 				}
 
-				dtCon = Shared.ProfilesData.GetParamCon(codaz, cod);
+				dtCon = dt;
 
 				if (dtCon.Rows.Count == 0)
 				{
